@@ -1,0 +1,8 @@
+namespace JaltaLio.Mobile.Application.Core.Enums.Scanning
+{
+    public enum ScanningMode
+    {
+        Init,
+        Scanning
+    }
+}

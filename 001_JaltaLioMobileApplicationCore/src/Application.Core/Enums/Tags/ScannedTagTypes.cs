@@ -1,0 +1,14 @@
+namespace JaltaLio.Mobile.Application.Core.Enums.Tags
+{
+    public enum ScannedTagTypes
+    {
+        All,
+        New,
+        Reverified,
+        Found,
+        Unknown,
+        Archived,
+        Inactive,
+        Draft
+    }
+}

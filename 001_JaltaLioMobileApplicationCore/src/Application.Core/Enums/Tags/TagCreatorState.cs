@@ -1,0 +1,9 @@
+namespace JaltaLio.Mobile.Application.Core.Enums.Tags
+{
+    public enum TagCreatorState
+    {
+        Created,
+        Selected,
+        Saved
+    }
+}

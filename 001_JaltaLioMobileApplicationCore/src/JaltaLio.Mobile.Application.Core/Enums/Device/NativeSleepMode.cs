@@ -1,0 +1,8 @@
+namespace JaltaLio.Mobile.Application.Core.Enums
+{
+    public enum NativeSleepMode
+    {
+        CanSleep,
+        NotSleep
+    }
+}

@@ -1,0 +1,9 @@
+namespace JaltaLio.Mobile.Application.Core.Enums
+{
+    public enum RuntimeDevicePlatform
+    {
+        Undefined,
+        iOS,
+        Android
+    }
+}

@@ -1,0 +1,10 @@
+namespace JaltaLio.Mobile.Application.Core.Enums
+{
+    public enum WarningPopUpButtonsOrientation
+    {
+        Horizontal,
+        Vertical,
+        VerticalReversed,
+        HorizontalReversed
+    }
+}

@@ -1,0 +1,7 @@
+namespace JaltaLio.Mobile.Application.Core.Models.Settings
+{
+    public class ProductLoaderSettings
+    {
+        public int RecordsPerChunk { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace JaltaLio.Mobile.Application.Core.Models.Tags
+{
+    public class ExtendedTagSaveParamModel : TagSaveParamModel
+    {
+        public TagIdentifierFieldsModel TagIdentifierFields { get; set; }
+    }
+}

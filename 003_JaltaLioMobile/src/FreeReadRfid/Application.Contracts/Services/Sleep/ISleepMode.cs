@@ -1,0 +1,7 @@
+using JaltaLio.Mobile.Application.Core.Enums;
+
+namespace JaltaLio.Mobile.Application.Contracts.Services.Sleep {
+    public interface ISleepMode {
+        void SetSleepMode(NativeSleepMode mode);
+    }
+}

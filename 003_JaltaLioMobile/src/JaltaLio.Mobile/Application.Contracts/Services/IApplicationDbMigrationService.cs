@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace JaltaLio.Mobile.Application.Contracts.Services
+{
+    public interface IApplicationDbMigrationService
+    {
+        Task MigrateDatabaseIfNecessary();
+    }
+}

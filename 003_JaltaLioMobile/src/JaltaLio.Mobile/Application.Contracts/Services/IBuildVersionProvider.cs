@@ -1,0 +1,9 @@
+using System;
+
+namespace JaltaLio.Mobile.Application.Contracts.Services
+{
+    public interface IBuildVersionProvider
+    {
+        Version CurrentVersion { get; }
+    }
+}

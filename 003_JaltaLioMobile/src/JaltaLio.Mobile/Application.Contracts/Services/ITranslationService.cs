@@ -1,0 +1,7 @@
+namespace JaltaLio.Mobile.Application.Contracts.Services
+{
+    public interface ITranslationService
+    {
+        string Translate(string key);
+    }
+}

@@ -1,0 +1,11 @@
+using JaltaLio.Mobile.Application.Core.Models.Locations;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace JaltaLio.Mobile.Application.Contracts.Services.Locations
+{
+    public interface ISublocationsService
+    {
+        Task<IList<SublocationModel>> GetSublocations();
+    }
+}

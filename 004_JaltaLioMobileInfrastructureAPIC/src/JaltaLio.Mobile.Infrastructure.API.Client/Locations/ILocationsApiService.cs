@@ -1,0 +1,13 @@
+using JaltaLio.API.Models.Users;
+using JaltaLio.Common;
+using JaltaLio.Mobile.Infrastructure.API.Client.Models.Locations;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace JaltaLio.Mobile.Infrastructure.API.Client.Locations
+{
+    public interface ILocationsApiService
+    {
+        Task<IList<LocationResponseModel>> GetLocationsByVendorAsync(int vendorId);
+    }
+}

@@ -1,0 +1,9 @@
+namespace JaltaLio.Mobile.Infrastructure.API.Client.Models.Tags
+{
+    public class TagGenResponseModel
+    {
+        public int SerialNumber { get; set; }
+
+        public string Epc { get; set; }
+    }
+}

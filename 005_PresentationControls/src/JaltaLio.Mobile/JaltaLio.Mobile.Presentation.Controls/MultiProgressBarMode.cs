@@ -1,0 +1,10 @@
+namespace JaltaLio.Mobile.Presentation.Controls
+{
+    public enum MultiProgressBarMode
+    {
+        Single,
+        Dual,
+        Triple,
+        WithoutTitles
+    }
+}

@@ -1,0 +1,8 @@
+namespace JaltaLio.Mobile.Presentation.Controls
+{
+    public enum TextImageOrientation
+    {
+        ImageText,
+        TextImage
+    }
+}

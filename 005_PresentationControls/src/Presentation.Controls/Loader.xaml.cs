@@ -1,0 +1,10 @@
+namespace JaltaLio.Mobile.Presentation.Controls
+{
+    public partial class Loader : Xamarin.Forms.ActivityIndicator
+    {
+        public Loader()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace JaltaLio.API.Models.Bases
+{
+    public class PagedBaseRequest
+    {
+        public int Offset { get; set; }
+
+        public int Take { get; set; } = 20;
+    }
+}

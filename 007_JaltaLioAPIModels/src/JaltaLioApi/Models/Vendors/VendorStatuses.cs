@@ -1,0 +1,12 @@
+namespace JaltaLio.API.Models.Vendors
+{
+    public enum VendorStatuses : short
+    {
+        New = 1,
+        Engaged = 2,
+        Invoiced = 3,
+        Standard = 4,
+        Dead = 5,
+        Trial = 6
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+
+namespace JaltaLio.Common.PaymentService.Models
+{
+	public class CardDTO
+	{
+		public Guid TokenEx { get; set; }
+		public string CardNumber { get; set; }
+
+		public string CardHolder { get; set; }
+
+		public int ExpirationMonth { get; set; }
+
+		public int ExpirationYear { get; set; }
+
+		public int CVV { get; set; }
+
+		public AddressDTO Address { get; set; }    
+	}
+}

@@ -1,0 +1,9 @@
+namespace JaltaLio.Constant.Enums
+{
+    public enum FileFormat
+    {
+        Xlsx,
+        Csv,
+        Zip
+    }
+}

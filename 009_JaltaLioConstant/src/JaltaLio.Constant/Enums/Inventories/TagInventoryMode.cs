@@ -1,0 +1,11 @@
+namespace JaltaLio.Constant.Enums.Inventories
+{
+    public enum TagInventoryMode : short
+    {
+        None,
+        Verified,
+        Absent,
+        Archived,
+        Hidden
+    }
+}

@@ -1,0 +1,8 @@
+namespace JaltaLio.Constant.Enums
+{
+    public enum LabelFormatType
+    {
+        Zpl,
+        Sld
+    }
+}

@@ -1,0 +1,9 @@
+namespace JaltaLio.Constant.Enums.MobileAssets
+{
+    public enum MobileAssetOrderField
+    {
+        Id,
+        Name,
+        CompanyPrefix
+    }
+}

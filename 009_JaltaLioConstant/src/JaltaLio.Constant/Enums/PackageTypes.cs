@@ -1,0 +1,9 @@
+namespace JaltaLio.Constant.Enums
+{
+    public enum PackageTypes : short
+    {
+        Startup = 1,
+        Business,
+        Custom
+    }
+}

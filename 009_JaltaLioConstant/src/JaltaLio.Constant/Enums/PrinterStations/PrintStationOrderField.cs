@@ -1,0 +1,11 @@
+namespace JaltaLio.Constant.Enums.PrinterStations
+{
+    public enum PrintStationOrderField
+    {
+        SelectedPrinterOnline,
+        VendorName,
+        ComputerOnline,
+        LocationName,
+        LocationType
+    }
+}

@@ -1,0 +1,11 @@
+namespace JaltaLio.Constant.Enums.Products
+{
+    public enum ProductOrderField
+    {
+        Id,
+        UpdateDate,
+        Title,
+        Quantity,
+        Sku
+    }
+}

@@ -1,0 +1,9 @@
+namespace JaltaLio.Constant.Enums.Products
+{
+    public enum ProductStatus : short
+    {
+        Unknown = 0,
+        Draft = 1,
+        Active = 2
+    }
+}

@@ -1,0 +1,9 @@
+namespace JaltaLio.Constant.Enums
+{
+    public enum ReportType
+    {
+        Epc,
+        SkuEpc,
+        Sku
+    }
+}

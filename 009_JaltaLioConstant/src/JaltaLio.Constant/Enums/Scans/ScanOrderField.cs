@@ -1,0 +1,7 @@
+namespace JaltaLio.Constant.Enums.Scans
+{
+    public enum ScanOrderField
+    {
+        Id,
+    }
+}

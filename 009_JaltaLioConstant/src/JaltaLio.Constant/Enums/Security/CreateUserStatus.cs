@@ -1,0 +1,9 @@
+namespace JaltaLio.Constant.Enums.Security
+{
+    public enum CreateUserStatus
+    {
+        Success,
+        UserWithSuchEmailAlreadyExists,
+        InternalError
+    }
+}

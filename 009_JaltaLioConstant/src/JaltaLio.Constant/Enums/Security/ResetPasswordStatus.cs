@@ -1,0 +1,9 @@
+namespace JaltaLio.Constant.Enums.Security
+{
+    public enum ResetPasswordStatus
+    {
+        Success,
+        EmailNotRegistered,
+        InternalError
+    }
+}

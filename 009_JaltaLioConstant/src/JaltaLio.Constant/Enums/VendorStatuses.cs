@@ -1,0 +1,12 @@
+namespace JaltaLio.Constant.Enums
+{
+    public enum VendorStatuses : short
+    {
+        New = 1,
+        Engaged,
+        Invoiced,
+        Customer,
+        Dead,
+        Trial,
+    }
+}

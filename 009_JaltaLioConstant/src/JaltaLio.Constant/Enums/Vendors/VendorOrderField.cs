@@ -1,0 +1,9 @@
+namespace JaltaLio.Constant.Enums.Vendors
+{
+    public enum VendorOrderField
+    {
+        Name,
+        Id,
+        Abbreviation
+    }
+}

@@ -1,0 +1,8 @@
+namespace JaltaLio.Constant.Exceptions
+{
+    public enum ErrorType
+    {
+        NotFound,
+        BadData
+    }
+}

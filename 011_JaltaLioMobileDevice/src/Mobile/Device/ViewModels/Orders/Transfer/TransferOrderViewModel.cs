@@ -1,0 +1,46 @@
+using JaltaLio.Mobile.Application.Core.Models.Orders;
+using JaltaLio.Mobile.Application.Core.TranslationConstants;
+using JaltaLio.Mobile.Application.Contracts.Services;
+using System.Collections.Generic;
+using JaltaLio.Mobile.Application.Core.Models.Locations;
+using JaltaLio.Mobile.Application.Core.Enums.Orders;
+using System.Linq;
+using JaltaLio.Mobile.Device.ViewModels.Orders.Common;
+
+namespace JaltaLio.Mobile.Device.ViewModels.Orders.Transfer
+{
+    public class TransferOrderViewModel : BaseOrderViewModel<TransferOrderModel>
+    {
+        public TransferOrderViewModel(
+            TransferOrderModel model,
+            ITranslationService translationService,
+            IReadOnlyList<LocationModel> locations,
+            OrderPlacementType orderPlacementType) : base(model, translationService, locations, orderPlacementType)
+        {
+            OrderNameTitle = translationService.Translate(nameof(Translation.Transfer)) + ":";
+            var destination = locations.FirstOrDefault(x => x.Id == model.DestinationLocationId)?.Name
+                                    ?? translationService.Translate(nameof(Translation.NA));
+            Destination = destination;
+            TotalDestination = $"{translationService.Translate(nameof(Translation.Receiving))}: {model.DestinationVerified}";
+            PercentDestination = (double)model.DestinationVerified / (double)model.Quantity;
+
+            OrderDestinationTitle = translationService.Translate(nameof(Translation.Destination)) + ":";
+
+            if (orderPlacementType == OrderPlacementType.StaffingReceiving
+                && model.Status >= Constant.Enums.Orders.OrderStatus.ShippingQC)
+            {
+                var tempOrigin = Origin;
+                Destination = tempOrigin;
+
+                Origin = destination;
+
+                OrderDestinationTitle = translationService.Translate(nameof(Translation.Origin)) + ":";
+                OrderOriginTitle = translationService.Translate(nameof(Translation.Destination)) + ":";
+            }
+        }
+
+        public string TotalDestination { get; }
+
+        public double PercentDestination { get; }
+    }
+}

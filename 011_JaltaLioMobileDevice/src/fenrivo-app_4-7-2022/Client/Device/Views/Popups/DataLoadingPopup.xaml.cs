@@ -1,0 +1,8 @@
+using JaltaLio.Mobile.Device.Views.Bases;
+
+namespace JaltaLio.Mobile.Device.Views.Popups
+{
+    public partial class DataLoadingPopup : BasePopUp
+    {
+    }
+}

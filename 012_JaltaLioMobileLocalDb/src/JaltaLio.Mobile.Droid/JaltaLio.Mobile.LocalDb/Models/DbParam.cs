@@ -1,0 +1,7 @@
+namespace JaltaLio.Mobile.LocalDb.Models;
+public class DbParam
+{
+	public DbType DbType { get; set; }
+
+	public int Id { get; set; }
+}

@@ -1,0 +1,11 @@
+namespace JaltaLio.Mobile.LocalDb.Models;
+
+public enum DbType
+{
+    ProductByVendor,
+    ScanTags,
+    InventoryTags,
+    Session,
+    System,
+    SystemMigration
+}

@@ -1,0 +1,24 @@
+using JaltaLio.Mobile.LocalDb.Models;
+using SQLite;
+using System.Threading.Tasks;
+using JaltaLio.Mobile.LocalDb.DBMigration.Helpers;
+
+namespace JaltaLio.Mobile.LocalDb.DBMigration.Migrations;
+
+[MigrationVersion("20220825_5_AddScanSubModeColumn")]
+class AddScanSubModeColumn : IMigration
+{
+	public DbType DbType => DbType.Session;
+
+	public async Task Up(SQLiteAsyncConnection connection)
+	{
+		if (!await connection.IsTableExists("SessionEntity")) return;
+
+		var sql = @"
+	PRAGMA foreign_keys=off;
+	ALTER TABLE SessionEntity ADD COLUMN ScanSubMode INTEGER;
+	PRAGMA foreign_keys=on;";
+
+		await connection.ExecuteAsync(sql);
+	}
+}

@@ -1,0 +1,9 @@
+namespace JaltaLio.Mobile.Reader.Services
+{
+    internal enum ServiceState
+    {
+        Active,
+
+        Inactive
+    }
+}

@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace JaltaLio.Mobile.Reader.Interfaces
+{
+    public interface IReaderSleepService
+    {
+        Task SleepAsync();
+    }
+}

@@ -1,0 +1,11 @@
+using System.Threading.Tasks;
+
+namespace JaltaLio.Mobile.Reader.Interfaces
+{
+    public interface IReaderTriggerSoftwareSinglePressManager
+    {
+        Task StartProgramSinglePress(bool repeatСyclically = true, int? commandDuration = null);
+
+        Task StopProgramSinglePress();
+    }
+}
