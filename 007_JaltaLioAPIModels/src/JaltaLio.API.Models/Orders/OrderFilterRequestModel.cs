@@ -108,7 +108,7 @@ namespace JaltaLio.API.Models.Orders
         /// </summary>
         public OrderFilterRequestModel()
         {
-            OrderBy = OrderOrderField.CreateDate;
+            OrderBy = OrderOrderField.CreatedDate;
             Take = 10;
         }
 

@@ -2,7 +2,7 @@ namespace JaltaLio.Constant.Enums
 {
     public enum OrderDirection
     {
-        Ascending = 0,
-        Descending = 1,
+        ASC = 0,
+        DESC = 1,
     }
 }

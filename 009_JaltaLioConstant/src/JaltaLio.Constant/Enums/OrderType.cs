@@ -3,7 +3,7 @@ namespace JaltaLio.Constant.Enums
     public enum OrderType
     {
         Purchase = 1,
-        Sales = 2,
+        Sale = 2,
         Transfer = 3
     }
 }

@@ -111,7 +111,7 @@ namespace JaltaLio.Mobile.Application.Core.Models.Orders
             switch (orderType)
             {
                 case OrderType.Transfer:
-                    yield return OrderStatus.Draft;
+                    yield return OrderStatus.New;
                     yield return OrderStatus.Shipped;
                     yield return OrderStatus.Closed;
                     yield return OrderStatus.Cancelled;

@@ -5,7 +5,7 @@ namespace JaltaLio.API.Models.Vendors
         New = 1,
         Engaged = 2,
         Invoiced = 3,
-        Standard = 4,
+        Active = 4,
         Dead = 5,
         Trial = 6
     }

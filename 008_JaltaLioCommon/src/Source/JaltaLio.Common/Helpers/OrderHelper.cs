@@ -7,6 +7,8 @@ using OrderStatus = JaltaLio.Constant.Enums.Orders.OrderStatus;
 
 namespace JaltaLio.Common.Helpers
 {
+    using LocationTypes = JaltaLio.Constant.Enums.LocationTypes;
+
     public static class OrderHelper
     {
         private const string Transfer = "Transfer";
@@ -14,11 +16,11 @@ namespace JaltaLio.Common.Helpers
         private const string Purchase = "Purchase";
 
         private static readonly LocationTypes[] dcStoreSupplierArray = {
-            LocationTypes.Warehouse, LocationTypes.Store, LocationTypes.Supplier
+            LocationTypes.Dc, LocationTypes.Store, LocationTypes.Supplier
         };
 
         private static readonly LocationTypes[] dcStoreArray = {
-            LocationTypes.Warehouse, LocationTypes.Store
+            LocationTypes.Dc, LocationTypes.Store
         };
 
         /// <summary>
@@ -43,13 +45,13 @@ namespace JaltaLio.Common.Helpers
         public static readonly Dictionary<OrderType, IEnumerable<LocationTypes>> OriginTypeFlow = new Dictionary<OrderType, IEnumerable<LocationTypes>>
         {
             { OrderType.Purchase, new [] { LocationTypes.Supplier } },
-            { OrderType.Sale, new [] { LocationTypes.Warehouse } },
+            { OrderType.Sale, new [] { LocationTypes.Dc } },
             { OrderType.Transfer, dcStoreSupplierArray }
         };
 
         public static readonly Dictionary<OrderType, IEnumerable<LocationTypes>> DestinationTypeFlow = new Dictionary<OrderType, IEnumerable<LocationTypes>>
         {
-            { OrderType.Purchase, new [] { LocationTypes.Warehouse } },
+            { OrderType.Purchase, new [] { LocationTypes.Dc } },
             { OrderType.Sale, new [] { LocationTypes.Store } },
             { OrderType.Transfer, dcStoreArray }
         };

@@ -3,7 +3,7 @@ namespace JaltaLio.Constant.Enums.Orders
     public enum OrderOrderField
     {
         OrderName,
-        CreateDate,
+        CreatedDate,
         Origin,
         Items,
         Destination,

@@ -4,7 +4,10 @@ namespace JaltaLio.Constant.Enums.Orders
 {
     public enum OrderStatus : short
     {
-        Draft = 10,
+        New = 10,
+        Approved = 11,
+        PartiallyReceived = 13,
+        Committed = 14,
         Cancelled = 12,
         Shipping = 18,
 
@@ -12,12 +15,23 @@ namespace JaltaLio.Constant.Enums.Orders
         ShippingQC = 30,
 
         [Description("Shipped/Receiving")]
-        ShippedReceiving = 32,
+        Shipped = 32,
 
         [Description("Receiving QC")]
         ReceivingQC = 33,
 
         Completed = 35,
+        Pending = 40,
+        InProgress = 41,
+        Delivered = 42,
+        Closed = 43,
+        Received = 44,
+        Pick = 45,
+        PickComplete = 46,
+        Scanned = 47,
+        Labeled = 48,
+        Receive = 49,
+        ReceiveComplete = 50,
         All = 10000
     }
 }

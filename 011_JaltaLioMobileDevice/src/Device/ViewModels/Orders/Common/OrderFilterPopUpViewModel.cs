@@ -93,7 +93,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
 
 			var orderDirection = model.Asc ? OrderDirection.ASC : OrderDirection.DESC;
 
-			if (model.OrderBy == JaltaLio.Constant.Enums.Orders.OrderOrderField.CreationDate)
+			if (model.OrderBy == JaltaLio.Constant.Enums.Orders.OrderOrderField.CreatedDate)
 			{
 				SelectOrderFilterByDateCommand.Execute(SortOrderByDates.First(x => x.Model == orderDirection));
 			}
@@ -305,7 +305,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
 
 			if (model.IsSelected)
 			{
-				Model.OrderBy = JaltaLio.Constant.Enums.Orders.OrderOrderField.CreationDate;
+				Model.OrderBy = JaltaLio.Constant.Enums.Orders.OrderOrderField.CreatedDate;
 				Model.Asc = model.Model == OrderDirection.ASC;
 			}
 		}

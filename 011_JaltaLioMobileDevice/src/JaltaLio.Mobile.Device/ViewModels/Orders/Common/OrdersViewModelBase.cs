@@ -111,7 +111,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
 
                 switch (orderDetail.Order.Type)
                 {
-                    case Constant.Enums.OrderType.Sales:
+                    case Constant.Enums.OrderType.Sale:
                         OrdersTypeTitle = _translationService.Translate(TranslationConstants.csSales) + ":";
                         break;
 

@@ -28,7 +28,7 @@ namespace JaltaLio.Mobile.Device.Views.Orders.Common
                             return OrderTransferShippingQCShippedTemplate;
 
                         return OrderTransferReceivingQCCompletedTemplate;
-                    case OrderType.Sales:
+                    case OrderType.Sale:
                         if (order.Status.Status < OrderStatus.Shipping)
                             return OrderSalesNewApprovedTemplate;
 

@@ -183,7 +183,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
                             OrdersTypeTitle = $"{_translationService.Translate(TranslationConstants.csTransfer)}:";
 
                             break;
-                        case OrderType.Sales:
+                        case OrderType.Sale:
                             OrdersTypeTitle = $"{_translationService.Translate(TranslationConstants.csSales)}:";
 
                             break;

@@ -1,0 +1,7 @@
+namespace JaltaLio.Common
+{
+    public interface IVendorSpecificModel
+    {
+        int VendorId { get; set; }
+    }
+}

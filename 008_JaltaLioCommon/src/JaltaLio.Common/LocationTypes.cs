@@ -1,0 +1,9 @@
+namespace JaltaLio.Common
+{
+    public enum LocationTypes
+    {
+        Dc,
+        Store,
+        Supplier
+    }
+}
