@@ -55,7 +55,7 @@ namespace JaltaLio.Mobile.Application.BusinessLogic.Services.Scan
                     _vendorDataService = new VendorDataService(_userContext.Vendor.Id);
                     _vendorDataService.Init().SafeFireAndForget();
                     break;
-                case enCommand.UserLogout:
+                case enCommand.Logout:
                     _commandsBus.CommandsExecutedEvent -= OnCommandsExecutedEvent;
                     break;
             }

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Threading.Tasks;
 using JaltaLio.Common.Scan;
-using JaltaLio.Mobile.Application.Contracts.Models.Inventory;
 using JaltaLio.Constant.Enums.Inventories;
 
 namespace JaltaLio.Mobile.Infrastructure.API.Client.Inventory

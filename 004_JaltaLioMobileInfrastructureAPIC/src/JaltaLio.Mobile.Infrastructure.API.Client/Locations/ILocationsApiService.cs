@@ -1,6 +1,5 @@
 using JaltaLio.API.Models.Users;
 using JaltaLio.Common;
-using JaltaLio.Mobile.Infrastructure.API.Client.Models.Locations;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 

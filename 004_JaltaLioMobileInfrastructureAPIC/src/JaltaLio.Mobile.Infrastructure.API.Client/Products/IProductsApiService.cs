@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using JaltaLio.API.Models.FtpTags;
 using JaltaLio.API.Models.Products;
 using JaltaLio.Common.Pagination;
 using JaltaLio.Mobile.Infrastructure.API.Client.Models.Products;

@@ -2,6 +2,7 @@ using JaltaLio.API.Models.Tags;
 using JaltaLio.Mobile.Application.Contracts.Services;
 using JaltaLio.Mobile.Infrastructure.API.Client.Models.Tags;
 using JaltaLio.Mobile.Infrastructure.API.Client.Services;
+using RestSharp;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 

@@ -209,7 +209,7 @@ namespace JaltaLio.Mobile.Reader.Services
                 }
 
                 ActiveReaderChanged?.Invoke(this, ActiveReader);
-                _commandsBus.SendCommand(enCommand.Connect, ActiveReader);
+                _commandsBus.SendCommand(enCommand.ConnectReader, ActiveReader);
                 _notificationsService.ShowNotificationReaderIsConnected();
                 _activeTransport = transport;
                 _activeTransport.StateChanged += OnActiveTransportStateChanged;

@@ -87,12 +87,12 @@ namespace JaltaLio.Mobile.Reader.Services
         {
             if (e.State == SwitchState.On)
             {
-                _commandBus.SendCommand(enCommand.StartHardwareTrigger);
+                _commandBus.SendCommand(enCommand.TriggerPress);
                     TriggerPressed?.Invoke(this, null);
             }
             else if (e.State == SwitchState.Off)
             {
-                _commandBus.SendCommand(enCommand.StopHardwareTrigger);
+                _commandBus.SendCommand(enCommand.TriggerRelease);
                 TriggerReleased?.Invoke(this, null);
             }
         }

@@ -2,32 +2,88 @@ namespace JaltaLio.Mobile.Application.Core.Enums
 {
     public enum enCommand
     {
-        ReaderConnected,
+        ConnectReader,
 
-        ReaderDisconnected,
+        DisconnectReader,
 
         ForceDisconnectReader,
 
         ResetSwipedMenus,
 
-        RefreshToken,
+        RefreshTokenRequested,
 
-        AccessTokenRefreshed,
+        RefreshTokenSucceeded,
 
-        LogOut,
+        Logout,
 
-        AccessTokenRefreshingFailed,
+        RefreshTokenFailed,
 
-        HttpException,
+        ShowHttpOperationException,
 
-        ApplicationResume,
+        OnApplicationResume,
 
-        PrepareDataBase,
+        PrepareDatabase,
 
-        ReaderTriggerPressed,
+        TriggerPress,
 
-        ReaderTriggerReleased,
+        TriggerRelease,
 
-        VendorChanged
+        VendorChanged,
+
+        UnselectAllMenu,
+
+        UnsubscribeUserContextCommands,
+
+        StopInventoryTimer,
+
+        StartInventoryTimer,
+
+        ShowErrorToastMessage,
+
+        Back,
+
+        ActivateReaderRadio,
+
+        UnAuthorizedCommand,
+
+        TriggerButtonPressed,
+
+        Sync,
+
+        StopReadId,
+
+        StartReadId,
+
+        StopListenRfidTransponders,
+
+        StartListenRfidTransponders,
+
+        Start,
+
+        RfidRead,
+
+        BarcodeRead,
+
+        ReloadMainPage,
+
+        RefreshTokenFinish,
+
+        ProceedExit,
+
+        PressLeftButton,
+
+        NavigateLogin,
+
+        GetConfig,
+
+        FirstLaunchUpdate,
+
+        DetachReader,
+
+        AttachReader,
+
+        CheckTokenIsExpiredAndRefresh,
+
+        ActiveReaderChanged
     }
 }

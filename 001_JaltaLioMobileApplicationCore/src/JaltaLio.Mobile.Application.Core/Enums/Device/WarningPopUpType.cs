@@ -2,6 +2,7 @@ namespace JaltaLio.Mobile.Application.Core.Enums
 {
     public enum WarningPopUpType
     {
+        Default,
         Question,
         Confirmation,
         Error,

@@ -23,7 +23,7 @@ namespace JaltaLio.Mobile.Application.BusinessLogic.CommandsHandlers
             if (_applicationPreferences.IsAccessTokenExpired() &&
                 !_applicationPreferences.IsRememberMeOnDeviceSelected)
             {
-                _commandsBus.SendCommand(enCommand.LogoutCommand, null);
+                _commandsBus.SendCommand(enCommand.Logout, null);
             }
 
             return Task.CompletedTask;

@@ -1,4 +1,3 @@
-using JaltaLio.Mobile.Application.Core.Enums.Readers;
 using System.Threading.Tasks;
 
 namespace JaltaLio.Mobile.Application.Contracts.Services

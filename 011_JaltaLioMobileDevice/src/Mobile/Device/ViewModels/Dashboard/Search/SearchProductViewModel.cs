@@ -78,7 +78,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Dashboard.Search
         {
             base.CommandsHandler(command, param);
 
-            if (command != enCommand.ActiveReadersChanged)
+            if (command != enCommand.ActiveReaderChanged)
                 return;
 
             NavigateBackIfNoAnyActiveReader().SafeFireAndForget();

@@ -1,0 +1,137 @@
+// Stand-in for Xamarin.Forms (not served here): Application (Current, Resources, MainPage, lifecycle) and ResourceDictionary.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace Xamarin.Forms
+{
+    public enum OSAppTheme { Unspecified, Light, Dark }
+
+    public class AppThemeChangedEventArgs : EventArgs
+    {
+        public AppThemeChangedEventArgs(OSAppTheme appTheme) => RequestedTheme = appTheme;
+        public OSAppTheme RequestedTheme { get; }
+    }
+
+    public class ModalPushedEventArgs : EventArgs { public ModalPushedEventArgs(Page modal) => Modal = modal; public Page Modal { get; } }
+    public class ModalPoppedEventArgs : EventArgs { public ModalPoppedEventArgs(Page modal) => Modal = modal; public Page Modal { get; } }
+
+    public class Application : Element, IApplicationController, IElementConfiguration<Application>
+    {
+        static Application _current;
+        Page _mainPage;
+        ResourceDictionary _resources;
+        internal readonly NavigationImpl ModalNavigation = new NavigationImpl(null);
+        readonly Dictionary<Type, object> _platformConfigs = new Dictionary<Type, object>();
+
+        public Application() => _current = this;
+
+        public static Application Current { get => _current; set => _current = value; }
+
+        public Page MainPage
+        {
+            get => _mainPage;
+            set
+            {
+                if (_mainPage == value) return;
+                var old = _mainPage;
+                old?.SendDisappearing();
+                if (old != null) RemoveLogicalChild(old);
+                _mainPage = value;
+                ModalNavigation.Modals.Clear();
+                if (value != null) { AddLogicalChild(value); value.SendAppearing(); }
+                OnPropertyChanged(nameof(MainPage));
+            }
+        }
+
+        public ResourceDictionary Resources
+        {
+            get => _resources ?? (_resources = new ResourceDictionary());
+            set => _resources = value;
+        }
+
+        public IDictionary<string, object> Properties { get; } = new Dictionary<string, object>();
+        public OSAppTheme UserAppTheme { get; set; }
+        public OSAppTheme RequestedTheme => OSAppTheme.Light;
+        public INavigation Navigation => ModalNavigation;
+
+        public event EventHandler<AppThemeChangedEventArgs> RequestedThemeChanged;
+        public event EventHandler<ModalPushedEventArgs> ModalPushed;
+        public event EventHandler<ModalPoppedEventArgs> ModalPopped;
+        public event EventHandler<Page> PageAppearing;
+        public event EventHandler<Page> PageDisappearing;
+
+        internal void RaiseModalPushed(Page page) => ModalPushed?.Invoke(this, new ModalPushedEventArgs(page));
+        internal void RaiseModalPopped(Page page) => ModalPopped?.Invoke(this, new ModalPoppedEventArgs(page));
+
+        protected virtual void OnStart() { }
+        protected virtual void OnSleep() { }
+        protected virtual void OnResume() { }
+        protected virtual void OnAppLinkRequestReceived(Uri uri) { }
+
+        public void SendStart() => OnStart();
+        public void SendSleep() => OnSleep();
+        public void SendResume() => OnResume();
+        public Task SavePropertiesAsync() => Task.CompletedTask;
+        public void Quit() { }
+
+        public IPlatformElementConfiguration<T, Application> On<T>() where T : IConfigPlatform
+        {
+            if (!_platformConfigs.TryGetValue(typeof(T), out var config))
+                _platformConfigs[typeof(T)] = config = new PlatformConfigurationRegistry<T, Application>(this);
+            return (IPlatformElementConfiguration<T, Application>)config;
+        }
+    }
+
+    public interface IApplicationController { }
+
+    public class ResourceDictionary : IDictionary<string, object>
+    {
+        readonly Dictionary<string, object> _inner = new Dictionary<string, object>();
+        ICollection<ResourceDictionary> _merged;
+
+        public ICollection<ResourceDictionary> MergedDictionaries => _merged ?? (_merged = new List<ResourceDictionary>());
+        public Type MergedWith { get; set; }
+        public Uri Source { get; set; }
+        public void SetAndLoadSource(Uri value, string resourcePath, System.Reflection.Assembly assembly, object lineInfo) => Source = value;
+
+        public object this[string key]
+        {
+            get
+            {
+                if (TryGetValue(key, out var value)) return value;
+                throw new KeyNotFoundException($"The resource '{key}' is not present in the dictionary.");
+            }
+            set => _inner[key] = value;
+        }
+
+        public bool TryGetValue(string key, out object value)
+        {
+            if (_inner.TryGetValue(key, out value)) return true;
+            if (_merged != null)
+                foreach (var dict in _merged.Reverse())
+                    if (dict.TryGetValue(key, out value)) return true;
+            value = null;
+            return false;
+        }
+
+        public void Add(string key, object value) => _inner.Add(key, value);
+        public void Add(Style style) => _inner[style.Class ?? style.TargetType.FullName] = style;
+        public void Add(ResourceDictionary mergedResourceDictionary) => MergedDictionaries.Add(mergedResourceDictionary);
+        public bool ContainsKey(string key) => TryGetValue(key, out _);
+        public bool Remove(string key) => _inner.Remove(key);
+        public void Clear() => _inner.Clear();
+        public int Count => _inner.Count;
+        public ICollection<string> Keys => _inner.Keys;
+        public ICollection<object> Values => _inner.Values;
+        public bool IsReadOnly => false;
+        public void Add(KeyValuePair<string, object> item) => _inner.Add(item.Key, item.Value);
+        public bool Contains(KeyValuePair<string, object> item) => ((ICollection<KeyValuePair<string, object>>)_inner).Contains(item);
+        public void CopyTo(KeyValuePair<string, object>[] array, int arrayIndex) => ((ICollection<KeyValuePair<string, object>>)_inner).CopyTo(array, arrayIndex);
+        public bool Remove(KeyValuePair<string, object> item) => _inner.Remove(item.Key);
+        public IEnumerator<KeyValuePair<string, object>> GetEnumerator() => _inner.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+}

@@ -1,0 +1,195 @@
+// Stand-in for Xamarin.Forms (not served here): behaviours, effects, styles, setters, triggers and visual states (property holders).
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Reflection;
+
+namespace Xamarin.Forms
+{
+    public interface IAttachedObject
+    {
+        void AttachTo(BindableObject bindable);
+        void DetachFrom(BindableObject bindable);
+    }
+
+    public abstract class Behavior : BindableObject, IAttachedObject
+    {
+        protected Behavior() : this(typeof(BindableObject)) { }
+        internal Behavior(Type associatedType) => AssociatedType = associatedType;
+        protected Type AssociatedType { get; }
+        void IAttachedObject.AttachTo(BindableObject bindable) => OnAttachedTo(bindable);
+        void IAttachedObject.DetachFrom(BindableObject bindable) => OnDetachingFrom(bindable);
+        protected virtual void OnAttachedTo(BindableObject bindable) { }
+        protected virtual void OnDetachingFrom(BindableObject bindable) { }
+    }
+
+    public abstract class Behavior<T> : Behavior where T : BindableObject
+    {
+        protected Behavior() : base(typeof(T)) { }
+        protected override void OnAttachedTo(BindableObject bindable) { base.OnAttachedTo(bindable); OnAttachedTo((T)bindable); }
+        protected override void OnDetachingFrom(BindableObject bindable) { OnDetachingFrom((T)bindable); base.OnDetachingFrom(bindable); }
+        protected virtual void OnAttachedTo(T bindable) { }
+        protected virtual void OnDetachingFrom(T bindable) { }
+    }
+
+    public class Effect
+    {
+        public string ResolveId { get; internal set; }
+        public Element Element { get; internal set; }
+        public bool IsAttached { get; internal set; }
+        public static Effect Resolve(string name) => new RoutingEffect(name);
+        protected virtual void OnAttached() { }
+        protected virtual void OnDetached() { }
+    }
+
+    public class RoutingEffect : Effect
+    {
+        protected internal RoutingEffect(string effectId) => ResolveId = effectId;
+    }
+
+    [ContentProperty(nameof(Value))]
+    public sealed class Setter : IValueProvider
+    {
+        public BindableProperty Property { get; set; }
+        public object Value { get; set; }
+        public string TargetName { get; set; }
+        object IValueProvider.ProvideValue(IServiceProvider serviceProvider) => this;
+    }
+
+    public interface IValueProvider { object ProvideValue(IServiceProvider serviceProvider); }
+
+    public interface IStyle { Type TargetType { get; } }
+
+    [ContentProperty(nameof(Setters))]
+    public sealed class Style : IStyle
+    {
+        public Style(Type targetType) => TargetType = targetType;
+        public Type TargetType { get; }
+        public Style BasedOn { get; set; }
+        public string BaseResourceKey { get; set; }
+        public bool ApplyToDerivedTypes { get; set; }
+        public bool CanCascade { get; set; }
+        public string Class { get; set; }
+        public IList<Setter> Setters { get; } = new List<Setter>();
+        public IList<TriggerBase> Triggers { get; } = new List<TriggerBase>();
+        public IList<Behavior> Behaviors { get; } = new List<Behavior>();
+    }
+
+    public abstract class TriggerBase : BindableObject, IAttachedObject
+    {
+        internal TriggerBase(Type targetType) => TargetType = targetType;
+        public Type TargetType { get; }
+        public bool IsSealed { get; }
+        public IList<TriggerAction> EnterActions { get; } = new List<TriggerAction>();
+        public IList<TriggerAction> ExitActions { get; } = new List<TriggerAction>();
+        void IAttachedObject.AttachTo(BindableObject bindable) { }
+        void IAttachedObject.DetachFrom(BindableObject bindable) { }
+    }
+
+    [ContentProperty(nameof(Setters))]
+    public sealed class Trigger : TriggerBase
+    {
+        public Trigger(Type targetType) : base(targetType) { }
+        public BindableProperty Property { get; set; }
+        public object Value { get; set; }
+        public IList<Setter> Setters { get; } = new List<Setter>();
+    }
+
+    [ContentProperty(nameof(Setters))]
+    public sealed class DataTrigger : TriggerBase
+    {
+        public DataTrigger(Type targetType) : base(targetType) { }
+        public BindingBase Binding { get; set; }
+        public object Value { get; set; }
+        public IList<Setter> Setters { get; } = new List<Setter>();
+    }
+
+    [ContentProperty(nameof(Setters))]
+    public sealed class MultiTrigger : TriggerBase
+    {
+        public MultiTrigger(Type targetType) : base(targetType) { }
+        public IList<Condition> Conditions { get; } = new List<Condition>();
+        public IList<Setter> Setters { get; } = new List<Setter>();
+    }
+
+    [ContentProperty(nameof(Actions))]
+    public sealed class EventTrigger : TriggerBase
+    {
+        public EventTrigger() : base(typeof(BindableObject)) { }
+        public string Event { get; set; }
+        public IList<TriggerAction> Actions { get; } = new List<TriggerAction>();
+    }
+
+    public abstract class Condition { }
+
+    public sealed class BindingCondition : Condition
+    {
+        public BindingBase Binding { get; set; }
+        public object Value { get; set; }
+    }
+
+    public sealed class PropertyCondition : Condition
+    {
+        public BindableProperty Property { get; set; }
+        public object Value { get; set; }
+    }
+
+    public abstract class TriggerAction
+    {
+        internal TriggerAction(Type associatedType) => AssociatedType = associatedType;
+        protected Type AssociatedType { get; }
+        protected abstract void Invoke(object sender);
+        internal void DoInvoke(object sender) => Invoke(sender);
+    }
+
+    public abstract class TriggerAction<T> : TriggerAction where T : BindableObject
+    {
+        protected TriggerAction() : base(typeof(T)) { }
+        protected override void Invoke(object sender) => Invoke((T)sender);
+        protected abstract void Invoke(T sender);
+    }
+
+    [ContentProperty(nameof(Setters))]
+    public sealed class VisualState
+    {
+        public string Name { get; set; }
+        public IList<Setter> Setters { get; } = new List<Setter>();
+        public IList<StateTriggerBase> StateTriggers { get; } = new List<StateTriggerBase>();
+        public Type TargetType { get; set; }
+    }
+
+    public abstract class StateTriggerBase : BindableObject { }
+
+    [ContentProperty(nameof(States))]
+    public sealed class VisualStateGroup
+    {
+        public string Name { get; set; }
+        public Type TargetType { get; set; }
+        public IList<VisualState> States { get; } = new List<VisualState>();
+        public VisualState CurrentState { get; internal set; }
+    }
+
+    public class VisualStateGroupList : List<VisualStateGroup>
+    {
+        public VisualStateGroupList() { }
+        public VisualStateGroupList(bool isDefault) { }
+    }
+
+    public static class VisualStateManager
+    {
+        public static readonly BindableProperty VisualStateGroupsProperty = BindableProperty.CreateAttached("VisualStateGroups", typeof(VisualStateGroupList), typeof(VisualElement), null,
+            defaultValueCreator: b => new VisualStateGroupList());
+        public static IList<VisualStateGroup> GetVisualStateGroups(VisualElement visualElement) => (IList<VisualStateGroup>)visualElement.GetValue(VisualStateGroupsProperty);
+        public static void SetVisualStateGroups(VisualElement visualElement, VisualStateGroupList value) => visualElement.SetValue(VisualStateGroupsProperty, value);
+        public static bool GoToState(VisualElement visualElement, string name) => true;
+        public static bool HasVisualStateGroups(this VisualElement element) => element.IsSet(VisualStateGroupsProperty);
+
+        public class CommonStates
+        {
+            public const string Normal = "Normal";
+            public const string Disabled = "Disabled";
+            public const string Focused = "Focused";
+            public const string Selected = "Selected";
+        }
+    }
+}

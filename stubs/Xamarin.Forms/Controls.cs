@@ -1,0 +1,453 @@
+// Stand-in for Xamarin.Forms (not served here): the controls, as bindable property holders with no drawing.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Windows.Input;
+
+namespace Xamarin.Forms
+{
+    public enum FontAttributes { None = 0, Bold = 1, Italic = 2 }
+    public enum TextAlignment { Start, Center, End }
+    public enum LineBreakMode { NoWrap, WordWrap, CharacterWrap, HeadTruncation, TailTruncation, MiddleTruncation }
+    [Flags] public enum TextDecorations { None = 0, Underline = 1, Strikethrough = 2 }
+    public enum TextTransform { None, Default, Lowercase, Uppercase }
+    public enum TextType { Text, Html }
+    public enum ReturnType { Default, Done, Go, Next, Search, Send }
+    public enum ClearButtonVisibility { Never, WhileEditing }
+    public enum Aspect { AspectFit, AspectFill, Fill }
+    public enum ScrollOrientation { Vertical, Horizontal, Both, Neither }
+    public enum ScrollBarVisibility { Default, Always, Never }
+    public enum ScrollToPosition { MakeVisible, Start, Center, End }
+    public enum ListViewCachingStrategy { RetainElement = 0, RecycleElement = 1, RecycleElementAndDataTemplate = 3 }
+    public enum SelectionMode { None, Single, Multiple }
+    public enum SeparatorVisibility { Default, None }
+    public enum ItemsLayoutOrientation { Vertical, Horizontal }
+    public enum ItemSizingStrategy { MeasureAllItems, MeasureFirstItem }
+    public enum SwipeDirection { Right = 1, Left = 2, Up = 4, Down = 8 }
+    public enum GestureStatus { Started = 0, Running = 1, Completed = 2, Canceled = 3 }
+
+    static class P
+    {
+        internal static BindableProperty Make<TOwner, TValue>(string name, object defaultValue = null, BindingMode mode = BindingMode.OneWay,
+            BindableProperty.BindingPropertyChangedDelegate changed = null)
+            => BindableProperty.Create(name, typeof(TValue), typeof(TOwner), defaultValue, mode, propertyChanged: changed);
+    }
+
+    public interface IFontElement { }
+    public interface ITextElement { }
+
+    [ContentProperty(nameof(Text))]
+    public class Label : View, IFontElement, ITextElement
+    {
+        public static readonly BindableProperty TextProperty = P.Make<Label, string>(nameof(Text));
+        public static readonly BindableProperty FormattedTextProperty = P.Make<Label, FormattedString>(nameof(FormattedText));
+        public static readonly BindableProperty TextColorProperty = P.Make<Label, Color>(nameof(TextColor), Color.Default);
+        public static readonly BindableProperty FontSizeProperty = P.Make<Label, double>(nameof(FontSize), 14d);
+        public static readonly BindableProperty FontAttributesProperty = P.Make<Label, FontAttributes>(nameof(FontAttributes));
+        public static readonly BindableProperty FontFamilyProperty = P.Make<Label, string>(nameof(FontFamily));
+        public static readonly BindableProperty HorizontalTextAlignmentProperty = P.Make<Label, TextAlignment>(nameof(HorizontalTextAlignment));
+        public static readonly BindableProperty VerticalTextAlignmentProperty = P.Make<Label, TextAlignment>(nameof(VerticalTextAlignment));
+        public static readonly BindableProperty LineBreakModeProperty = P.Make<Label, LineBreakMode>(nameof(LineBreakMode), LineBreakMode.WordWrap);
+        public static readonly BindableProperty MaxLinesProperty = P.Make<Label, int>(nameof(MaxLines), -1);
+        public static readonly BindableProperty TextDecorationsProperty = P.Make<Label, TextDecorations>(nameof(TextDecorations));
+        public static readonly BindableProperty TextTransformProperty = P.Make<Label, TextTransform>(nameof(TextTransform));
+        public static readonly BindableProperty TextTypeProperty = P.Make<Label, TextType>(nameof(TextType));
+        public static readonly BindableProperty PaddingProperty = P.Make<Label, Thickness>(nameof(Padding));
+        public static readonly BindableProperty LineHeightProperty = P.Make<Label, double>(nameof(LineHeight), -1d);
+        public static readonly BindableProperty CharacterSpacingProperty = P.Make<Label, double>(nameof(CharacterSpacing));
+        public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
+        public FormattedString FormattedText { get => (FormattedString)GetValue(FormattedTextProperty); set => SetValue(FormattedTextProperty, value); }
+        public Color TextColor { get => (Color)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
+        [TypeConverter(typeof(FontSizeConverter))]
+        public double FontSize { get => (double)GetValue(FontSizeProperty); set => SetValue(FontSizeProperty, value); }
+        public FontAttributes FontAttributes { get => (FontAttributes)GetValue(FontAttributesProperty); set => SetValue(FontAttributesProperty, value); }
+        public string FontFamily { get => (string)GetValue(FontFamilyProperty); set => SetValue(FontFamilyProperty, value); }
+        public TextAlignment HorizontalTextAlignment { get => (TextAlignment)GetValue(HorizontalTextAlignmentProperty); set => SetValue(HorizontalTextAlignmentProperty, value); }
+        public TextAlignment VerticalTextAlignment { get => (TextAlignment)GetValue(VerticalTextAlignmentProperty); set => SetValue(VerticalTextAlignmentProperty, value); }
+        public LineBreakMode LineBreakMode { get => (LineBreakMode)GetValue(LineBreakModeProperty); set => SetValue(LineBreakModeProperty, value); }
+        public int MaxLines { get => (int)GetValue(MaxLinesProperty); set => SetValue(MaxLinesProperty, value); }
+        public TextDecorations TextDecorations { get => (TextDecorations)GetValue(TextDecorationsProperty); set => SetValue(TextDecorationsProperty, value); }
+        public TextTransform TextTransform { get => (TextTransform)GetValue(TextTransformProperty); set => SetValue(TextTransformProperty, value); }
+        public TextType TextType { get => (TextType)GetValue(TextTypeProperty); set => SetValue(TextTypeProperty, value); }
+        public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
+        public double LineHeight { get => (double)GetValue(LineHeightProperty); set => SetValue(LineHeightProperty, value); }
+        public double CharacterSpacing { get => (double)GetValue(CharacterSpacingProperty); set => SetValue(CharacterSpacingProperty, value); }
+    }
+
+    public sealed class FontSizeConverter : TypeConverter
+    {
+        public override object ConvertFromInvariantString(string value) => Xaml.XamlValueConverter.FromString(value, typeof(double));
+    }
+
+    [ContentProperty(nameof(Spans))]
+    public class FormattedString : Element
+    {
+        public IList<Span> Spans { get; } = new List<Span>();
+        public static implicit operator FormattedString(string text) => new FormattedString { Spans = { new Span { Text = text } } };
+        public override string ToString() => string.Concat(System.Linq.Enumerable.Select(Spans, s => s.Text));
+    }
+
+    [ContentProperty(nameof(Text))]
+    public class Span : GestureElement
+    {
+        public static readonly BindableProperty TextProperty = P.Make<Span, string>(nameof(Text), "");
+        public static readonly BindableProperty TextColorProperty = P.Make<Span, Color>(nameof(TextColor), Color.Default);
+        public static readonly BindableProperty BackgroundColorProperty = P.Make<Span, Color>(nameof(BackgroundColor), Color.Default);
+        public static readonly BindableProperty StyleProperty = P.Make<Span, Style>(nameof(Style));
+        public static readonly BindableProperty FontSizeProperty = P.Make<Span, double>(nameof(FontSize), 14d);
+        public static readonly BindableProperty FontAttributesProperty = P.Make<Span, FontAttributes>(nameof(FontAttributes));
+        public static readonly BindableProperty FontFamilyProperty = P.Make<Span, string>(nameof(FontFamily));
+        public static readonly BindableProperty TextDecorationsProperty = P.Make<Span, TextDecorations>(nameof(TextDecorations));
+        public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
+        public Color TextColor { get => (Color)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
+        public Color BackgroundColor { get => (Color)GetValue(BackgroundColorProperty); set => SetValue(BackgroundColorProperty, value); }
+        public Style Style { get => (Style)GetValue(StyleProperty); set => SetValue(StyleProperty, value); }
+        [TypeConverter(typeof(FontSizeConverter))]
+        public double FontSize { get => (double)GetValue(FontSizeProperty); set => SetValue(FontSizeProperty, value); }
+        public FontAttributes FontAttributes { get => (FontAttributes)GetValue(FontAttributesProperty); set => SetValue(FontAttributesProperty, value); }
+        public string FontFamily { get => (string)GetValue(FontFamilyProperty); set => SetValue(FontFamilyProperty, value); }
+        public TextDecorations TextDecorations { get => (TextDecorations)GetValue(TextDecorationsProperty); set => SetValue(TextDecorationsProperty, value); }
+    }
+
+    public class GestureElement : Element
+    {
+        public IList<IGestureRecognizer> GestureRecognizers { get; } = new List<IGestureRecognizer>();
+    }
+
+    public class Button : View, IFontElement, ITextElement
+    {
+        public static readonly BindableProperty CommandProperty = P.Make<Button, ICommand>(nameof(Command));
+        public static readonly BindableProperty CommandParameterProperty = P.Make<Button, object>(nameof(CommandParameter));
+        public static readonly BindableProperty TextProperty = P.Make<Button, string>(nameof(Text));
+        public static readonly BindableProperty TextColorProperty = P.Make<Button, Color>(nameof(TextColor), Color.Default);
+        public static readonly BindableProperty FontSizeProperty = P.Make<Button, double>(nameof(FontSize), 14d);
+        public static readonly BindableProperty FontAttributesProperty = P.Make<Button, FontAttributes>(nameof(FontAttributes));
+        public static readonly BindableProperty FontFamilyProperty = P.Make<Button, string>(nameof(FontFamily));
+        public static readonly BindableProperty BorderColorProperty = P.Make<Button, Color>(nameof(BorderColor), Color.Default);
+        public static readonly BindableProperty BorderWidthProperty = P.Make<Button, double>(nameof(BorderWidth), -1d);
+        public static readonly BindableProperty CornerRadiusProperty = P.Make<Button, int>(nameof(CornerRadius), -1);
+        public static readonly BindableProperty ImageSourceProperty = P.Make<Button, ImageSource>(nameof(ImageSource));
+        public static readonly BindableProperty PaddingProperty = P.Make<Button, Thickness>(nameof(Padding));
+        public static readonly BindableProperty TextTransformProperty = P.Make<Button, TextTransform>(nameof(TextTransform));
+        public ICommand Command { get => (ICommand)GetValue(CommandProperty); set => SetValue(CommandProperty, value); }
+        public object CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
+        public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
+        public Color TextColor { get => (Color)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
+        [TypeConverter(typeof(FontSizeConverter))]
+        public double FontSize { get => (double)GetValue(FontSizeProperty); set => SetValue(FontSizeProperty, value); }
+        public FontAttributes FontAttributes { get => (FontAttributes)GetValue(FontAttributesProperty); set => SetValue(FontAttributesProperty, value); }
+        public string FontFamily { get => (string)GetValue(FontFamilyProperty); set => SetValue(FontFamilyProperty, value); }
+        public Color BorderColor { get => (Color)GetValue(BorderColorProperty); set => SetValue(BorderColorProperty, value); }
+        public double BorderWidth { get => (double)GetValue(BorderWidthProperty); set => SetValue(BorderWidthProperty, value); }
+        public int CornerRadius { get => (int)GetValue(CornerRadiusProperty); set => SetValue(CornerRadiusProperty, value); }
+        public ImageSource ImageSource { get => (ImageSource)GetValue(ImageSourceProperty); set => SetValue(ImageSourceProperty, value); }
+        public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
+        public TextTransform TextTransform { get => (TextTransform)GetValue(TextTransformProperty); set => SetValue(TextTransformProperty, value); }
+        public event EventHandler Clicked;
+        public event EventHandler Pressed;
+        public event EventHandler Released;
+        public void SendClicked()
+        {
+            if (Command?.CanExecute(CommandParameter) ?? true) Command?.Execute(CommandParameter);
+            Clicked?.Invoke(this, EventArgs.Empty);
+        }
+    }
+
+    public class ImageButton : View
+    {
+        public static readonly BindableProperty CommandProperty = P.Make<ImageButton, ICommand>(nameof(Command));
+        public static readonly BindableProperty CommandParameterProperty = P.Make<ImageButton, object>(nameof(CommandParameter));
+        public static readonly BindableProperty SourceProperty = P.Make<ImageButton, ImageSource>(nameof(Source));
+        public static readonly BindableProperty AspectProperty = P.Make<ImageButton, Aspect>(nameof(Aspect));
+        public static readonly BindableProperty PaddingProperty = P.Make<ImageButton, Thickness>(nameof(Padding));
+        public static readonly BindableProperty CornerRadiusProperty = P.Make<ImageButton, int>(nameof(CornerRadius));
+        public static readonly BindableProperty BorderColorProperty = P.Make<ImageButton, Color>(nameof(BorderColor), Color.Default);
+        public static readonly BindableProperty BorderWidthProperty = P.Make<ImageButton, double>(nameof(BorderWidth));
+        public ICommand Command { get => (ICommand)GetValue(CommandProperty); set => SetValue(CommandProperty, value); }
+        public object CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
+        public ImageSource Source { get => (ImageSource)GetValue(SourceProperty); set => SetValue(SourceProperty, value); }
+        public Aspect Aspect { get => (Aspect)GetValue(AspectProperty); set => SetValue(AspectProperty, value); }
+        public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
+        public int CornerRadius { get => (int)GetValue(CornerRadiusProperty); set => SetValue(CornerRadiusProperty, value); }
+        public Color BorderColor { get => (Color)GetValue(BorderColorProperty); set => SetValue(BorderColorProperty, value); }
+        public double BorderWidth { get => (double)GetValue(BorderWidthProperty); set => SetValue(BorderWidthProperty, value); }
+        public event EventHandler Clicked;
+        public event EventHandler Pressed;
+        public event EventHandler Released;
+    }
+
+    public class Image : View
+    {
+        public static readonly BindableProperty SourceProperty = P.Make<Image, ImageSource>(nameof(Source));
+        public static readonly BindableProperty AspectProperty = P.Make<Image, Aspect>(nameof(Aspect));
+        public static readonly BindableProperty IsAnimationPlayingProperty = P.Make<Image, bool>(nameof(IsAnimationPlaying));
+        public ImageSource Source { get => (ImageSource)GetValue(SourceProperty); set => SetValue(SourceProperty, value); }
+        public Aspect Aspect { get => (Aspect)GetValue(AspectProperty); set => SetValue(AspectProperty, value); }
+        public bool IsAnimationPlaying { get => (bool)GetValue(IsAnimationPlayingProperty); set => SetValue(IsAnimationPlayingProperty, value); }
+    }
+
+    public class TextChangedEventArgs : EventArgs
+    {
+        public TextChangedEventArgs(string oldTextValue, string newTextValue) { OldTextValue = oldTextValue; NewTextValue = newTextValue; }
+        public string OldTextValue { get; }
+        public string NewTextValue { get; }
+    }
+
+    public abstract class InputView : View
+    {
+        public static readonly BindableProperty TextProperty = P.Make<InputView, string>(nameof(Text), null, BindingMode.TwoWay,
+            (b, o, n) => ((InputView)b).OnTextChanged((string)o, (string)n));
+        public static readonly BindableProperty KeyboardProperty = P.Make<InputView, Keyboard>(nameof(Keyboard), Keyboard.Default);
+        public static readonly BindableProperty PlaceholderProperty = P.Make<InputView, string>(nameof(Placeholder));
+        public static readonly BindableProperty PlaceholderColorProperty = P.Make<InputView, Color>(nameof(PlaceholderColor), Color.Default);
+        public static readonly BindableProperty TextColorProperty = P.Make<InputView, Color>(nameof(TextColor), Color.Default);
+        public static readonly BindableProperty MaxLengthProperty = P.Make<InputView, int>(nameof(MaxLength), int.MaxValue);
+        public static readonly BindableProperty IsReadOnlyProperty = P.Make<InputView, bool>(nameof(IsReadOnly));
+        public static readonly BindableProperty IsSpellCheckEnabledProperty = P.Make<InputView, bool>(nameof(IsSpellCheckEnabled), true);
+        public static readonly BindableProperty FontSizeProperty = P.Make<InputView, double>(nameof(FontSize), 14d);
+        public static readonly BindableProperty FontAttributesProperty = P.Make<InputView, FontAttributes>(nameof(FontAttributes));
+        public static readonly BindableProperty FontFamilyProperty = P.Make<InputView, string>(nameof(FontFamily));
+        public static readonly BindableProperty TextTransformProperty = P.Make<InputView, TextTransform>(nameof(TextTransform));
+        public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
+        public Keyboard Keyboard { get => (Keyboard)GetValue(KeyboardProperty); set => SetValue(KeyboardProperty, value); }
+        public string Placeholder { get => (string)GetValue(PlaceholderProperty); set => SetValue(PlaceholderProperty, value); }
+        public Color PlaceholderColor { get => (Color)GetValue(PlaceholderColorProperty); set => SetValue(PlaceholderColorProperty, value); }
+        public Color TextColor { get => (Color)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
+        public int MaxLength { get => (int)GetValue(MaxLengthProperty); set => SetValue(MaxLengthProperty, value); }
+        public bool IsReadOnly { get => (bool)GetValue(IsReadOnlyProperty); set => SetValue(IsReadOnlyProperty, value); }
+        public bool IsSpellCheckEnabled { get => (bool)GetValue(IsSpellCheckEnabledProperty); set => SetValue(IsSpellCheckEnabledProperty, value); }
+        [TypeConverter(typeof(FontSizeConverter))]
+        public double FontSize { get => (double)GetValue(FontSizeProperty); set => SetValue(FontSizeProperty, value); }
+        public FontAttributes FontAttributes { get => (FontAttributes)GetValue(FontAttributesProperty); set => SetValue(FontAttributesProperty, value); }
+        public string FontFamily { get => (string)GetValue(FontFamilyProperty); set => SetValue(FontFamilyProperty, value); }
+        public TextTransform TextTransform { get => (TextTransform)GetValue(TextTransformProperty); set => SetValue(TextTransformProperty, value); }
+        public event EventHandler<TextChangedEventArgs> TextChanged;
+        protected virtual void OnTextChanged(string oldValue, string newValue) => TextChanged?.Invoke(this, new TextChangedEventArgs(oldValue, newValue));
+    }
+
+    public class Entry : InputView
+    {
+        public static readonly BindableProperty IsPasswordProperty = P.Make<Entry, bool>(nameof(IsPassword));
+        public static readonly BindableProperty ReturnTypeProperty = P.Make<Entry, ReturnType>(nameof(ReturnType));
+        public static readonly BindableProperty ReturnCommandProperty = P.Make<Entry, ICommand>(nameof(ReturnCommand));
+        public static readonly BindableProperty ReturnCommandParameterProperty = P.Make<Entry, object>(nameof(ReturnCommandParameter));
+        public static readonly BindableProperty HorizontalTextAlignmentProperty = P.Make<Entry, TextAlignment>(nameof(HorizontalTextAlignment));
+        public static readonly BindableProperty VerticalTextAlignmentProperty = P.Make<Entry, TextAlignment>(nameof(VerticalTextAlignment));
+        public static readonly BindableProperty ClearButtonVisibilityProperty = P.Make<Entry, ClearButtonVisibility>(nameof(ClearButtonVisibility));
+        public static readonly BindableProperty IsTextPredictionEnabledProperty = P.Make<Entry, bool>(nameof(IsTextPredictionEnabled), true);
+        public static readonly BindableProperty CursorPositionProperty = P.Make<Entry, int>(nameof(CursorPosition));
+        public bool IsPassword { get => (bool)GetValue(IsPasswordProperty); set => SetValue(IsPasswordProperty, value); }
+        public ReturnType ReturnType { get => (ReturnType)GetValue(ReturnTypeProperty); set => SetValue(ReturnTypeProperty, value); }
+        public ICommand ReturnCommand { get => (ICommand)GetValue(ReturnCommandProperty); set => SetValue(ReturnCommandProperty, value); }
+        public object ReturnCommandParameter { get => GetValue(ReturnCommandParameterProperty); set => SetValue(ReturnCommandParameterProperty, value); }
+        public TextAlignment HorizontalTextAlignment { get => (TextAlignment)GetValue(HorizontalTextAlignmentProperty); set => SetValue(HorizontalTextAlignmentProperty, value); }
+        public TextAlignment VerticalTextAlignment { get => (TextAlignment)GetValue(VerticalTextAlignmentProperty); set => SetValue(VerticalTextAlignmentProperty, value); }
+        public ClearButtonVisibility ClearButtonVisibility { get => (ClearButtonVisibility)GetValue(ClearButtonVisibilityProperty); set => SetValue(ClearButtonVisibilityProperty, value); }
+        public bool IsTextPredictionEnabled { get => (bool)GetValue(IsTextPredictionEnabledProperty); set => SetValue(IsTextPredictionEnabledProperty, value); }
+        public int CursorPosition { get => (int)GetValue(CursorPositionProperty); set => SetValue(CursorPositionProperty, value); }
+        public event EventHandler Completed;
+        public void SendCompleted()
+        {
+            Completed?.Invoke(this, EventArgs.Empty);
+            if (ReturnCommand?.CanExecute(ReturnCommandParameter) ?? false) ReturnCommand.Execute(ReturnCommandParameter);
+        }
+    }
+
+    public class Editor : InputView
+    {
+        public event EventHandler Completed;
+    }
+
+    public class SearchBar : InputView
+    {
+        public static readonly BindableProperty SearchCommandProperty = P.Make<SearchBar, ICommand>(nameof(SearchCommand));
+        public static readonly BindableProperty SearchCommandParameterProperty = P.Make<SearchBar, object>(nameof(SearchCommandParameter));
+        public static readonly BindableProperty CancelButtonColorProperty = P.Make<SearchBar, Color>(nameof(CancelButtonColor), Color.Default);
+        public ICommand SearchCommand { get => (ICommand)GetValue(SearchCommandProperty); set => SetValue(SearchCommandProperty, value); }
+        public object SearchCommandParameter { get => GetValue(SearchCommandParameterProperty); set => SetValue(SearchCommandParameterProperty, value); }
+        public Color CancelButtonColor { get => (Color)GetValue(CancelButtonColorProperty); set => SetValue(CancelButtonColorProperty, value); }
+        public event EventHandler SearchButtonPressed;
+    }
+
+    public class CheckedChangedEventArgs : EventArgs
+    {
+        public CheckedChangedEventArgs(bool value) => Value = value;
+        public bool Value { get; }
+    }
+
+    public class ToggledEventArgs : EventArgs
+    {
+        public ToggledEventArgs(bool value) => Value = value;
+        public bool Value { get; }
+    }
+
+    public class CheckBox : View
+    {
+        public static readonly BindableProperty IsCheckedProperty = P.Make<CheckBox, bool>(nameof(IsChecked), false, BindingMode.TwoWay,
+            (b, o, n) => ((CheckBox)b).CheckedChanged?.Invoke(b, new CheckedChangedEventArgs((bool)n)));
+        public static readonly BindableProperty ColorProperty = P.Make<CheckBox, Color>(nameof(Color), Color.Default);
+        public bool IsChecked { get => (bool)GetValue(IsCheckedProperty); set => SetValue(IsCheckedProperty, value); }
+        public Color Color { get => (Color)GetValue(ColorProperty); set => SetValue(ColorProperty, value); }
+        public event EventHandler<CheckedChangedEventArgs> CheckedChanged;
+    }
+
+    public class Switch : View
+    {
+        public static readonly BindableProperty IsToggledProperty = P.Make<Switch, bool>(nameof(IsToggled), false, BindingMode.TwoWay,
+            (b, o, n) => ((Switch)b).Toggled?.Invoke(b, new ToggledEventArgs((bool)n)));
+        public static readonly BindableProperty OnColorProperty = P.Make<Switch, Color>(nameof(OnColor), Color.Default);
+        public static readonly BindableProperty ThumbColorProperty = P.Make<Switch, Color>(nameof(ThumbColor), Color.Default);
+        public bool IsToggled { get => (bool)GetValue(IsToggledProperty); set => SetValue(IsToggledProperty, value); }
+        public Color OnColor { get => (Color)GetValue(OnColorProperty); set => SetValue(OnColorProperty, value); }
+        public Color ThumbColor { get => (Color)GetValue(ThumbColorProperty); set => SetValue(ThumbColorProperty, value); }
+        public event EventHandler<ToggledEventArgs> Toggled;
+    }
+
+    public class RadioButton : TemplatedView
+    {
+        public static readonly BindableProperty IsCheckedProperty = P.Make<RadioButton, bool>(nameof(IsChecked), false, BindingMode.TwoWay,
+            (b, o, n) => ((RadioButton)b).CheckedChanged?.Invoke(b, new CheckedChangedEventArgs((bool)n)));
+        public static readonly BindableProperty ContentProperty = P.Make<RadioButton, object>(nameof(Content));
+        public static readonly BindableProperty ValueProperty = P.Make<RadioButton, object>(nameof(Value));
+        public static readonly BindableProperty GroupNameProperty = P.Make<RadioButton, string>(nameof(GroupName));
+        public static readonly BindableProperty TextColorProperty = P.Make<RadioButton, Color>(nameof(TextColor), Color.Default);
+        public static readonly BindableProperty FontSizeProperty = P.Make<RadioButton, double>(nameof(FontSize), 14d);
+        public static readonly BindableProperty BorderColorProperty = P.Make<RadioButton, Color>(nameof(BorderColor), Color.Default);
+        public bool IsChecked { get => (bool)GetValue(IsCheckedProperty); set => SetValue(IsCheckedProperty, value); }
+        public object Content { get => GetValue(ContentProperty); set => SetValue(ContentProperty, value); }
+        public object Value { get => GetValue(ValueProperty); set => SetValue(ValueProperty, value); }
+        public string GroupName { get => (string)GetValue(GroupNameProperty); set => SetValue(GroupNameProperty, value); }
+        public Color TextColor { get => (Color)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
+        [TypeConverter(typeof(FontSizeConverter))]
+        public double FontSize { get => (double)GetValue(FontSizeProperty); set => SetValue(FontSizeProperty, value); }
+        public Color BorderColor { get => (Color)GetValue(BorderColorProperty); set => SetValue(BorderColorProperty, value); }
+        public event EventHandler<CheckedChangedEventArgs> CheckedChanged;
+    }
+
+    public static class RadioButtonGroup
+    {
+        public static readonly BindableProperty GroupNameProperty = BindableProperty.CreateAttached("GroupName", typeof(string), typeof(RadioButtonGroup), null);
+        public static readonly BindableProperty SelectedValueProperty = BindableProperty.CreateAttached("SelectedValue", typeof(object), typeof(RadioButtonGroup), null, BindingMode.TwoWay);
+        public static string GetGroupName(BindableObject b) => (string)b.GetValue(GroupNameProperty);
+        public static void SetGroupName(BindableObject b, string value) => b.SetValue(GroupNameProperty, value);
+        public static object GetSelectedValue(BindableObject b) => b.GetValue(SelectedValueProperty);
+        public static void SetSelectedValue(BindableObject b, object value) => b.SetValue(SelectedValueProperty, value);
+    }
+
+    public class DateChangedEventArgs : EventArgs
+    {
+        public DateChangedEventArgs(DateTime oldDate, DateTime newDate) { OldDate = oldDate; NewDate = newDate; }
+        public DateTime OldDate { get; }
+        public DateTime NewDate { get; }
+    }
+
+    public class DatePicker : View
+    {
+        public static readonly BindableProperty DateProperty = P.Make<DatePicker, DateTime>(nameof(Date), DateTime.Today, BindingMode.TwoWay,
+            (b, o, n) => ((DatePicker)b).DateSelected?.Invoke(b, new DateChangedEventArgs((DateTime)o, (DateTime)n)));
+        public static readonly BindableProperty MinimumDateProperty = P.Make<DatePicker, DateTime>(nameof(MinimumDate), new DateTime(1900, 1, 1));
+        public static readonly BindableProperty MaximumDateProperty = P.Make<DatePicker, DateTime>(nameof(MaximumDate), new DateTime(2100, 12, 31));
+        public static readonly BindableProperty FormatProperty = P.Make<DatePicker, string>(nameof(Format), "d");
+        public static readonly BindableProperty TextColorProperty = P.Make<DatePicker, Color>(nameof(TextColor), Color.Default);
+        public static readonly BindableProperty FontSizeProperty = P.Make<DatePicker, double>(nameof(FontSize), 14d);
+        public DateTime Date { get => (DateTime)GetValue(DateProperty); set => SetValue(DateProperty, value); }
+        public DateTime MinimumDate { get => (DateTime)GetValue(MinimumDateProperty); set => SetValue(MinimumDateProperty, value); }
+        public DateTime MaximumDate { get => (DateTime)GetValue(MaximumDateProperty); set => SetValue(MaximumDateProperty, value); }
+        public string Format { get => (string)GetValue(FormatProperty); set => SetValue(FormatProperty, value); }
+        public Color TextColor { get => (Color)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
+        [TypeConverter(typeof(FontSizeConverter))]
+        public double FontSize { get => (double)GetValue(FontSizeProperty); set => SetValue(FontSizeProperty, value); }
+        public event EventHandler<DateChangedEventArgs> DateSelected;
+    }
+
+    public class Picker : View
+    {
+        public static readonly BindableProperty TitleProperty = P.Make<Picker, string>(nameof(Title));
+        public static readonly BindableProperty ItemsSourceProperty = P.Make<Picker, IList>(nameof(ItemsSource));
+        public static readonly BindableProperty SelectedIndexProperty = P.Make<Picker, int>(nameof(SelectedIndex), -1, BindingMode.TwoWay);
+        public static readonly BindableProperty SelectedItemProperty = P.Make<Picker, object>(nameof(SelectedItem), null, BindingMode.TwoWay,
+            (b, o, n) => ((Picker)b).SelectedIndexChanged?.Invoke(b, EventArgs.Empty));
+        public static readonly BindableProperty TextColorProperty = P.Make<Picker, Color>(nameof(TextColor), Color.Default);
+        public static readonly BindableProperty TitleColorProperty = P.Make<Picker, Color>(nameof(TitleColor), Color.Default);
+        public static readonly BindableProperty FontSizeProperty = P.Make<Picker, double>(nameof(FontSize), 14d);
+        public string Title { get => (string)GetValue(TitleProperty); set => SetValue(TitleProperty, value); }
+        public IList ItemsSource { get => (IList)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
+        public int SelectedIndex { get => (int)GetValue(SelectedIndexProperty); set => SetValue(SelectedIndexProperty, value); }
+        public object SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
+        public Color TextColor { get => (Color)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
+        public Color TitleColor { get => (Color)GetValue(TitleColorProperty); set => SetValue(TitleColorProperty, value); }
+        [TypeConverter(typeof(FontSizeConverter))]
+        public double FontSize { get => (double)GetValue(FontSizeProperty); set => SetValue(FontSizeProperty, value); }
+        public BindingBase ItemDisplayBinding { get; set; }
+        public IList<string> Items { get; } = new List<string>();
+        public event EventHandler SelectedIndexChanged;
+    }
+
+    public class ProgressBar : View
+    {
+        public static readonly BindableProperty ProgressProperty = P.Make<ProgressBar, double>(nameof(Progress));
+        public static readonly BindableProperty ProgressColorProperty = P.Make<ProgressBar, Color>(nameof(ProgressColor), Color.Default);
+        public double Progress { get => (double)GetValue(ProgressProperty); set => SetValue(ProgressProperty, value); }
+        public Color ProgressColor { get => (Color)GetValue(ProgressColorProperty); set => SetValue(ProgressColorProperty, value); }
+        public System.Threading.Tasks.Task<bool> ProgressTo(double value, uint length, Easing easing) { Progress = value; return System.Threading.Tasks.Task.FromResult(true); }
+    }
+
+    public class ActivityIndicator : View
+    {
+        public static readonly BindableProperty IsRunningProperty = P.Make<ActivityIndicator, bool>(nameof(IsRunning));
+        public static readonly BindableProperty ColorProperty = P.Make<ActivityIndicator, Color>(nameof(Color), Color.Default);
+        public bool IsRunning { get => (bool)GetValue(IsRunningProperty); set => SetValue(IsRunningProperty, value); }
+        public Color Color { get => (Color)GetValue(ColorProperty); set => SetValue(ColorProperty, value); }
+    }
+
+    public class BoxView : View
+    {
+        public static readonly BindableProperty ColorProperty = P.Make<BoxView, Color>(nameof(Color), Color.Default);
+        public static readonly BindableProperty CornerRadiusProperty = P.Make<BoxView, CornerRadius>(nameof(CornerRadius));
+        public Color Color { get => (Color)GetValue(ColorProperty); set => SetValue(ColorProperty, value); }
+        public CornerRadius CornerRadius { get => (CornerRadius)GetValue(CornerRadiusProperty); set => SetValue(CornerRadiusProperty, value); }
+    }
+
+    public class Frame : ContentView
+    {
+        public static readonly BindableProperty BorderColorProperty = P.Make<Frame, Color>(nameof(BorderColor), Color.Default);
+        public static readonly BindableProperty HasShadowProperty = P.Make<Frame, bool>(nameof(HasShadow), true);
+        public static readonly BindableProperty CornerRadiusProperty = P.Make<Frame, float>(nameof(CornerRadius), -1f);
+        public Frame() => Padding = new Thickness(20);
+        public Color BorderColor { get => (Color)GetValue(BorderColorProperty); set => SetValue(BorderColorProperty, value); }
+        public bool HasShadow { get => (bool)GetValue(HasShadowProperty); set => SetValue(HasShadowProperty, value); }
+        public float CornerRadius { get => (float)GetValue(CornerRadiusProperty); set => SetValue(CornerRadiusProperty, value); }
+    }
+
+    public class ScrolledEventArgs : EventArgs
+    {
+        public ScrolledEventArgs(double x, double y) { ScrollX = x; ScrollY = y; }
+        public double ScrollX { get; }
+        public double ScrollY { get; }
+    }
+
+    [ContentProperty(nameof(Content))]
+    public class ScrollView : Layout
+    {
+        public static readonly BindableProperty ContentProperty = P.Make<ScrollView, View>(nameof(Content), null, BindingMode.OneWay,
+            (b, o, n) => ((Element)b).SwapChild(o as Element, n as Element));
+        public static readonly BindableProperty OrientationProperty = P.Make<ScrollView, ScrollOrientation>(nameof(Orientation));
+        public static readonly BindableProperty HorizontalScrollBarVisibilityProperty = P.Make<ScrollView, ScrollBarVisibility>(nameof(HorizontalScrollBarVisibility));
+        public static readonly BindableProperty VerticalScrollBarVisibilityProperty = P.Make<ScrollView, ScrollBarVisibility>(nameof(VerticalScrollBarVisibility));
+        public View Content { get => (View)GetValue(ContentProperty); set => SetValue(ContentProperty, value); }
+        public ScrollOrientation Orientation { get => (ScrollOrientation)GetValue(OrientationProperty); set => SetValue(OrientationProperty, value); }
+        public ScrollBarVisibility HorizontalScrollBarVisibility { get => (ScrollBarVisibility)GetValue(HorizontalScrollBarVisibilityProperty); set => SetValue(HorizontalScrollBarVisibilityProperty, value); }
+        public ScrollBarVisibility VerticalScrollBarVisibility { get => (ScrollBarVisibility)GetValue(VerticalScrollBarVisibilityProperty); set => SetValue(VerticalScrollBarVisibilityProperty, value); }
+        public double ScrollX { get; private set; }
+        public double ScrollY { get; private set; }
+        public Size ContentSize { get; set; }
+        public event EventHandler<ScrolledEventArgs> Scrolled;
+        public System.Threading.Tasks.Task ScrollToAsync(double x, double y, bool animated)
+        {
+            ScrollX = x; ScrollY = y;
+            Scrolled?.Invoke(this, new ScrolledEventArgs(x, y));
+            return System.Threading.Tasks.Task.CompletedTask;
+        }
+        public System.Threading.Tasks.Task ScrollToAsync(Element element, ScrollToPosition position, bool animated) => System.Threading.Tasks.Task.CompletedTask;
+    }
+}

@@ -1,0 +1,93 @@
+// Stand-in for Xamarin.Forms (not served here): Device (Android phone, main-thread work runs inline), Command.
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Input;
+
+namespace Xamarin.Forms
+{
+    public enum TargetIdiom { Unsupported, Phone, Tablet, Desktop, TV, Watch }
+    public enum TargetPlatform { Other, iOS, Android, WinPhone, Windows }
+    public enum NamedSize { Default, Micro, Small, Medium, Large, Body, Header, Title, Subtitle, Caption }
+
+    public static class Device
+    {
+        public const string iOS = "iOS";
+        public const string Android = "Android";
+        public const string UWP = "UWP";
+        public const string macOS = "macOS";
+        public const string GTK = "GTK";
+        public const string Tizen = "Tizen";
+        public const string WPF = "WPF";
+
+        public static string RuntimePlatform { get; set; } = Android;
+        public static TargetIdiom Idiom { get; set; } = TargetIdiom.Phone;
+        public static FlowDirection FlowDirection => FlowDirection.LeftToRight;
+        public static bool IsInvokeRequired => false;
+
+        public static void BeginInvokeOnMainThread(Action action) => action();
+
+        public static Task InvokeOnMainThreadAsync(Action action) { action(); return Task.CompletedTask; }
+        public static Task<T> InvokeOnMainThreadAsync<T>(Func<T> func) => Task.FromResult(func());
+        public static Task InvokeOnMainThreadAsync(Func<Task> funcTask) => funcTask();
+        public static Task<T> InvokeOnMainThreadAsync<T>(Func<Task<T>> funcTask) => funcTask();
+
+        public static void StartTimer(TimeSpan interval, Func<bool> callback)
+        {
+            Timer timer = null;
+            timer = new Timer(_ => { if (!callback()) timer.Dispose(); }, null, interval, interval);
+        }
+
+        public static double GetNamedSize(NamedSize size, Type targetElementType) => GetNamedSize(size, targetElementType, false);
+        public static double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes)
+        {
+            switch (size)
+            {
+                case NamedSize.Micro: return 10;
+                case NamedSize.Small: case NamedSize.Caption: return 12;
+                case NamedSize.Medium: case NamedSize.Subtitle: return 16;
+                case NamedSize.Large: return 22;
+                case NamedSize.Header: case NamedSize.Title: return 24;
+                default: return 14;
+            }
+        }
+
+        public static double GetNamedSize(NamedSize size, Element targetElement) => GetNamedSize(size, targetElement?.GetType());
+        public static void SetFlags(IReadOnlyList<string> flags) { }
+        public static void SetFlags(params string[] flags) { }
+
+        public static class Styles
+        {
+            public static readonly string TitleStyleKey = "TitleStyle";
+            public static readonly string SubtitleStyleKey = "SubtitleStyle";
+            public static readonly string BodyStyleKey = "BodyStyle";
+            public static readonly string ListItemTextStyleKey = "ListItemTextStyle";
+            public static readonly string ListItemDetailTextStyleKey = "ListItemDetailTextStyle";
+            public static readonly string CaptionStyleKey = "CaptionStyle";
+        }
+    }
+
+    public sealed class Command<T> : Command
+    {
+        public Command(Action<T> execute) : base(o => execute(Cast(o))) { }
+        public Command(Action<T> execute, Func<T, bool> canExecute) : base(o => execute(Cast(o)), o => canExecute(Cast(o))) { }
+        static T Cast(object o) => o == null ? default(T) : (T)BindableObject.ConvertTo(o, typeof(T));
+    }
+
+    public class Command : ICommand
+    {
+        readonly Action<object> _execute;
+        readonly Func<object, bool> _canExecute;
+
+        public Command(Action<object> execute) => _execute = execute ?? throw new ArgumentNullException(nameof(execute));
+        public Command(Action execute) : this(o => execute()) { }
+        public Command(Action<object> execute, Func<object, bool> canExecute) : this(execute) => _canExecute = canExecute;
+        public Command(Action execute, Func<bool> canExecute) : this(o => execute(), o => canExecute()) { }
+
+        public event EventHandler CanExecuteChanged;
+        public bool CanExecute(object parameter) => _canExecute == null || _canExecute(parameter);
+        public void Execute(object parameter) => _execute(parameter);
+        public void ChangeCanExecute() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+    }
+}

@@ -1,0 +1,333 @@
+// Stand-in for Xamarin.Forms (not served here): Element, VisualElement, View and the element collections that set Parent.
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Collections.Specialized;
+using System.ComponentModel;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace Xamarin.Forms
+{
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = true)]
+    public sealed class ContentPropertyAttribute : Attribute
+    {
+        public ContentPropertyAttribute(string name) => Name = name;
+        public string Name { get; }
+    }
+
+    public abstract class Element : BindableObject
+    {
+        public static readonly BindableProperty AutomationIdProperty = BindableProperty.Create(nameof(AutomationId), typeof(string), typeof(Element));
+        public static readonly BindableProperty ClassIdProperty = BindableProperty.Create(nameof(ClassId), typeof(string), typeof(Element));
+
+        Element _parent;
+        readonly List<Element> _logicalChildren = new List<Element>();
+        IList<Effect> _effects;
+
+        public string AutomationId { get => (string)GetValue(AutomationIdProperty); set => SetValue(AutomationIdProperty, value); }
+        public string ClassId { get => (string)GetValue(ClassIdProperty); set => SetValue(ClassIdProperty, value); }
+        public string StyleId { get; set; }
+        public Guid Id { get; } = Guid.NewGuid();
+        public IList<Effect> Effects => _effects ?? (_effects = new ObservableCollection<Effect>());
+        public Element RealParent => _parent;
+        internal IReadOnlyList<Element> LogicalChildrenInternal => _logicalChildren;
+
+        public event EventHandler<ElementEventArgs> ChildAdded;
+        public event EventHandler<ElementEventArgs> ChildRemoved;
+        public event EventHandler ParentChanged;
+        public event EventHandler ParentChanging;
+
+        public Element Parent
+        {
+            get => _parent;
+            set
+            {
+                if (_parent == value) return;
+                OnParentChanging(new ParentChangingEventArgs(_parent, value));
+                ParentChanging?.Invoke(this, EventArgs.Empty);
+                _parent = value;
+                if (value != null) SetInheritedBindingContext(this, value.BindingContext);
+                ApplyBindings();
+                OnParentSet();
+                ParentChanged?.Invoke(this, EventArgs.Empty);
+                OnPropertyChanged(nameof(Parent));
+            }
+        }
+
+        protected virtual void OnParentSet() { }
+        protected virtual void OnParentChanging(ParentChangingEventArgs args) { }
+
+        protected virtual void OnChildAdded(Element child)
+        {
+            child.Parent = this;
+            ChildAdded?.Invoke(this, new ElementEventArgs(child));
+        }
+
+        protected virtual void OnChildRemoved(Element child, int oldLogicalIndex)
+        {
+            if (child.Parent == this) child.Parent = null;
+            ChildRemoved?.Invoke(this, new ElementEventArgs(child));
+        }
+
+        protected virtual void OnChildRemoved(Element child) => OnChildRemoved(child, -1);
+
+        internal void AddLogicalChild(Element child)
+        {
+            if (child == null || _logicalChildren.Contains(child)) return;
+            _logicalChildren.Add(child);
+            OnChildAdded(child);
+        }
+
+        internal void RemoveLogicalChild(Element child)
+        {
+            if (child == null) return;
+            int i = _logicalChildren.IndexOf(child);
+            if (i < 0) return;
+            _logicalChildren.RemoveAt(i);
+            OnChildRemoved(child, i);
+        }
+
+        protected override void OnBindingContextChanged()
+        {
+            foreach (var child in _logicalChildren.ToList()) SetInheritedBindingContext(child, BindingContext);
+            base.OnBindingContextChanged();
+        }
+
+        public object FindByName(string name)
+        {
+            for (Element e = this; e != null; e = e._parent)
+                if (Internals.NameScope.GetNameScope(e) is Internals.INameScope scope) return scope.FindByName(name);
+            return null;
+        }
+
+        public IEnumerable<Element> Descendants()
+        {
+            foreach (var child in _logicalChildren)
+            {
+                yield return child;
+                foreach (var d in child.Descendants()) yield return d;
+            }
+        }
+    }
+
+    public class ElementEventArgs : EventArgs
+    {
+        public ElementEventArgs(Element element) => Element = element;
+        public Element Element { get; }
+    }
+
+    public class ParentChangingEventArgs : EventArgs
+    {
+        public ParentChangingEventArgs(Element oldParent, Element newParent) { OldParent = oldParent; NewParent = newParent; }
+        public Element OldParent { get; }
+        public Element NewParent { get; }
+    }
+
+    /// Collection whose items become logical children of an owner element.
+    public class ElementCollection<T> : ObservableCollection<T> where T : Element
+    {
+        readonly Element _owner;
+        public ElementCollection(Element owner) => _owner = owner;
+
+        protected override void OnCollectionChanged(NotifyCollectionChangedEventArgs e)
+        {
+            if (e.OldItems != null) foreach (Element item in e.OldItems) _owner.RemoveLogicalChild(item);
+            if (e.NewItems != null) foreach (Element item in e.NewItems) _owner.AddLogicalChild(item);
+            base.OnCollectionChanged(e);
+        }
+
+        protected override void ClearItems()
+        {
+            foreach (var item in this.ToList()) _owner.RemoveLogicalChild(item);
+            base.ClearItems();
+        }
+    }
+
+    public abstract class NavigableElement : Element
+    {
+        public INavigation Navigation => NavigationFor(this);
+
+        internal static INavigation NavigationFor(Element element)
+        {
+            for (var e = element; e != null; e = e.Parent)
+                if (e is NavigationPage nav) return nav.NavigationImpl;
+            return Application.Current?.ModalNavigation ?? new NavigationImpl(null);
+        }
+    }
+
+    public class VisualElement : NavigableElement, IAnimatable
+    {
+        public static readonly BindableProperty IsVisibleProperty = BindableProperty.Create(nameof(IsVisible), typeof(bool), typeof(VisualElement), true);
+        public static readonly BindableProperty IsEnabledProperty = BindableProperty.Create(nameof(IsEnabled), typeof(bool), typeof(VisualElement), true);
+        public static readonly BindableProperty OpacityProperty = BindableProperty.Create(nameof(Opacity), typeof(double), typeof(VisualElement), 1d);
+        public static readonly BindableProperty WidthRequestProperty = BindableProperty.Create(nameof(WidthRequest), typeof(double), typeof(VisualElement), -1d);
+        public static readonly BindableProperty HeightRequestProperty = BindableProperty.Create(nameof(HeightRequest), typeof(double), typeof(VisualElement), -1d);
+        public static readonly BindableProperty MinimumWidthRequestProperty = BindableProperty.Create(nameof(MinimumWidthRequest), typeof(double), typeof(VisualElement), -1d);
+        public static readonly BindableProperty MinimumHeightRequestProperty = BindableProperty.Create(nameof(MinimumHeightRequest), typeof(double), typeof(VisualElement), -1d);
+        public static readonly BindableProperty BackgroundColorProperty = BindableProperty.Create(nameof(BackgroundColor), typeof(Color), typeof(VisualElement), Color.Default);
+        public static readonly BindableProperty BackgroundProperty = BindableProperty.Create(nameof(Background), typeof(Brush), typeof(VisualElement));
+        public static readonly BindableProperty StyleProperty = BindableProperty.Create(nameof(Style), typeof(Style), typeof(VisualElement));
+        public static readonly BindableProperty InputTransparentProperty = BindableProperty.Create(nameof(InputTransparent), typeof(bool), typeof(VisualElement), false);
+        public static readonly BindableProperty TranslationXProperty = BindableProperty.Create(nameof(TranslationX), typeof(double), typeof(VisualElement), 0d);
+        public static readonly BindableProperty TranslationYProperty = BindableProperty.Create(nameof(TranslationY), typeof(double), typeof(VisualElement), 0d);
+        public static readonly BindableProperty ScaleProperty = BindableProperty.Create(nameof(Scale), typeof(double), typeof(VisualElement), 1d);
+        public static readonly BindableProperty RotationProperty = BindableProperty.Create(nameof(Rotation), typeof(double), typeof(VisualElement), 0d);
+        public static readonly BindableProperty IsFocusedProperty = BindableProperty.Create(nameof(IsFocused), typeof(bool), typeof(VisualElement), false);
+        public static readonly BindableProperty FlowDirectionProperty = BindableProperty.Create(nameof(FlowDirection), typeof(FlowDirection), typeof(VisualElement), FlowDirection.MatchParent);
+        public static readonly BindableProperty WidthProperty = BindableProperty.Create(nameof(Width), typeof(double), typeof(VisualElement), -1d);
+        public static readonly BindableProperty HeightProperty = BindableProperty.Create(nameof(Height), typeof(double), typeof(VisualElement), -1d);
+
+        ResourceDictionary _resources;
+        IList<Behavior> _behaviors;
+        IList<TriggerBase> _triggers;
+
+        public bool IsVisible { get => (bool)GetValue(IsVisibleProperty); set => SetValue(IsVisibleProperty, value); }
+        public bool IsEnabled { get => (bool)GetValue(IsEnabledProperty); set => SetValue(IsEnabledProperty, value); }
+        public double Opacity { get => (double)GetValue(OpacityProperty); set => SetValue(OpacityProperty, value); }
+        public double WidthRequest { get => (double)GetValue(WidthRequestProperty); set => SetValue(WidthRequestProperty, value); }
+        public double HeightRequest { get => (double)GetValue(HeightRequestProperty); set => SetValue(HeightRequestProperty, value); }
+        public double MinimumWidthRequest { get => (double)GetValue(MinimumWidthRequestProperty); set => SetValue(MinimumWidthRequestProperty, value); }
+        public double MinimumHeightRequest { get => (double)GetValue(MinimumHeightRequestProperty); set => SetValue(MinimumHeightRequestProperty, value); }
+        public Color BackgroundColor { get => (Color)GetValue(BackgroundColorProperty); set => SetValue(BackgroundColorProperty, value); }
+        public Brush Background { get => (Brush)GetValue(BackgroundProperty); set => SetValue(BackgroundProperty, value); }
+        public Style Style { get => (Style)GetValue(StyleProperty); set => SetValue(StyleProperty, value); }
+        public bool InputTransparent { get => (bool)GetValue(InputTransparentProperty); set => SetValue(InputTransparentProperty, value); }
+        public double TranslationX { get => (double)GetValue(TranslationXProperty); set => SetValue(TranslationXProperty, value); }
+        public double TranslationY { get => (double)GetValue(TranslationYProperty); set => SetValue(TranslationYProperty, value); }
+        public double Scale { get => (double)GetValue(ScaleProperty); set => SetValue(ScaleProperty, value); }
+        public double Rotation { get => (double)GetValue(RotationProperty); set => SetValue(RotationProperty, value); }
+        public bool IsFocused => (bool)GetValue(IsFocusedProperty);
+        public FlowDirection FlowDirection { get => (FlowDirection)GetValue(FlowDirectionProperty); set => SetValue(FlowDirectionProperty, value); }
+        public double Width => (double)GetValue(WidthProperty);
+        public double Height => (double)GetValue(HeightProperty);
+        public double X { get; private set; }
+        public double Y { get; private set; }
+        public Rectangle Bounds => new Rectangle(X, Y, Width, Height);
+        public int TabIndex { get; set; }
+        public bool IsTabStop { get; set; } = true;
+        public IVisual Visual { get; set; }
+
+        public ResourceDictionary Resources
+        {
+            get => _resources ?? (_resources = new ResourceDictionary());
+            set => _resources = value;
+        }
+
+        public IList<Behavior> Behaviors => _behaviors ?? (_behaviors = new AttachedCollection<Behavior>(this));
+        public IList<TriggerBase> Triggers => _triggers ?? (_triggers = new AttachedCollection<TriggerBase>(this));
+
+        public event EventHandler<FocusEventArgs> Focused;
+        public event EventHandler<FocusEventArgs> Unfocused;
+        public event EventHandler SizeChanged;
+        public event EventHandler MeasureInvalidated;
+        public event EventHandler ChildrenReordered;
+
+        void IAnimatable.BatchBegin() { }
+        void IAnimatable.BatchCommit() { }
+
+        public bool Focus()
+        {
+            SetValue(IsFocusedProperty, true);
+            Focused?.Invoke(this, new FocusEventArgs(this, true));
+            return true;
+        }
+
+        public void Unfocus()
+        {
+            SetValue(IsFocusedProperty, false);
+            Unfocused?.Invoke(this, new FocusEventArgs(this, false));
+        }
+
+        public void Layout(Rectangle bounds)
+        {
+            X = bounds.X; Y = bounds.Y;
+            SetValue(WidthProperty, bounds.Width);
+            SetValue(HeightProperty, bounds.Height);
+            OnSizeAllocated(bounds.Width, bounds.Height);
+            SizeChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        public virtual SizeRequest Measure(double widthConstraint, double heightConstraint, MeasureFlags flags = MeasureFlags.None)
+            => OnMeasure(widthConstraint, heightConstraint);
+
+        protected virtual SizeRequest OnMeasure(double widthConstraint, double heightConstraint)
+            => new SizeRequest(new Size(Math.Max(WidthRequest, 0), Math.Max(HeightRequest, 0)));
+
+        protected virtual void OnSizeAllocated(double width, double height) { }
+        protected virtual void InvalidateMeasure() => MeasureInvalidated?.Invoke(this, EventArgs.Empty);
+        protected virtual void OnChildrenReordered() => ChildrenReordered?.Invoke(this, EventArgs.Empty);
+
+        protected override void OnBindingContextChanged()
+        {
+            if (_behaviors != null) foreach (var b in _behaviors) SetInheritedBindingContext(b, BindingContext);
+            if (_triggers != null) foreach (var t in _triggers) SetInheritedBindingContext(t, BindingContext);
+            base.OnBindingContextChanged();
+        }
+
+        sealed class AttachedCollection<T> : ObservableCollection<T> where T : BindableObject, IAttachedObject
+        {
+            readonly VisualElement _owner;
+            public AttachedCollection(VisualElement owner) => _owner = owner;
+
+            protected override void InsertItem(int index, T item)
+            {
+                base.InsertItem(index, item);
+                SetInheritedBindingContext(item, _owner.BindingContext);
+                item.AttachTo(_owner);
+            }
+
+            protected override void RemoveItem(int index)
+            {
+                var item = this[index];
+                base.RemoveItem(index);
+                item.DetachFrom(_owner);
+            }
+
+            protected override void ClearItems()
+            {
+                foreach (var item in this.ToList()) item.DetachFrom(_owner);
+                base.ClearItems();
+            }
+        }
+    }
+
+    public class FocusEventArgs : EventArgs
+    {
+        public FocusEventArgs(VisualElement visualElement, bool isFocused) { VisualElement = visualElement; IsFocused = isFocused; }
+        public VisualElement VisualElement { get; }
+        public bool IsFocused { get; }
+    }
+
+    public interface IVisual { }
+    public enum FlowDirection { MatchParent, LeftToRight, RightToLeft }
+    [Flags] public enum MeasureFlags { None = 0, IncludeMargins = 1 }
+
+    public class View : VisualElement
+    {
+        public static readonly BindableProperty HorizontalOptionsProperty = BindableProperty.Create(nameof(HorizontalOptions), typeof(LayoutOptions), typeof(View), LayoutOptions.Fill);
+        public static readonly BindableProperty VerticalOptionsProperty = BindableProperty.Create(nameof(VerticalOptions), typeof(LayoutOptions), typeof(View), LayoutOptions.Fill);
+        public static readonly BindableProperty MarginProperty = BindableProperty.Create(nameof(Margin), typeof(Thickness), typeof(View), default(Thickness));
+
+        ObservableCollection<IGestureRecognizer> _gestures;
+
+        public LayoutOptions HorizontalOptions { get => (LayoutOptions)GetValue(HorizontalOptionsProperty); set => SetValue(HorizontalOptionsProperty, value); }
+        public LayoutOptions VerticalOptions { get => (LayoutOptions)GetValue(VerticalOptionsProperty); set => SetValue(VerticalOptionsProperty, value); }
+        public Thickness Margin { get => (Thickness)GetValue(MarginProperty); set => SetValue(MarginProperty, value); }
+
+        public IList<IGestureRecognizer> GestureRecognizers
+        {
+            get
+            {
+                if (_gestures != null) return _gestures;
+                _gestures = new ObservableCollection<IGestureRecognizer>();
+                _gestures.CollectionChanged += (s, e) =>
+                {
+                    if (e.NewItems != null) foreach (var g in e.NewItems.OfType<Element>()) AddLogicalChild(g);
+                    if (e.OldItems != null) foreach (var g in e.OldItems.OfType<Element>()) RemoveLogicalChild(g);
+                };
+                return _gestures;
+            }
+        }
+    }
+}

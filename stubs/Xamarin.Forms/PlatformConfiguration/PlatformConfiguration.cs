@@ -1,0 +1,29 @@
+// Stand-in for Xamarin.Forms.PlatformConfiguration (not served here): platform-specific configuration, all inert.
+using System;
+
+namespace Xamarin.Forms
+{
+    public interface IConfigPlatform { }
+    public interface IConfigElement<out T> where T : Element { T Element { get; } }
+    public interface IPlatformElementConfiguration<out TPlatform, out TElement> : IConfigElement<TElement> where TPlatform : IConfigPlatform where TElement : Element { }
+    public interface IElementConfiguration<out TElement> where TElement : Element
+    {
+        IPlatformElementConfiguration<T, TElement> On<T>() where T : IConfigPlatform;
+    }
+
+    internal sealed class PlatformConfigurationRegistry<TPlatform, TElement> : IPlatformElementConfiguration<TPlatform, TElement>
+        where TPlatform : IConfigPlatform where TElement : Element
+    {
+        public PlatformConfigurationRegistry(TElement element) => Element = element;
+        public TElement Element { get; }
+    }
+}
+
+namespace Xamarin.Forms.PlatformConfiguration
+{
+    public sealed class Android : IConfigPlatform { }
+    public sealed class iOS : IConfigPlatform { }
+    public sealed class Windows : IConfigPlatform { }
+    public sealed class Tizen : IConfigPlatform { }
+    public sealed class macOS : IConfigPlatform { }
+}
