@@ -4,7 +4,7 @@ using FFImageLoading.Transformations;
 using Prism.Ioc;
 using JaltaLio.Mobile.Application.Contracts.Services;
 using JaltaLio.Mobile.Presentation.Contracts;
-using JaltaLio.Mobile.Presentation.Core.Constants;
+using static JaltaLio.Mobile.Presentation.Core.Constants;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Xamarin.Forms;

@@ -24,7 +24,6 @@ namespace Xamarin.Forms
         Page _mainPage;
         ResourceDictionary _resources;
         internal readonly NavigationImpl ModalNavigation = new NavigationImpl(null);
-        readonly Dictionary<Type, object> _platformConfigs = new Dictionary<Type, object>();
 
         public Application() => _current = this;
 
@@ -77,12 +76,7 @@ namespace Xamarin.Forms
         public Task SavePropertiesAsync() => Task.CompletedTask;
         public void Quit() { }
 
-        public IPlatformElementConfiguration<T, Application> On<T>() where T : IConfigPlatform
-        {
-            if (!_platformConfigs.TryGetValue(typeof(T), out var config))
-                _platformConfigs[typeof(T)] = config = new PlatformConfigurationRegistry<T, Application>(this);
-            return (IPlatformElementConfiguration<T, Application>)config;
-        }
+        public IPlatformElementConfiguration<T, Application> On<T>() where T : IConfigPlatform => new PlatformConfigurationRegistry<T, Application>(this);
     }
 
     public interface IApplicationController { }

@@ -198,4 +198,11 @@ namespace Xamarin.Forms
             return value;
         }
     }
+
+    public static class BindableObjectExtensions
+    {
+        public static void SetBinding(this BindableObject self, BindableProperty targetProperty, string path, BindingMode mode = BindingMode.Default,
+            IValueConverter converter = null, string stringFormat = null)
+            => self.SetBinding(targetProperty, new Binding(path, mode, converter, stringFormat: stringFormat));
+    }
 }

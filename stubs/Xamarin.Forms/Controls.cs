@@ -451,3 +451,33 @@ namespace Xamarin.Forms
         public System.Threading.Tasks.Task ScrollToAsync(Element element, ScrollToPosition position, bool animated) => System.Threading.Tasks.Task.CompletedTask;
     }
 }
+
+namespace Xamarin.Forms
+{
+    public class ValueChangedEventArgs : EventArgs
+    {
+        public ValueChangedEventArgs(double oldValue, double newValue) { OldValue = oldValue; NewValue = newValue; }
+        public double OldValue { get; }
+        public double NewValue { get; }
+    }
+
+    public class Slider : View
+    {
+        public static readonly BindableProperty MinimumProperty = P.Make<Slider, double>(nameof(Minimum), 0d);
+        public static readonly BindableProperty MaximumProperty = P.Make<Slider, double>(nameof(Maximum), 1d);
+        public static readonly BindableProperty ValueProperty = P.Make<Slider, double>(nameof(Value), 0d, BindingMode.TwoWay,
+            (b, o, n) => ((Slider)b).ValueChanged?.Invoke(b, new ValueChangedEventArgs((double)o, (double)n)));
+        public static readonly BindableProperty MinimumTrackColorProperty = P.Make<Slider, Color>(nameof(MinimumTrackColor), Color.Default);
+        public static readonly BindableProperty MaximumTrackColorProperty = P.Make<Slider, Color>(nameof(MaximumTrackColor), Color.Default);
+        public static readonly BindableProperty ThumbColorProperty = P.Make<Slider, Color>(nameof(ThumbColor), Color.Default);
+        public double Minimum { get => (double)GetValue(MinimumProperty); set => SetValue(MinimumProperty, value); }
+        public double Maximum { get => (double)GetValue(MaximumProperty); set => SetValue(MaximumProperty, value); }
+        public double Value { get => (double)GetValue(ValueProperty); set => SetValue(ValueProperty, Math.Max(Minimum, Math.Min(Maximum, value))); }
+        public Color MinimumTrackColor { get => (Color)GetValue(MinimumTrackColorProperty); set => SetValue(MinimumTrackColorProperty, value); }
+        public Color MaximumTrackColor { get => (Color)GetValue(MaximumTrackColorProperty); set => SetValue(MaximumTrackColorProperty, value); }
+        public Color ThumbColor { get => (Color)GetValue(ThumbColorProperty); set => SetValue(ThumbColorProperty, value); }
+        public event EventHandler<ValueChangedEventArgs> ValueChanged;
+        public event EventHandler DragStarted;
+        public event EventHandler DragCompleted;
+    }
+}

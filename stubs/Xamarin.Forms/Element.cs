@@ -28,15 +28,10 @@ namespace Xamarin.Forms
         public string AutomationId { get => (string)GetValue(AutomationIdProperty); set => SetValue(AutomationIdProperty, value); }
         public string ClassId { get => (string)GetValue(ClassIdProperty); set => SetValue(ClassIdProperty, value); }
         public string StyleId { get; set; }
-        public Guid Id { get; } = Guid.NewGuid();
         public IList<Effect> Effects => _effects ?? (_effects = new ObservableCollection<Effect>());
-        public Element RealParent => _parent;
         internal IReadOnlyList<Element> LogicalChildrenInternal => _logicalChildren;
 
-        public event EventHandler<ElementEventArgs> ChildAdded;
-        public event EventHandler<ElementEventArgs> ChildRemoved;
         public event EventHandler ParentChanged;
-        public event EventHandler ParentChanging;
 
         public Element Parent
         {
@@ -44,8 +39,6 @@ namespace Xamarin.Forms
             set
             {
                 if (_parent == value) return;
-                OnParentChanging(new ParentChangingEventArgs(_parent, value));
-                ParentChanging?.Invoke(this, EventArgs.Empty);
                 _parent = value;
                 if (value != null) SetInheritedBindingContext(this, value.BindingContext);
                 ApplyBindings();
@@ -56,21 +49,12 @@ namespace Xamarin.Forms
         }
 
         protected virtual void OnParentSet() { }
-        protected virtual void OnParentChanging(ParentChangingEventArgs args) { }
-
-        protected virtual void OnChildAdded(Element child)
-        {
-            child.Parent = this;
-            ChildAdded?.Invoke(this, new ElementEventArgs(child));
-        }
+        protected virtual void OnChildAdded(Element child) => child.Parent = this;
 
         protected virtual void OnChildRemoved(Element child, int oldLogicalIndex)
         {
             if (child.Parent == this) child.Parent = null;
-            ChildRemoved?.Invoke(this, new ElementEventArgs(child));
         }
-
-        protected virtual void OnChildRemoved(Element child) => OnChildRemoved(child, -1);
 
         internal void AddLogicalChild(Element child)
         {
@@ -100,28 +84,6 @@ namespace Xamarin.Forms
                 if (Internals.NameScope.GetNameScope(e) is Internals.INameScope scope) return scope.FindByName(name);
             return null;
         }
-
-        public IEnumerable<Element> Descendants()
-        {
-            foreach (var child in _logicalChildren)
-            {
-                yield return child;
-                foreach (var d in child.Descendants()) yield return d;
-            }
-        }
-    }
-
-    public class ElementEventArgs : EventArgs
-    {
-        public ElementEventArgs(Element element) => Element = element;
-        public Element Element { get; }
-    }
-
-    public class ParentChangingEventArgs : EventArgs
-    {
-        public ParentChangingEventArgs(Element oldParent, Element newParent) { OldParent = oldParent; NewParent = newParent; }
-        public Element OldParent { get; }
-        public Element NewParent { get; }
     }
 
     /// Collection whose items become logical children of an owner element.
@@ -172,9 +134,10 @@ namespace Xamarin.Forms
         public static readonly BindableProperty TranslationXProperty = BindableProperty.Create(nameof(TranslationX), typeof(double), typeof(VisualElement), 0d);
         public static readonly BindableProperty TranslationYProperty = BindableProperty.Create(nameof(TranslationY), typeof(double), typeof(VisualElement), 0d);
         public static readonly BindableProperty ScaleProperty = BindableProperty.Create(nameof(Scale), typeof(double), typeof(VisualElement), 1d);
+        public static readonly BindableProperty AnchorXProperty = BindableProperty.Create(nameof(AnchorX), typeof(double), typeof(VisualElement), .5d);
+        public static readonly BindableProperty AnchorYProperty = BindableProperty.Create(nameof(AnchorY), typeof(double), typeof(VisualElement), .5d);
         public static readonly BindableProperty RotationProperty = BindableProperty.Create(nameof(Rotation), typeof(double), typeof(VisualElement), 0d);
         public static readonly BindableProperty IsFocusedProperty = BindableProperty.Create(nameof(IsFocused), typeof(bool), typeof(VisualElement), false);
-        public static readonly BindableProperty FlowDirectionProperty = BindableProperty.Create(nameof(FlowDirection), typeof(FlowDirection), typeof(VisualElement), FlowDirection.MatchParent);
         public static readonly BindableProperty WidthProperty = BindableProperty.Create(nameof(Width), typeof(double), typeof(VisualElement), -1d);
         public static readonly BindableProperty HeightProperty = BindableProperty.Create(nameof(Height), typeof(double), typeof(VisualElement), -1d);
 
@@ -197,16 +160,14 @@ namespace Xamarin.Forms
         public double TranslationY { get => (double)GetValue(TranslationYProperty); set => SetValue(TranslationYProperty, value); }
         public double Scale { get => (double)GetValue(ScaleProperty); set => SetValue(ScaleProperty, value); }
         public double Rotation { get => (double)GetValue(RotationProperty); set => SetValue(RotationProperty, value); }
+        public double AnchorX { get => (double)GetValue(AnchorXProperty); set => SetValue(AnchorXProperty, value); }
+        public double AnchorY { get => (double)GetValue(AnchorYProperty); set => SetValue(AnchorYProperty, value); }
         public bool IsFocused => (bool)GetValue(IsFocusedProperty);
-        public FlowDirection FlowDirection { get => (FlowDirection)GetValue(FlowDirectionProperty); set => SetValue(FlowDirectionProperty, value); }
         public double Width => (double)GetValue(WidthProperty);
         public double Height => (double)GetValue(HeightProperty);
         public double X { get; private set; }
         public double Y { get; private set; }
         public Rectangle Bounds => new Rectangle(X, Y, Width, Height);
-        public int TabIndex { get; set; }
-        public bool IsTabStop { get; set; } = true;
-        public IVisual Visual { get; set; }
 
         public ResourceDictionary Resources
         {
@@ -217,11 +178,7 @@ namespace Xamarin.Forms
         public IList<Behavior> Behaviors => _behaviors ?? (_behaviors = new AttachedCollection<Behavior>(this));
         public IList<TriggerBase> Triggers => _triggers ?? (_triggers = new AttachedCollection<TriggerBase>(this));
 
-        public event EventHandler<FocusEventArgs> Focused;
-        public event EventHandler<FocusEventArgs> Unfocused;
         public event EventHandler SizeChanged;
-        public event EventHandler MeasureInvalidated;
-        public event EventHandler ChildrenReordered;
 
         void IAnimatable.BatchBegin() { }
         void IAnimatable.BatchCommit() { }
@@ -229,15 +186,10 @@ namespace Xamarin.Forms
         public bool Focus()
         {
             SetValue(IsFocusedProperty, true);
-            Focused?.Invoke(this, new FocusEventArgs(this, true));
             return true;
         }
 
-        public void Unfocus()
-        {
-            SetValue(IsFocusedProperty, false);
-            Unfocused?.Invoke(this, new FocusEventArgs(this, false));
-        }
+        public void Unfocus() => SetValue(IsFocusedProperty, false);
 
         public void Layout(Rectangle bounds)
         {
@@ -248,15 +200,7 @@ namespace Xamarin.Forms
             SizeChanged?.Invoke(this, EventArgs.Empty);
         }
 
-        public virtual SizeRequest Measure(double widthConstraint, double heightConstraint, MeasureFlags flags = MeasureFlags.None)
-            => OnMeasure(widthConstraint, heightConstraint);
-
-        protected virtual SizeRequest OnMeasure(double widthConstraint, double heightConstraint)
-            => new SizeRequest(new Size(Math.Max(WidthRequest, 0), Math.Max(HeightRequest, 0)));
-
         protected virtual void OnSizeAllocated(double width, double height) { }
-        protected virtual void InvalidateMeasure() => MeasureInvalidated?.Invoke(this, EventArgs.Empty);
-        protected virtual void OnChildrenReordered() => ChildrenReordered?.Invoke(this, EventArgs.Empty);
 
         protected override void OnBindingContextChanged()
         {
@@ -291,17 +235,6 @@ namespace Xamarin.Forms
             }
         }
     }
-
-    public class FocusEventArgs : EventArgs
-    {
-        public FocusEventArgs(VisualElement visualElement, bool isFocused) { VisualElement = visualElement; IsFocused = isFocused; }
-        public VisualElement VisualElement { get; }
-        public bool IsFocused { get; }
-    }
-
-    public interface IVisual { }
-    public enum FlowDirection { MatchParent, LeftToRight, RightToLeft }
-    [Flags] public enum MeasureFlags { None = 0, IncludeMargins = 1 }
 
     public class View : VisualElement
     {

@@ -254,7 +254,12 @@ namespace Xamarin.Forms
     public enum SwipeMode { Reveal, Execute }
     public enum SwipeBehaviorOnInvoked { Auto, Close, RemainOpen }
 
-    public interface ISwipeItem { }
+    public interface ISwipeItem
+    {
+        bool IsVisible { get; set; }
+        ICommand Command { get; set; }
+        object CommandParameter { get; set; }
+    }
 
     public class SwipeItems : Element, IList<ISwipeItem>
     {

@@ -16,15 +16,7 @@ namespace Xamarin.Forms
         public bool CascadeInputTransparent { get => (bool)GetValue(CascadeInputTransparentProperty); set => SetValue(CascadeInputTransparentProperty, value); }
         public IReadOnlyList<Element> Children => LogicalChildrenInternal;
 
-        public event EventHandler LayoutChanged;
-        public void ForceLayout() => LayoutChanged?.Invoke(this, EventArgs.Empty);
-        public void RaiseChild(View view) { }
-        public void LowerChild(View view) { }
         protected virtual void LayoutChildren(double x, double y, double width, double height) { }
-        protected virtual void InvalidateLayout() => InvalidateMeasure();
-        protected virtual void OnChildMeasureInvalidated() { }
-        protected void UpdateChildrenLayout() { }
-        public static void LayoutChildIntoBoundingRegion(VisualElement child, Rectangle region) => child.Layout(region);
     }
 
     [ContentProperty(nameof(Children))]
@@ -64,22 +56,6 @@ namespace Xamarin.Forms
         public StackOrientation Orientation { get => (StackOrientation)GetValue(OrientationProperty); set => SetValue(OrientationProperty, value); }
         public double Spacing { get => (double)GetValue(SpacingProperty); set => SetValue(SpacingProperty, value); }
     }
-
-    public class AbsoluteLayout : Layout<View>
-    {
-        public static readonly BindableProperty LayoutBoundsProperty = BindableProperty.CreateAttached("LayoutBounds", typeof(Rectangle), typeof(AbsoluteLayout), new Rectangle(0, 0, -1, -1));
-        public static readonly BindableProperty LayoutFlagsProperty = BindableProperty.CreateAttached("LayoutFlags", typeof(AbsoluteLayoutFlags), typeof(AbsoluteLayout), AbsoluteLayoutFlags.None);
-        public static double AutoSize => -1;
-        public static Rectangle GetLayoutBounds(BindableObject bindable) => (Rectangle)bindable.GetValue(LayoutBoundsProperty);
-        public static void SetLayoutBounds(BindableObject bindable, Rectangle bounds) => bindable.SetValue(LayoutBoundsProperty, bounds);
-        public static AbsoluteLayoutFlags GetLayoutFlags(BindableObject bindable) => (AbsoluteLayoutFlags)bindable.GetValue(LayoutFlagsProperty);
-        public static void SetLayoutFlags(BindableObject bindable, AbsoluteLayoutFlags flags) => bindable.SetValue(LayoutFlagsProperty, flags);
-    }
-
-    [Flags]
-    public enum AbsoluteLayoutFlags { None = 0, XProportional = 1, YProportional = 2, WidthProportional = 4, HeightProportional = 8, PositionProportional = 3, SizeProportional = 12, All = 15 }
-
-    public class RelativeLayout : Layout<View> { }
 
     public class Grid : Layout<View>, IGridController
     {
@@ -179,21 +155,12 @@ namespace Xamarin.Forms
     {
         public static readonly BindableProperty ControlTemplateProperty = BindableProperty.Create(nameof(ControlTemplate), typeof(ControlTemplate), typeof(TemplatedView));
         public ControlTemplate ControlTemplate { get => (ControlTemplate)GetValue(ControlTemplateProperty); set => SetValue(ControlTemplateProperty, value); }
-        protected virtual void OnApplyTemplate() { }
-        protected object GetTemplateChild(string name) => FindByName(name);
     }
 
     [ContentProperty(nameof(Content))]
     public class ContentView : TemplatedView
     {
         public static readonly BindableProperty ContentProperty = BindableProperty.Create(nameof(Content), typeof(View), typeof(ContentView), null,
-            propertyChanged: (b, o, n) => ((Element)b).SwapChild(o as Element, n as Element));
-        public View Content { get => (View)GetValue(ContentProperty); set => SetValue(ContentProperty, value); }
-    }
-
-    public class ContentPresenter : Layout
-    {
-        public static readonly BindableProperty ContentProperty = BindableProperty.Create(nameof(Content), typeof(View), typeof(ContentPresenter), null,
             propertyChanged: (b, o, n) => ((Element)b).SwapChild(o as Element, n as Element));
         public View Content { get => (View)GetValue(ContentProperty); set => SetValue(ContentProperty, value); }
     }

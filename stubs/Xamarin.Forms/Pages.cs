@@ -18,7 +18,7 @@ namespace Xamarin.Forms
         public static Func<Page, string, string, string, string, string, int, Keyboard, string, Task<string>> Prompt;
     }
 
-    public class Page : VisualElement, ILayout, IPageController
+    public class Page : VisualElement, ILayout, IPageController, IElementConfiguration<Page>
     {
         public static readonly BindableProperty TitleProperty = BindableProperty.Create(nameof(Title), typeof(string), typeof(Page));
         public static readonly BindableProperty IconImageSourceProperty = BindableProperty.Create(nameof(IconImageSource), typeof(ImageSource), typeof(Page));
@@ -68,6 +68,8 @@ namespace Xamarin.Forms
         }
 
         public virtual bool SendBackButtonPressed() => OnBackButtonPressed();
+
+        public IPlatformElementConfiguration<T, Page> On<T>() where T : IConfigPlatform => new PlatformConfigurationRegistry<T, Page>(this);
 
         public Task<bool> DisplayAlert(string title, string message, string accept, string cancel)
             => DialogHost.Alert?.Invoke(this, title, message, accept, cancel) ?? Task.FromResult(accept != null);

@@ -158,7 +158,7 @@ namespace JaltaLio.Mobile.Presentation.Controls
         private void UpdateLogoImage(bool isEntireLogo)
         {
             var resourcesProvider = ContainerLocator.Current.Resolve<IResourcesProvider>();
-            ctrBorderedImageButtonLogo.ImageSource = resourcesProvider.
+            ctrBorderedImageButtonLogo.ImageSource = (ImageSource)resourcesProvider.
                 GetSvgImageFromResources(isEntireLogo ? ImagesConstants.csLogoEntire : ImagesConstants.csLogo);
             ctrBorderedImageButtonLogo.ImageWidthRequest = isEntireLogo ? 140 : 50;
         }

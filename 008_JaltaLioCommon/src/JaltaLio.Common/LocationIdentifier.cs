@@ -27,7 +27,7 @@ namespace JaltaLio.Common
         {
             switch (type)
             {
-                case Constant.Enums.LocationTypes.Dc:
+                case Constant.Enums.LocationTypes.Warehouse:
                     return LocationTypes.Dc;
                 case Constant.Enums.LocationTypes.Store:
                     return LocationTypes.Store;

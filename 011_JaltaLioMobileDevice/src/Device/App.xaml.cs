@@ -57,7 +57,7 @@ namespace JaltaLio.Mobile
         protected override void OnSleep()
         {
             var messagingService = Container.Resolve<IMessagingService>();
-            messagingService.Send(new SleepSource(), AppMessagesKey.SleepMessage.ToString());
+            messagingService.Send(new SleepSource(), AppMessagesKey.Sleep.ToString());
             var logService = Container.Resolve<ILogService>();
             logService.LogInformation(LoggingMessages.Information.csApplicationOnSleep);
             base.OnSleep();
@@ -69,7 +69,7 @@ namespace JaltaLio.Mobile
             var readerInitializer = Container.Resolve<IReaderInitializer>();
             readerInitializer.RestoreAsync().SafeFireAndForget();
             var messagingService = Container.Resolve<IMessagingService>();
-            messagingService.Send(new ResumeSource(), AppMessagesKey.ResumeMessage.ToString());
+            messagingService.Send(new ResumeSource(), AppMessagesKey.Resume.ToString());
             var logService = Container.Resolve<ILogService>();
             logService.LogInformation(LoggingMessages.Information.csApplicationOnResume);
             _commandsBus.SendCommand(enCommand.GetConfig, null);

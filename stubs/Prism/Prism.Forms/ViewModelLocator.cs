@@ -5,6 +5,10 @@ using System.Globalization;
 using System.Reflection;
 using System.Windows.Input;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+[assembly: XmlnsDefinition("http://prismlibrary.com", "Prism.Mvvm")]
+[assembly: XmlnsDefinition("http://prismlibrary.com", "Prism.Behaviors")]
 
 namespace Prism.Mvvm
 {

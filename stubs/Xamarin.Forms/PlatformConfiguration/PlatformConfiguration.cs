@@ -27,3 +27,18 @@ namespace Xamarin.Forms.PlatformConfiguration
     public sealed class Tizen : IConfigPlatform { }
     public sealed class macOS : IConfigPlatform { }
 }
+
+namespace Xamarin.Forms.PlatformConfiguration.iOSSpecific
+{
+    using FormsPage = Xamarin.Forms.Page;
+
+    public static class Page
+    {
+        public static readonly BindableProperty UseSafeAreaProperty = BindableProperty.Create("UseSafeArea", typeof(bool), typeof(Page), false);
+        public static IPlatformElementConfiguration<iOS, FormsPage> SetUseSafeArea(this IPlatformElementConfiguration<iOS, FormsPage> config, bool value)
+        {
+            config.Element.SetValue(UseSafeAreaProperty, value);
+            return config;
+        }
+    }
+}

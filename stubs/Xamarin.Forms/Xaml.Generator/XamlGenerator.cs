@@ -15,13 +15,6 @@ namespace Xamarin.Forms.Xaml.Generator
     public sealed class XamlGenerator : IIncrementalGenerator
     {
         const string X = "http://schemas.microsoft.com/winfx/2009/xaml";
-        static readonly Dictionary<string, string[]> KnownXmlns = new Dictionary<string, string[]>
-        {
-            ["http://xamarin.com/schemas/2020/toolkit"] = new[] { "Xamarin.CommunityToolkit.Behaviors", "Xamarin.CommunityToolkit.Converters",
-                "Xamarin.CommunityToolkit.Effects", "Xamarin.CommunityToolkit.UI.Views", "Xamarin.CommunityToolkit.Extensions",
-                "Xamarin.CommunityToolkit.ObjectModel", "Xamarin.CommunityToolkit.Helpers", "Xamarin.CommunityToolkit.Behaviors.Internals" },
-            ["http://prismlibrary.com"] = new[] { "Prism.Mvvm", "Prism.Behaviors", "Prism.Navigation.Xaml", "Prism.Xaml", "Prism.Ioc" },
-        };
         static readonly Dictionary<string, string> XTypes = new Dictionary<string, string>
         {
             ["String"] = "string", ["Double"] = "double", ["Int32"] = "int", ["Int64"] = "long", ["Single"] = "float", ["Boolean"] = "bool",
@@ -111,7 +104,6 @@ namespace Xamarin.Forms.Xaml.Generator
                 candidates.Add(ns.Substring(ns.IndexOf(':') + 1).Split(';')[0]);
             else
             {
-                if (KnownXmlns.TryGetValue(ns, out var known)) candidates.AddRange(known);
                 foreach (var asm in new[] { compilation.Assembly }.Concat(compilation.SourceModule.ReferencedAssemblySymbols))
                     foreach (var attr in asm.GetAttributes())
                         if (attr.AttributeClass?.Name == "XmlnsDefinitionAttribute" && attr.ConstructorArguments.Length == 2

@@ -4,6 +4,26 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 
+namespace Xamarin.Forms
+{
+    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
+    public sealed class XmlnsDefinitionAttribute : Attribute
+    {
+        public XmlnsDefinitionAttribute(string xmlNamespace, string clrNamespace) { XmlNamespace = xmlNamespace; ClrNamespace = clrNamespace; }
+        public string XmlNamespace { get; }
+        public string ClrNamespace { get; }
+        public string AssemblyName { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
+    public sealed class XmlnsPrefixAttribute : Attribute
+    {
+        public XmlnsPrefixAttribute(string xmlNamespace, string prefix) { XmlNamespace = xmlNamespace; Prefix = prefix; }
+        public string XmlNamespace { get; }
+        public string Prefix { get; }
+    }
+}
+
 namespace Xamarin.Forms.Internals
 {
     public interface INameScope
@@ -143,22 +163,6 @@ namespace Xamarin.Forms.Xaml
         object IMarkupExtension.ProvideValue(IServiceProvider serviceProvider) => ProvideValue(serviceProvider);
     }
 
-    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
-    public sealed class XmlnsDefinitionAttribute : Attribute
-    {
-        public XmlnsDefinitionAttribute(string xmlNamespace, string clrNamespace) { XmlNamespace = xmlNamespace; ClrNamespace = clrNamespace; }
-        public string XmlNamespace { get; }
-        public string ClrNamespace { get; }
-        public string AssemblyName { get; set; }
-    }
-
-    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
-    public sealed class XmlnsPrefixAttribute : Attribute
-    {
-        public XmlnsPrefixAttribute(string xmlNamespace, string prefix) { XmlNamespace = xmlNamespace; Prefix = prefix; }
-        public string XmlNamespace { get; }
-        public string Prefix { get; }
-    }
 }
 
 namespace Xamarin.Forms.Xaml.Internals

@@ -9,8 +9,9 @@ using System.Text;
 using System.Xml.Linq;
 using Xamarin.Forms.Internals;
 
-[assembly: Xamarin.Forms.Xaml.XmlnsDefinition("http://xamarin.com/schemas/2014/forms", "Xamarin.Forms")]
-[assembly: Xamarin.Forms.Xaml.XmlnsDefinition("http://xamarin.com/schemas/2014/forms", "Xamarin.Forms.Shapes")]
+[assembly: Xamarin.Forms.XmlnsDefinition("http://xamarin.com/schemas/2014/forms", "Xamarin.Forms")]
+[assembly: Xamarin.Forms.XmlnsDefinition("http://xamarin.com/schemas/2014/forms", "Xamarin.Forms.Shapes")]
+[assembly: Xamarin.Forms.XmlnsDefinition("http://xamarin.com/schemas/2014/forms", "Xamarin.Forms.Xaml")]
 
 namespace Xamarin.Forms
 {
@@ -43,13 +44,6 @@ namespace Xamarin.Forms.Xaml
     internal static class XamlLoader
     {
         internal const string X = "http://schemas.microsoft.com/winfx/2009/xaml";
-        static readonly Dictionary<string, string[]> KnownXmlns = new Dictionary<string, string[]>
-        {
-            ["http://xamarin.com/schemas/2020/toolkit"] = new[] { "Xamarin.CommunityToolkit.Behaviors", "Xamarin.CommunityToolkit.Converters",
-                "Xamarin.CommunityToolkit.Effects", "Xamarin.CommunityToolkit.UI.Views", "Xamarin.CommunityToolkit.Extensions",
-                "Xamarin.CommunityToolkit.ObjectModel", "Xamarin.CommunityToolkit.Helpers", "Xamarin.CommunityToolkit.Behaviors.Internals" },
-            ["http://prismlibrary.com"] = new[] { "Prism.Mvvm", "Prism.Behaviors", "Prism.Navigation.Xaml", "Prism.Xaml", "Prism.Ioc" },
-        };
         static readonly Dictionary<string, Type> XTypes = new Dictionary<string, Type>
         {
             ["String"] = typeof(string), ["Double"] = typeof(double), ["Int32"] = typeof(int), ["Int64"] = typeof(long), ["Single"] = typeof(float),
@@ -380,7 +374,6 @@ namespace Xamarin.Forms.Xaml
             }
             else
             {
-                if (KnownXmlns.TryGetValue(ns, out var known)) candidates.AddRange(known.Select(k => (k, (string)null)));
                 foreach (var a in Assemblies(assembly))
                     foreach (var def in SafeAttributes(a).Where(d => d.XmlNamespace == ns))
                         candidates.Add((def.ClrNamespace, def.AssemblyName ?? a.GetName().Name));
@@ -419,7 +412,12 @@ namespace Xamarin.Forms.Xaml
                         try { queue.Enqueue(Assembly.Load(r)); } catch (Exception) { }
                     }
                 }
-                foreach (var a in AppDomain.CurrentDomain.GetAssemblies()) if (!seen.ContainsKey(a.GetName().Name)) seen[a.GetName().Name] = a;
+                foreach (var file in System.IO.Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
+                {
+                    var n = System.IO.Path.GetFileNameWithoutExtension(file);
+                    if (n.StartsWith("System.") || n.StartsWith("Microsoft.") || seen.ContainsKey(n)) continue;
+                    try { seen[n] = Assembly.Load(AssemblyName.GetAssemblyName(file)); } catch (Exception) { }
+                }
                 return seen.Values.ToArray();
             });
         }

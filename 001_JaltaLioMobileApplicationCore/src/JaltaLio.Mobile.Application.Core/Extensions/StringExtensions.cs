@@ -6,5 +6,10 @@ namespace JaltaLio.Mobile.Application.Core.Extensions
         {
             return $"JaltaLio.Mobile.Device.Resources.{str}";
         }
+
+        public static bool IsHex(this string str)
+        {
+            return !string.IsNullOrEmpty(str) && str.Length % 2 == 0 && System.Linq.Enumerable.All(str, System.Uri.IsHexDigit);
+        }
     }
 }

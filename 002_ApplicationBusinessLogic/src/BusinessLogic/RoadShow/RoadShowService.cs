@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using JaltaLio.API.Models.RoadShow;
 using JaltaLio.Mobile.Application.BusinessLogic.Extensions.RoadShow;
 using JaltaLio.Mobile.Application.Contracts.Services.RoadShow;
 using JaltaLio.Mobile.Application.Core.Models.RoadShow;

@@ -226,7 +226,7 @@ namespace JaltaLio.Mobile.Application.BusinessLogic.Services.Scan
         {
             return _alertService.PromptAsync(
                 _translationService.Translate(TranslationConstants.csSessionCommentDescription),
-                enKeyboard.TextBox,
+                enKeyboard.Text,
                 _translationService.Translate(TranslationConstants.csSessionCommentTitle),
                 currentComment,
                 null,

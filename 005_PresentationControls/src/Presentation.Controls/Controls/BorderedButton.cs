@@ -1,6 +1,6 @@
 using Prism.Ioc;
 using JaltaLio.Mobile.Presentation.Contracts;
-using JaltaLio.Mobile.Presentation.Core.Constants;
+using static JaltaLio.Mobile.Presentation.Core.Constants;
 using System;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;

@@ -35,7 +35,7 @@ namespace JaltaLio.Mobile.Presentation.Controls
             UpdateConnectionFlags();
 
             _tagReaderManager.ActiveReaderChanged += OnActiveReaderChanged;
-            _messagingService.Subscribe<ResumeSource>(this, AppMessagesKey.AppResume.ToString(), OnAppResumes);
+            _messagingService.Subscribe<ResumeSource>(this, AppMessagesKey.Resume.ToString(), OnAppResumes);
         }
 
         #endregion

@@ -3,12 +3,14 @@ using System.ComponentModel;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Windows.Input;
 using Prism.Ioc;
 using JaltaLio.Mobile.Application.Contracts.Services;
+using JaltaLio.Mobile.Application.Core.Extensions;
 using JaltaLio.Mobile.Presentation.Contracts;
 using JaltaLio.Mobile.Reader.Interfaces;
 using JaltaLio.Mobile.Reader.Models;
-using JaltaLio.Mobile.Presentation.Core.Constants;
+using static JaltaLio.Mobile.Presentation.Core.Constants;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

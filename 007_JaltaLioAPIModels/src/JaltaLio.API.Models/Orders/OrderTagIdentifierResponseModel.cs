@@ -96,5 +96,17 @@ namespace JaltaLio.API.Models.Orders
         /// </summary>
         [JsonProperty("seenDateLocalString")]
         public string SeenDateLocalString { get; set; }
+
+        /// <summary>
+        /// Verified at the origin
+        /// </summary>
+        [JsonProperty("originVerified")]
+        public bool OriginVerified { get; set; }
+
+        /// <summary>
+        /// Verified at the destination
+        /// </summary>
+        [JsonProperty("destinationVerified")]
+        public bool DestinationVerified { get; set; }
     }
 }

@@ -27,6 +27,9 @@ namespace JaltaLio.Constant.Enums
         ManualDelete = 670,
 
         [Description("Manual Reset")]
-        ManualReset = 680
+        ManualReset = 680,
+
+        [Description("Archive")]
+        Archive = 700
     };
 }

@@ -1,7 +1,6 @@
 using System;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;
-using JaltaLio.Mobile.LocalDb.EF.Configurations.Core;
 using JaltaLio.Mobile.LocalDb.EF.Context;
 using JaltaLio.Mobile.LocalDb.Models;
 

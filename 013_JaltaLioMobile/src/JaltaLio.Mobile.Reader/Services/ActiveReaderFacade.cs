@@ -3,6 +3,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using JaltaLio.Mobile.Application.Contracts.Services;
 using JaltaLio.Mobile.Application.Core;
+using JaltaLio.Mobile.Application.Core.Extensions;
 using JaltaLio.Mobile.Reader.Interfaces;
 
 namespace JaltaLio.Mobile.Reader.Services

@@ -33,11 +33,11 @@ namespace JaltaLio.Mobile.Presentation.Core.Converters
             {
                 case InventoryCommandMode.Standard:
                     return resolve.Translate(TranslationConstants.csScanModeStandard);
-                case InventoryCommandMode.ManyTags:
+                case InventoryCommandMode.LotsOfTags:
                     return resolve.Translate(TranslationConstants.csScanModeManyTags);
                 case InventoryCommandMode.TagFocus:
                     return resolve.Translate(TranslationConstants.csScanModeTagFocus);
-                case InventoryCommandMode.TagRefresh:
+                case InventoryCommandMode.InventoryOnly:
                     return resolve.Translate(TranslationConstants.csScanModeTagRefresh);
             }
             return "non translated";

@@ -2,10 +2,11 @@ namespace JaltaLio.Mobile.Application.Core.Enums.Scanning
 {
     public enum InventoryCommandMode
     {
-        Regular,
+        Standard,
         LotsOfTags,
         TagFocus,
-        InventoryOnly
+        InventoryOnly,
+        Tid
     }
 
 }

@@ -38,13 +38,9 @@ namespace JaltaLio.Mobile.Application.Core.Enums
 
         StartInventoryTimer,
 
-        ShowErrorToastMessage,
-
         Back,
 
         ActivateReaderRadio,
-
-        UnAuthorizedCommand,
 
         TriggerButtonPressed,
 
@@ -66,13 +62,9 @@ namespace JaltaLio.Mobile.Application.Core.Enums
 
         ReloadMainPage,
 
-        RefreshTokenFinish,
-
         ProceedExit,
 
         PressLeftButton,
-
-        NavigateLogin,
 
         GetConfig,
 
@@ -81,8 +73,6 @@ namespace JaltaLio.Mobile.Application.Core.Enums
         DetachReader,
 
         AttachReader,
-
-        CheckTokenIsExpiredAndRefresh,
 
         ActiveReaderChanged
     }

@@ -2,7 +2,7 @@ namespace JaltaLio.Mobile.Application.Core.Enums
 {
     public enum NativeSleepMode
     {
-        CanSleep,
-        NotSleep
+        defaultMode,
+        preventSleep
     }
 }

@@ -4,6 +4,7 @@ namespace JaltaLio.Mobile.Application.Core.Enums
     {
         Undefined,
         iOS,
-        Android
+        Android,
+        WindowsPhone
     }
 }

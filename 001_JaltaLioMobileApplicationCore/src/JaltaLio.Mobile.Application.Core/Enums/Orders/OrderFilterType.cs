@@ -5,7 +5,7 @@ namespace JaltaLio.Mobile.Application.Core.Enums.Orders
     [Flags]
     public enum OrderFilterType
     {
-        Transfers = 0,
+        Consignment = 0,
         Sales = 1,
         Purchase = 2,
         All = 4

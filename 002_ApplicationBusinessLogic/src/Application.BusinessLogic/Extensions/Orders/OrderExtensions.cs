@@ -104,16 +104,24 @@ namespace JaltaLio.Mobile.Application.BusinessLogic.Extensions.Orders
             };
         }
 
+        public static OrderItemTagAllocationModel ToModel(this OrderItemTagAllocationModel tag, bool originVerified, bool destinationVerified)
+        {
+            var result = (OrderItemTagAllocationModel)tag.Clone();
+            result.OriginVerified = originVerified;
+            result.DestinationVerified = destinationVerified;
+            return result;
+        }
+
         public static OrderFilterType ToOrderFilterType(this OrderType orderType)
         {
             switch (orderType)
             {
                 case OrderType.Purchase:
-                    return OrderFilterType.PurchaseOrders;
-                case OrderType.Receive:
-                    return OrderFilterType.ReceiveOrders;
+                    return OrderFilterType.Purchase;
+                case OrderType.Sale:
+                    return OrderFilterType.Sales;
                 case OrderType.Transfer:
-                    return OrderFilterType.TransferOrders;
+                    return OrderFilterType.Consignment;
                 default:
                     return OrderFilterType.All;
             }
@@ -123,11 +131,11 @@ namespace JaltaLio.Mobile.Application.BusinessLogic.Extensions.Orders
         {
             switch (orderType)
             {
-                case OrderFilterType.PurchaseOrders:
+                case OrderFilterType.Purchase:
                     return OrderType.Purchase;
-                case OrderFilterType.ReceiveOrders:
-                    return OrderType.Receive;
-                case OrderFilterType.TransferOrders:
+                case OrderFilterType.Sales:
+                    return OrderType.Sale;
+                case OrderFilterType.Consignment:
                     return OrderType.Transfer;
                 default:
                     throw new System.InvalidCastException($"{nameof(orderType)} of type {orderType} is not supported");

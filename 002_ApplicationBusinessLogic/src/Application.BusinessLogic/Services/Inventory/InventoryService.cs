@@ -70,7 +70,7 @@ namespace JaltaLio.Mobile.Application.BusinessLogic.Services.Inventory
                     continue;
                 }
 
-                if (response.Status == InventoryStatus.Completed || response.Status == InventoryStatus.Error)
+                if (response.Status == InventoryStatus.Ready || response.Status == InventoryStatus.Error)
                 {
                     break;
                 }

@@ -91,14 +91,14 @@ namespace JaltaLio.Mobile.Application.BusinessLogic.Services.Users
                         UpdatePreferenciesByTokenResponse(await _usersApiService.RefreshTokenAsync(_applicationPreferences.RefreshToken));
                     }
 
-                    _commandsBus.SendCommand(enCommand.RefreshTokenFinish);
+                    _commandsBus.SendCommand(enCommand.RefreshTokenSucceeded);
 
                     return true;
                 }
                 catch (Exception ex)
                 {
                     _logger.LogError(ex, LoggingMessages.Error.csErrorOccurredDuringRefreshingToken);
-                    _commandsBus.SendCommand(enCommand.NavigateLogin);
+                    _commandsBus.SendCommand(enCommand.RefreshTokenFailed);
                     _commandsBus.SendCommand(enCommand.UnsubscribeUserContextCommands);
                     return false;
                 }
@@ -130,7 +130,7 @@ namespace JaltaLio.Mobile.Application.BusinessLogic.Services.Users
         {
             switch (command)
             {
-                case enCommand.CheckTokenIsExpiredAndRefresh:
+                case enCommand.RefreshTokenRequested:
                     RefreshTokenAsync().SafeFireAndForget();
                     break;
                 case enCommand.UnsubscribeUserContextCommands:

@@ -4,6 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using JaltaLio.Mobile.Application.Contracts.Models;
+using JaltaLio.Mobile.Application.Core.Extensions;
 
 namespace JaltaLio.Mobile.Application.BusinessLogic.CommandsHandlers
 {

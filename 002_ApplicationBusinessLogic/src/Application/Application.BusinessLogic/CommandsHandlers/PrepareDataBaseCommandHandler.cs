@@ -6,6 +6,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using JaltaLio.Mobile.Application.Contracts.Models;
+using JaltaLio.Mobile.Application.Core.Extensions;
 
 namespace JaltaLio.Mobile.Application.BusinessLogic.CommandsHandlers
 {

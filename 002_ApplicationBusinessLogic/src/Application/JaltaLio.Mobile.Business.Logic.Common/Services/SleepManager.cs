@@ -29,12 +29,12 @@ namespace JaltaLio.Mobile.Application.BusinessLogic.Services
 
             _sleepMode.SetSleepMode(NativeSleepMode.preventSleep);
 
-            _messagingService.Value.Subscribe<SleepSource>(_subscriber, AppMessagesKey.ApplicationSleep.ToString(), sender =>
+            _messagingService.Value.Subscribe<SleepSource>(_subscriber, AppMessagesKey.Sleep.ToString(), sender =>
             {
                 _sleepMode.SetSleepMode(NativeSleepMode.defaultMode);
             });
 
-            _messagingService.Value.Subscribe<ResumeSource>(_subscriber, AppMessagesKey.ApplicationResume.ToString(), sender =>
+            _messagingService.Value.Subscribe<ResumeSource>(_subscriber, AppMessagesKey.Resume.ToString(), sender =>
             {
                 _sleepMode.SetSleepMode(NativeSleepMode.preventSleep);
             });
@@ -46,8 +46,8 @@ namespace JaltaLio.Mobile.Application.BusinessLogic.Services
 
             _sleepMode.SetSleepMode(NativeSleepMode.defaultMode);
 
-            _messagingService.Value.Unsubscribe<SleepSource>(_subscriber, AppMessagesKey.ApplicationSleep.ToString());
-            _messagingService.Value.Unsubscribe<ResumeSource>(_subscriber, AppMessagesKey.ApplicationResume.ToString());
+            _messagingService.Value.Unsubscribe<SleepSource>(_subscriber, AppMessagesKey.Sleep.ToString());
+            _messagingService.Value.Unsubscribe<ResumeSource>(_subscriber, AppMessagesKey.Resume.ToString());
             _subscriber = null;
         }
 

@@ -33,5 +33,7 @@ namespace JaltaLio.Mobile.Application.Contracts.Models
         }
 
         public abstract Task HandleAsync(T parameter);
+
+        public override Task HandleAsync() => Task.CompletedTask;
     }
 }

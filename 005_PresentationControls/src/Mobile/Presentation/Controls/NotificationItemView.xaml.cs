@@ -7,8 +7,7 @@ using JaltaLio.Mobile.Application.Contracts.Services;
 using JaltaLio.Mobile.Application.Core;
 using JaltaLio.Mobile.Application.Core.Enums.Notifications;
 using JaltaLio.Mobile.Application.Core.Extensions;
-using JaltaLio.Mobile.Application.Core.Helpers;
-using JaltaLio.Mobile.Presentation.Core.Constants;
+using static JaltaLio.Mobile.Presentation.Core.Constants;
 using JaltaLio.Mobile.Presentation.Core.Extensions;
 using Xamarin.Forms;
 
@@ -224,7 +223,7 @@ namespace JaltaLio.Mobile.Presentation.Controls
                 ctrLabelTitle.FontAttributes = FontAttributes.Bold;
             }
 
-            ctrBorderedImageButtonNotificationIcon.ImageSource = 
+            ctrBorderedImageButtonNotificationIcon.ImageSource = (ImageSource)
                 ContainerLocator.Current
                 .Resolve<IResourcesProvider>()
                 .GetSvgImageFromResources(imageSource);

@@ -4,13 +4,13 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Windows.Input;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using Prism.Ioc;
 
-using JaltaLio.Mobile.Presentation.Core.Constants;
-using JaltaLio.Mobile.Presentation.Core.Markups;
+using static JaltaLio.Mobile.Presentation.Core.Constants;
 using JaltaLio.Mobile.Application.Core;
 using JaltaLio.Mobile.Application.Core.Enums;
 using JaltaLio.Mobile.Application.Core.Enums.Scanning;
@@ -245,7 +245,7 @@ namespace JaltaLio.Mobile.Presentation.Controls
         {
             _essentialsService.ExecuteInMainThread(() =>
             {
-                ctrBorderedImageButtonReaderIcon.ImageSource = ContainerLocator.Container.Resolve<IResourcesProvider>().GetSvgImageFromResources(IsReaderConnected ? ImagesConstants.csReader : ImagesConstants.csReaderDisconnected);
+                ctrBorderedImageButtonReaderIcon.ImageSource = (ImageSource)ContainerLocator.Container.Resolve<IResourcesProvider>().GetSvgImageFromResources(IsReaderConnected ? ImagesConstants.csReader : ImagesConstants.csReaderDisconnected);
 
                 ctrBorderedImageButtonReaderIcon.SetValue(ColumnSpanProperty, IsReaderConnected ? 1 : 2);
 
@@ -274,12 +274,12 @@ namespace JaltaLio.Mobile.Presentation.Controls
                 return;
             }
 
-            if (selectedScanMode == InventoryCommandMode.SingleTargetBInventory && selectedSession == 3
-                || selectedScanMode == InventoryCommandMode.DualTargetInventory && selectedSession == 1)
+            if (selectedScanMode == InventoryCommandMode.Standard && selectedSession == 3
+                || selectedScanMode == InventoryCommandMode.TagFocus && selectedSession == 1)
             {
                 ctrStackLayoutDefaultScanModeSettings.IsVisible = true;
 
-                ctrLabelDefaultScanModeSettings.Text = selectedScanMode == InventoryCommandMode.SingleTargetBInventory
+                ctrLabelDefaultScanModeSettings.Text = selectedScanMode == InventoryCommandMode.Standard
                     ? _translationService.Translate(TranslationConstants.csDensity)
                     : _translationService.Translate(TranslationConstants.csSpeed);
 

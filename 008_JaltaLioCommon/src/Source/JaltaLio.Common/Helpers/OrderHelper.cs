@@ -16,11 +16,11 @@ namespace JaltaLio.Common.Helpers
         private const string Purchase = "Purchase";
 
         private static readonly LocationTypes[] dcStoreSupplierArray = {
-            LocationTypes.Dc, LocationTypes.Store, LocationTypes.Supplier
+            LocationTypes.Warehouse, LocationTypes.Store, LocationTypes.Supplier
         };
 
         private static readonly LocationTypes[] dcStoreArray = {
-            LocationTypes.Dc, LocationTypes.Store
+            LocationTypes.Warehouse, LocationTypes.Store
         };
 
         /// <summary>
@@ -45,13 +45,13 @@ namespace JaltaLio.Common.Helpers
         public static readonly Dictionary<OrderType, IEnumerable<LocationTypes>> OriginTypeFlow = new Dictionary<OrderType, IEnumerable<LocationTypes>>
         {
             { OrderType.Purchase, new [] { LocationTypes.Supplier } },
-            { OrderType.Sale, new [] { LocationTypes.Dc } },
+            { OrderType.Sale, new [] { LocationTypes.Warehouse } },
             { OrderType.Transfer, dcStoreSupplierArray }
         };
 
         public static readonly Dictionary<OrderType, IEnumerable<LocationTypes>> DestinationTypeFlow = new Dictionary<OrderType, IEnumerable<LocationTypes>>
         {
-            { OrderType.Purchase, new [] { LocationTypes.Dc } },
+            { OrderType.Purchase, new [] { LocationTypes.Warehouse } },
             { OrderType.Sale, new [] { LocationTypes.Store } },
             { OrderType.Transfer, dcStoreArray }
         };

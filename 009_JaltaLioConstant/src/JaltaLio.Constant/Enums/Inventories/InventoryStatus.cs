@@ -8,10 +8,13 @@ namespace JaltaLio.Constant.Enums.Inventories
         New,
 
         [Description("Completed")]
-        Completed,
+        Ready,
 
         [Description("In Progress")]
-        InProgress,
+        Preparation,
+
+        [Description("Preparation Update")]
+        PreparationUpdate,
 
         [Description("Error")]
         Error

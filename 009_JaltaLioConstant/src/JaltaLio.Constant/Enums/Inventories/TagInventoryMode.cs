@@ -6,6 +6,10 @@ namespace JaltaLio.Constant.Enums.Inventories
         Verified,
         Absent,
         Archived,
-        Hidden
+        Hidden,
+        InStock,
+        Sold,
+        Damaged,
+        CheckOut
     }
 }

@@ -76,7 +76,7 @@ namespace JaltaLio.Mobile.ViewModels.Dashboard
 
             if(_tagReaderManager.ActiveReader is not null)
             {
-                await _readerInventoryService.StartScanEpcs(InventoryCommandMode.Normal);
+                await _readerInventoryService.StartScanEpcs(InventoryCommandMode.Standard);
             }
         }
 
@@ -97,7 +97,7 @@ namespace JaltaLio.Mobile.ViewModels.Dashboard
 
             if(command == enCommand.StartReadId)
             {
-                _readerInventoryService.StartScanEpcs(InventoryCommandMode.Normal).SafeFireAndForget(false, null);
+                _readerInventoryService.StartScanEpcs(InventoryCommandMode.Standard).SafeFireAndForget(false, null);
             }
             else if(command == enCommand.StopReadId)
             {

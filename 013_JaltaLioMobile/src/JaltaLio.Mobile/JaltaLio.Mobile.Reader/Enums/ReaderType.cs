@@ -7,5 +7,6 @@ namespace JaltaLio.Mobile.Reader.Enums
         R1128 = 1128,
         R1153 = 1153,
         R1166 = 1166,
+        Rfd8500 = 8500,
     }
 }

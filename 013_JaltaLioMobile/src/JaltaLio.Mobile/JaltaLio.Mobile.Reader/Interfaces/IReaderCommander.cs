@@ -4,7 +4,7 @@ using TechnologySolutions.Rfid.AsciiProtocol.Commands;
 
 namespace JaltaLio.Mobile.Reader.Interfaces
 {
-    public interface IReaderCommander
+    public interface IReaderCommander : IResponder
     {
         void InitCommander(IAsciiSerialTransport transport);
 

@@ -213,7 +213,7 @@ namespace JaltaLio.Mobile.Reader.Services
                     };
                     break;
                 // Quick Config Inventory
-                case InventoryCommandMode.QuickConfig:
+                case InventoryCommandMode.LotsOfTags:
 
                     _inventoryCommand = TagFilter
                         .All()
@@ -225,7 +225,7 @@ namespace JaltaLio.Mobile.Reader.Services
                         .ToInventory();
                     break;
                 // Force Inventory with Tag Focus
-                case InventoryCommandMode.ForceInventory:
+                case InventoryCommandMode.TagFocus:
 
                     _inventoryCommand = new InventoryCommand()
                     {
@@ -236,7 +236,7 @@ namespace JaltaLio.Mobile.Reader.Services
                     };
                     break;
                 // Force Inventory without Tag Focus
-                case InventoryCommandMode.Inventory:
+                case InventoryCommandMode.InventoryOnly:
 
                     _inventoryCommand = new InventoryCommand()
                     {

@@ -169,7 +169,7 @@ namespace JaltaLio.Mobile.Presentation.Core.Services
 
         private void SetupLoggingToFile()
         {
-            if (_essentialsService.DevicePlatform == RuntimeDevicePlatform.Ios)
+            if (_essentialsService.DevicePlatform == RuntimeDevicePlatform.iOS)
             {
                 var appPath = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
                 FilePath = Path.Combine(appPath, "..", "Library");

@@ -30,14 +30,14 @@ namespace JaltaLio.Mobile.Presentation.Core.Services
         public VersionTrackingModel VersionTracking => new(Xamarin.Essentials.VersionTracking.CurrentBuild, Xamarin.Essentials.VersionTracking.CurrentVersion);
 
         public Application.Core.Enums.RuntimeDevicePlatform DevicePlatform => DeviceInfo.Platform == Xamarin.Essentials.DevicePlatform.iOS 
-            ? Application.Core.Enums.RuntimeDevicePlatform.Ios
+            ? Application.Core.Enums.RuntimeDevicePlatform.iOS
             : Application.Core.Enums.RuntimeDevicePlatform.Android;
 
         public Application.Core.Enums.RuntimeDeviceIdiom DeviceIdiom =>
             DeviceInfo.Idiom == Xamarin.Essentials.DeviceIdiom.Phone ? Application.Core.Enums.RuntimeDeviceIdiom.Phone :
             DeviceInfo.Idiom == Xamarin.Essentials.DeviceIdiom.Tablet ? Application.Core.Enums.RuntimeDeviceIdiom.Tablet :
             DeviceInfo.Idiom == Xamarin.Essentials.DeviceIdiom.Desktop ? Application.Core.Enums.RuntimeDeviceIdiom.Desktop :
-            Application.Core.Enums.RuntimeDeviceIdiom.Unknown;
+            Application.Core.Enums.RuntimeDeviceIdiom.None;
 
         public bool IsHighScalledDensity { get; set; }
 

@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using JaltaLio.Common.TimeSensitive;
 using JaltaLio.Mobile.Application.Contracts.Services;
 using JaltaLio.Mobile.Application.Core;
 using JaltaLio.Mobile.Application.Core.Enums.Notifications;

@@ -17,8 +17,8 @@ namespace JaltaLio.Mobile.Application.BusinessLogic.Extensions.Orders
                     return TranslationConstants.csStatusApproved;
                 case OrderStatus.ShippingQC:
                     return TranslationConstants.csStatusShippingQC;
-                case OrderStatus.ReadyForReceipt:
-                    return orderPlacementType == OrderPlacementType.Out ? TranslationConstants.csStatusShipped : TranslationConstants.csReceiving;
+                case OrderStatus.Shipped:
+                    return orderPlacementType == OrderPlacementType.Shipping ? TranslationConstants.csStatusShipped : TranslationConstants.csReceiving;
                 case OrderStatus.ReceivingQC:
                     return TranslationConstants.csStatusReceivingQC;
                 case OrderStatus.Completed:

@@ -41,11 +41,11 @@ namespace JaltaLio.Mobile.Application.BusinessLogic.Services.Products
 
         private void OnCommandsExecutedEvent(enCommand command, object param = null)
         {
-            if (command == vendorChanged)
+            if (command == VendorChanged)
             {
                 _vendorDataServiceLazy = new Lazy<VendorDataService>(() => { return new VendorDataService(_userContext.Vendor.Id); });
             }
-            else if (command == logout)
+            else if (command == Logout)
             {
                 _commandsBus.CommandsExecutedEvent -= OnCommandsExecutedEvent;
             }

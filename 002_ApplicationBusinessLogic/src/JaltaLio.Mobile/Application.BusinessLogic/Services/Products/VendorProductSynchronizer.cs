@@ -10,6 +10,7 @@ using JaltaLio.Mobile.Application.Core.Models.Portions;
 using JaltaLio.Mobile.Application.Core.Models.Settings;
 using System;
 using System.Diagnostics;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -113,7 +114,7 @@ namespace JaltaLio.Mobile.Application.BusinessLogic.Services.Products
                 LaunchSessionId = _applicationPreferences.LaunchSessionId,
                 Offset = 0,
                 Take = _appSettings.ProductLoader.RecordsPerChunk,
-                Order = ProductOrderField.Modified,
+                Order = ProductOrderField.UpdateDate,
                 ShowDeleted = deletedProducts,
                 DateFrom = lastSyncDate
             };

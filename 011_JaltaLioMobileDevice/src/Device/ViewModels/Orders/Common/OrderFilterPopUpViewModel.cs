@@ -49,7 +49,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
 
 			OrderTypes.Add(new SelectableViewModel<OrderFilterType>(OrderFilterType.All));
 			OrderTypes.Add(new SelectableViewModel<OrderFilterType>(OrderFilterType.Consignment));
-			OrderTypes.Add(new SelectableViewModel<OrderFilterType>(model.OrderPlacementType == OrderPlacementType.Sale ? OrderFilterType.Sales : OrderFilterType.Purchases) { Title = _translationService.Translate(model.OrderPlacementType == OrderPlacementType.Sale ? TranslationConstants.csSales : TranslationConstants.csPurchases) });
+			OrderTypes.Add(new SelectableViewModel<OrderFilterType>(model.OrderPlacementType == OrderPlacementType.Sale ? OrderFilterType.Sales : OrderFilterType.Purchase) { Title = _translationService.Translate(model.OrderPlacementType == OrderPlacementType.Sale ? TranslationConstants.csSales : TranslationConstants.csPurchases) });
 
 			OrderDatePeriods.Add(new SelectableViewModel<OrderDatePeriod>(OrderDatePeriod.Today));
 			OrderDatePeriods.Add(new SelectableViewModel<OrderDatePeriod>(OrderDatePeriod.ThisMonth));

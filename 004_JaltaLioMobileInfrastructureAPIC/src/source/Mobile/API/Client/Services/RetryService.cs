@@ -57,7 +57,7 @@ namespace JaltaLio.Mobile.Infrastructure.API.Client.Services
 
                 if (!(policy.FinalException is OperationCanceledException))
                 {
-                    _commandbus.SendCommand(enCommand.ShowErrorToastMessage, policy.FinalException);
+                    _commandbus.SendCommand(enCommand.ShowHttpOperationException, policy.FinalException);
                 }
             }
 
@@ -89,7 +89,7 @@ namespace JaltaLio.Mobile.Infrastructure.API.Client.Services
 
                 if (!(policy.FinalException is OperationCanceledException))
                 {
-                    _commandbus.SendCommand(enCommand.ShowErrorToastMessage, policy.FinalException);
+                    _commandbus.SendCommand(enCommand.ShowHttpOperationException, policy.FinalException);
                 }
             }
 
@@ -127,7 +127,7 @@ namespace JaltaLio.Mobile.Infrastructure.API.Client.Services
 
                 if (!result)
                 {
-                    _commandbus.SendCommand(enCommand.UnAuthorizedCommand);
+                    _commandbus.SendCommand(enCommand.Logout);
                 }
 
                 return result;

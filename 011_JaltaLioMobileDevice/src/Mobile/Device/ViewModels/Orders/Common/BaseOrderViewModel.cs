@@ -1,6 +1,6 @@
 using JaltaLio.Constant.Enums;
 using JaltaLio.Mobile.Application.Core.Models.Orders;
-using JaltaLio.Mobile.Application.Core.TranslationConstants;
+using static JaltaLio.Mobile.Application.Core.TranslationConstants;
 using JaltaLio.Mobile.Presentation.ViewModels.Bases;
 using JaltaLio.Mobile.Application.Contracts.Services;
 using System;

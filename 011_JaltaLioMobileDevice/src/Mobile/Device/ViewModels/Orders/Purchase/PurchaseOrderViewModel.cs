@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using JaltaLio.Mobile.Application.Contracts.Services;
 using JaltaLio.Mobile.Application.Core.Enums.Orders;
-using JaltaLio.Mobile.Application.Core.TranslationConstants;
+using static JaltaLio.Mobile.Application.Core.TranslationConstants;
 
 namespace JaltaLio.Mobile.Device.ViewModels.Orders.Purchase
 {

@@ -5,7 +5,7 @@ using JaltaLio.Mobile.Device.ViewModels.Orders.Common;
 using JaltaLio.Constant.Enums.Orders;
 using JaltaLio.Mobile.Application.Core.Enums;
 using JaltaLio.Mobile.Application.Core.Exceptions;
-using JaltaLio.Mobile.Application.Core.TranslationConstants;
+using static JaltaLio.Mobile.Application.Core.TranslationConstants;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;

@@ -3,7 +3,7 @@ using JaltaLio.Mobile.Application.Core.Models.Orders;
 using System.Collections.Generic;
 using JaltaLio.Mobile.Application.Contracts.Services;
 using JaltaLio.Mobile.Application.Core.Enums.Orders;
-using JaltaLio.Mobile.Application.Core.TranslationConstants;
+using static JaltaLio.Mobile.Application.Core.TranslationConstants;
 using JaltaLio.Mobile.Device.ViewModels.Orders.Common;
 
 namespace JaltaLio.Mobile.Device.ViewModels.Orders.Sale

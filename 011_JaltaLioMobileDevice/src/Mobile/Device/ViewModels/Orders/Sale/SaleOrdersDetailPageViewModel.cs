@@ -5,7 +5,7 @@ using JaltaLio.Mobile.Device.ViewModels.Base;
 using JaltaLio.Mobile.Device.ViewModels.Orders.Common;
 using JaltaLio.Mobile.Application.Core;
 using JaltaLio.Mobile.Application.Core.Exceptions;
-using JaltaLio.Mobile.Application.Core.TranslationConstants;
+using static JaltaLio.Mobile.Application.Core.TranslationConstants;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

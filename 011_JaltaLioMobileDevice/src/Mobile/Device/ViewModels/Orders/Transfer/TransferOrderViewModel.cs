@@ -1,5 +1,5 @@
 using JaltaLio.Mobile.Application.Core.Models.Orders;
-using JaltaLio.Mobile.Application.Core.TranslationConstants;
+using static JaltaLio.Mobile.Application.Core.TranslationConstants;
 using JaltaLio.Mobile.Application.Contracts.Services;
 using System.Collections.Generic;
 using JaltaLio.Mobile.Application.Core.Models.Locations;

@@ -1,0 +1,6 @@
+namespace JaltaLio.Mobile.Models.Messages
+{
+    public class SleepSource
+    {
+    }
+}

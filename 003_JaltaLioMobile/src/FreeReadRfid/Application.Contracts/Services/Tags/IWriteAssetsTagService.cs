@@ -1,0 +1,6 @@
+namespace JaltaLio.Mobile.Application.Contracts.Services.Tags
+{
+    public interface IWriteAssetsTagService : IWriteTagService
+    {
+    }
+}

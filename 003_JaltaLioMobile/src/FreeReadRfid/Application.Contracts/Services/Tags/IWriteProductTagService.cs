@@ -1,0 +1,6 @@
+namespace JaltaLio.Mobile.Application.Contracts.Services.Tags
+{
+    public interface IWriteProductTagService : IWriteTagService
+    {
+    }
+}

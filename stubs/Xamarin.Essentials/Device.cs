@@ -1,0 +1,146 @@
+// Stand-in for Xamarin.Essentials (not served here): device facts as plain values, the main thread run inline,
+// connectivity (settable), and Clipboard/Email/Browser/AppInfo calls recorded in static lists.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Threading.Tasks;
+
+namespace Xamarin.Essentials
+{
+    public class FeatureNotSupportedException : NotSupportedException
+    {
+        public FeatureNotSupportedException() { }
+        public FeatureNotSupportedException(string message) : base(message) { }
+    }
+
+    public sealed class DevicePlatform
+    {
+        private readonly string _name;
+        private DevicePlatform(string name) => _name = name;
+        public static DevicePlatform Android { get; } = new DevicePlatform("Android");
+        public static DevicePlatform iOS { get; } = new DevicePlatform("iOS");
+        public static DevicePlatform Unknown { get; } = new DevicePlatform("Unknown");
+        public override string ToString() => _name;
+    }
+
+    public sealed class DeviceIdiom
+    {
+        private readonly string _name;
+        private DeviceIdiom(string name) => _name = name;
+        public static DeviceIdiom Phone { get; } = new DeviceIdiom("Phone");
+        public static DeviceIdiom Tablet { get; } = new DeviceIdiom("Tablet");
+        public static DeviceIdiom Desktop { get; } = new DeviceIdiom("Desktop");
+        public static DeviceIdiom Unknown { get; } = new DeviceIdiom("Unknown");
+        public override string ToString() => _name;
+    }
+
+    public enum DeviceType { Unknown, Physical, Virtual }
+
+    public static class DeviceInfo
+    {
+        public static string Model { get; set; } = "Host";
+        public static string Manufacturer { get; set; } = "JaltaLio";
+        public static string Name { get; set; } = Environment.MachineName;
+        public static string VersionString => Version.ToString();
+        public static Version Version { get; set; } = Environment.OSVersion.Version;
+        public static DevicePlatform Platform { get; set; } = DevicePlatform.Android;
+        public static DeviceIdiom Idiom { get; set; } = DeviceIdiom.Phone;
+        public static DeviceType DeviceType { get; set; } = DeviceType.Virtual;
+    }
+
+    public readonly struct DisplayInfo
+    {
+        public DisplayInfo(double width, double height, double density) { Width = width; Height = height; Density = density; }
+        public double Width { get; }
+        public double Height { get; }
+        public double Density { get; }
+    }
+
+    public static class DeviceDisplay
+    {
+        public static DisplayInfo MainDisplayInfo { get; set; } = new DisplayInfo(720, 1280, 2);
+    }
+
+    public enum NetworkAccess { Unknown, None, Local, ConstrainedInternet, Internet }
+
+    public static class Connectivity
+    {
+        public static NetworkAccess NetworkAccess { get; set; } = NetworkAccess.Internet;
+    }
+
+    public static class MainThread
+    {
+        public static bool IsMainThread => true;
+        public static void BeginInvokeOnMainThread(Action action) => action();
+
+        public static Task InvokeOnMainThreadAsync(Action action)
+        {
+            action();
+            return Task.CompletedTask;
+        }
+
+        public static Task InvokeOnMainThreadAsync(Func<Task> funcTask) => funcTask();
+        public static Task<T> InvokeOnMainThreadAsync<T>(Func<Task<T>> funcTask) => funcTask();
+    }
+
+    public static class AppInfo
+    {
+        private static Version AppVersion => Assembly.GetEntryAssembly()?.GetName().Version ?? new Version(1, 0, 0, 0);
+        public static string VersionString => AppVersion.ToString(3);
+        public static string BuildString => AppVersion.Revision.ToString();
+        public static int SettingsUIShown { get; private set; }
+        public static void ShowSettingsUI() => SettingsUIShown++;
+    }
+
+    public static class Clipboard
+    {
+        public static List<string> Texts { get; } = new List<string>();
+        public static bool HasText => Texts.Count > 0;
+
+        public static Task SetTextAsync(string text)
+        {
+            Texts.Add(text);
+            return Task.CompletedTask;
+        }
+
+        public static Task<string> GetTextAsync() => Task.FromResult(HasText ? Texts[Texts.Count - 1] : null);
+    }
+
+    public class EmailAttachment
+    {
+        public EmailAttachment(string fullPath) => FullPath = fullPath;
+        public string FullPath { get; }
+    }
+
+    public class EmailMessage
+    {
+        public List<string> To { get; set; } = new List<string>();
+        public string Subject { get; set; }
+        public string Body { get; set; }
+        public List<EmailAttachment> Attachments { get; set; } = new List<EmailAttachment>();
+    }
+
+    public static class Email
+    {
+        public static List<EmailMessage> Composed { get; } = new List<EmailMessage>();
+
+        public static Task ComposeAsync(EmailMessage message)
+        {
+            Composed.Add(message);
+            return Task.CompletedTask;
+        }
+    }
+
+    public enum BrowserLaunchMode { SystemPreferred, External }
+
+    public static class Browser
+    {
+        public static List<string> Opened { get; } = new List<string>();
+
+        public static Task OpenAsync(string uri, BrowserLaunchMode launchMode)
+        {
+            Opened.Add(uri);
+            return Task.CompletedTask;
+        }
+    }
+}
