@@ -60,28 +60,9 @@ namespace Xamarin.Forms
 
     public interface IAnimatable { void BatchBegin(); void BatchCommit(); }
 
-    public static class AnimationExtensions
-    {
-        public static bool AbortAnimation(this IAnimatable self, string handle) => false;
-        public static bool AnimationIsRunning(this IAnimatable self, string handle) => false;
-        public static void Animate(this IAnimatable self, string name, Animation animation, uint rate = 16, uint length = 250, Easing easing = null,
-            Action<double, bool> finished = null, Func<bool> repeat = null) => animation.Commit(self, name, rate, length, easing, finished, repeat);
-        public static void Animate(this IAnimatable self, string name, Action<double> callback, double start, double end, uint rate = 16, uint length = 250,
-            Easing easing = null, Action<double, bool> finished = null, Func<bool> repeat = null)
-            => new Animation(callback, start, end).Commit(self, name, rate, length, easing, finished, repeat);
-        public static void Animate(this IAnimatable self, string name, Action<double> callback, uint rate = 16, uint length = 250, Easing easing = null,
-            Action<double, bool> finished = null, Func<bool> repeat = null) => self.Animate(name, callback, 0, 1, rate, length, easing, finished, repeat);
-    }
-
     public static class ViewExtensions
     {
         public static void CancelAnimations(this VisualElement view) { }
         public static Task<bool> FadeTo(this VisualElement view, double opacity, uint length = 250, Easing easing = null) { view.Opacity = opacity; return Task.FromResult(true); }
-        public static Task<bool> TranslateTo(this VisualElement view, double x, double y, uint length = 250, Easing easing = null)
-        { view.TranslationX = x; view.TranslationY = y; return Task.FromResult(true); }
-        public static Task<bool> ScaleTo(this VisualElement view, double scale, uint length = 250, Easing easing = null) { view.Scale = scale; return Task.FromResult(true); }
-        public static Task<bool> RotateTo(this VisualElement view, double rotation, uint length = 250, Easing easing = null) { view.Rotation = rotation; return Task.FromResult(true); }
-        public static Task<bool> RelRotateTo(this VisualElement view, double drotation, uint length = 250, Easing easing = null) => view.RotateTo(view.Rotation + drotation, length, easing);
-        public static Task<bool> LayoutTo(this VisualElement view, Rectangle bounds, uint length = 250, Easing easing = null) { view.Layout(bounds); return Task.FromResult(true); }
     }
 }

@@ -9,16 +9,7 @@ namespace Xamarin.Forms
 {
     public enum OSAppTheme { Unspecified, Light, Dark }
 
-    public class AppThemeChangedEventArgs : EventArgs
-    {
-        public AppThemeChangedEventArgs(OSAppTheme appTheme) => RequestedTheme = appTheme;
-        public OSAppTheme RequestedTheme { get; }
-    }
-
-    public class ModalPushedEventArgs : EventArgs { public ModalPushedEventArgs(Page modal) => Modal = modal; public Page Modal { get; } }
-    public class ModalPoppedEventArgs : EventArgs { public ModalPoppedEventArgs(Page modal) => Modal = modal; public Page Modal { get; } }
-
-    public class Application : Element, IApplicationController, IElementConfiguration<Application>
+    public class Application : Element, IElementConfiguration<Application>
     {
         static Application _current;
         Page _mainPage;
@@ -51,35 +42,20 @@ namespace Xamarin.Forms
             set => _resources = value;
         }
 
-        public IDictionary<string, object> Properties { get; } = new Dictionary<string, object>();
         public OSAppTheme UserAppTheme { get; set; }
         public OSAppTheme RequestedTheme => OSAppTheme.Light;
         public INavigation Navigation => ModalNavigation;
 
-        public event EventHandler<AppThemeChangedEventArgs> RequestedThemeChanged;
-        public event EventHandler<ModalPushedEventArgs> ModalPushed;
-        public event EventHandler<ModalPoppedEventArgs> ModalPopped;
-        public event EventHandler<Page> PageAppearing;
-        public event EventHandler<Page> PageDisappearing;
-
-        internal void RaiseModalPushed(Page page) => ModalPushed?.Invoke(this, new ModalPushedEventArgs(page));
-        internal void RaiseModalPopped(Page page) => ModalPopped?.Invoke(this, new ModalPoppedEventArgs(page));
-
         protected virtual void OnStart() { }
         protected virtual void OnSleep() { }
         protected virtual void OnResume() { }
-        protected virtual void OnAppLinkRequestReceived(Uri uri) { }
 
         public void SendStart() => OnStart();
         public void SendSleep() => OnSleep();
         public void SendResume() => OnResume();
-        public Task SavePropertiesAsync() => Task.CompletedTask;
-        public void Quit() { }
 
         public IPlatformElementConfiguration<T, Application> On<T>() where T : IConfigPlatform => new PlatformConfigurationRegistry<T, Application>(this);
     }
-
-    public interface IApplicationController { }
 
     public class ResourceDictionary : IDictionary<string, object>
     {

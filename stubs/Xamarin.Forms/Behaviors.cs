@@ -35,11 +35,6 @@ namespace Xamarin.Forms
     public class Effect
     {
         public string ResolveId { get; internal set; }
-        public Element Element { get; internal set; }
-        public bool IsAttached { get; internal set; }
-        public static Effect Resolve(string name) => new RoutingEffect(name);
-        protected virtual void OnAttached() { }
-        protected virtual void OnDetached() { }
     }
 
     public class RoutingEffect : Effect
@@ -48,38 +43,28 @@ namespace Xamarin.Forms
     }
 
     [ContentProperty(nameof(Value))]
-    public sealed class Setter : IValueProvider
+    public sealed class Setter
     {
         public BindableProperty Property { get; set; }
         public object Value { get; set; }
         public string TargetName { get; set; }
-        object IValueProvider.ProvideValue(IServiceProvider serviceProvider) => this;
     }
 
-    public interface IValueProvider { object ProvideValue(IServiceProvider serviceProvider); }
-
-    public interface IStyle { Type TargetType { get; } }
-
     [ContentProperty(nameof(Setters))]
-    public sealed class Style : IStyle
+    public sealed class Style
     {
         public Style(Type targetType) => TargetType = targetType;
         public Type TargetType { get; }
         public Style BasedOn { get; set; }
-        public string BaseResourceKey { get; set; }
-        public bool ApplyToDerivedTypes { get; set; }
-        public bool CanCascade { get; set; }
         public string Class { get; set; }
         public IList<Setter> Setters { get; } = new List<Setter>();
         public IList<TriggerBase> Triggers { get; } = new List<TriggerBase>();
-        public IList<Behavior> Behaviors { get; } = new List<Behavior>();
     }
 
     public abstract class TriggerBase : BindableObject, IAttachedObject
     {
         internal TriggerBase(Type targetType) => TargetType = targetType;
         public Type TargetType { get; }
-        public bool IsSealed { get; }
         public IList<TriggerAction> EnterActions { get; } = new List<TriggerAction>();
         public IList<TriggerAction> ExitActions { get; } = new List<TriggerAction>();
         void IAttachedObject.AttachTo(BindableObject bindable) { }
@@ -128,12 +113,6 @@ namespace Xamarin.Forms
         public object Value { get; set; }
     }
 
-    public sealed class PropertyCondition : Condition
-    {
-        public BindableProperty Property { get; set; }
-        public object Value { get; set; }
-    }
-
     public abstract class TriggerAction
     {
         internal TriggerAction(Type associatedType) => AssociatedType = associatedType;
@@ -154,11 +133,8 @@ namespace Xamarin.Forms
     {
         public string Name { get; set; }
         public IList<Setter> Setters { get; } = new List<Setter>();
-        public IList<StateTriggerBase> StateTriggers { get; } = new List<StateTriggerBase>();
         public Type TargetType { get; set; }
     }
-
-    public abstract class StateTriggerBase : BindableObject { }
 
     [ContentProperty(nameof(States))]
     public sealed class VisualStateGroup
@@ -172,7 +148,6 @@ namespace Xamarin.Forms
     public class VisualStateGroupList : List<VisualStateGroup>
     {
         public VisualStateGroupList() { }
-        public VisualStateGroupList(bool isDefault) { }
     }
 
     public static class VisualStateManager
@@ -181,15 +156,5 @@ namespace Xamarin.Forms
             defaultValueCreator: b => new VisualStateGroupList());
         public static IList<VisualStateGroup> GetVisualStateGroups(VisualElement visualElement) => (IList<VisualStateGroup>)visualElement.GetValue(VisualStateGroupsProperty);
         public static void SetVisualStateGroups(VisualElement visualElement, VisualStateGroupList value) => visualElement.SetValue(VisualStateGroupsProperty, value);
-        public static bool GoToState(VisualElement visualElement, string name) => true;
-        public static bool HasVisualStateGroups(this VisualElement element) => element.IsSet(VisualStateGroupsProperty);
-
-        public class CommonStates
-        {
-            public const string Normal = "Normal";
-            public const string Disabled = "Disabled";
-            public const string Focused = "Focused";
-            public const string Selected = "Selected";
-        }
     }
 }

@@ -10,8 +10,6 @@ namespace Xamarin.Forms
     public enum TextAlignment { Start, Center, End }
     public enum LineBreakMode { NoWrap, WordWrap, CharacterWrap, HeadTruncation, TailTruncation, MiddleTruncation }
     [Flags] public enum TextDecorations { None = 0, Underline = 1, Strikethrough = 2 }
-    public enum TextTransform { None, Default, Lowercase, Uppercase }
-    public enum TextType { Text, Html }
     public enum ReturnType { Default, Done, Go, Next, Search, Send }
     public enum ClearButtonVisibility { Never, WhileEditing }
     public enum Aspect { AspectFit, AspectFill, Fill }
@@ -50,15 +48,10 @@ namespace Xamarin.Forms
         public static readonly BindableProperty LineBreakModeProperty = P.Make<Label, LineBreakMode>(nameof(LineBreakMode), LineBreakMode.WordWrap);
         public static readonly BindableProperty MaxLinesProperty = P.Make<Label, int>(nameof(MaxLines), -1);
         public static readonly BindableProperty TextDecorationsProperty = P.Make<Label, TextDecorations>(nameof(TextDecorations));
-        public static readonly BindableProperty TextTransformProperty = P.Make<Label, TextTransform>(nameof(TextTransform));
-        public static readonly BindableProperty TextTypeProperty = P.Make<Label, TextType>(nameof(TextType));
         public static readonly BindableProperty PaddingProperty = P.Make<Label, Thickness>(nameof(Padding));
-        public static readonly BindableProperty LineHeightProperty = P.Make<Label, double>(nameof(LineHeight), -1d);
-        public static readonly BindableProperty CharacterSpacingProperty = P.Make<Label, double>(nameof(CharacterSpacing));
         public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
         public FormattedString FormattedText { get => (FormattedString)GetValue(FormattedTextProperty); set => SetValue(FormattedTextProperty, value); }
         public Color TextColor { get => (Color)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
-        [TypeConverter(typeof(FontSizeConverter))]
         public double FontSize { get => (double)GetValue(FontSizeProperty); set => SetValue(FontSizeProperty, value); }
         public FontAttributes FontAttributes { get => (FontAttributes)GetValue(FontAttributesProperty); set => SetValue(FontAttributesProperty, value); }
         public string FontFamily { get => (string)GetValue(FontFamilyProperty); set => SetValue(FontFamilyProperty, value); }
@@ -67,16 +60,7 @@ namespace Xamarin.Forms
         public LineBreakMode LineBreakMode { get => (LineBreakMode)GetValue(LineBreakModeProperty); set => SetValue(LineBreakModeProperty, value); }
         public int MaxLines { get => (int)GetValue(MaxLinesProperty); set => SetValue(MaxLinesProperty, value); }
         public TextDecorations TextDecorations { get => (TextDecorations)GetValue(TextDecorationsProperty); set => SetValue(TextDecorationsProperty, value); }
-        public TextTransform TextTransform { get => (TextTransform)GetValue(TextTransformProperty); set => SetValue(TextTransformProperty, value); }
-        public TextType TextType { get => (TextType)GetValue(TextTypeProperty); set => SetValue(TextTypeProperty, value); }
         public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
-        public double LineHeight { get => (double)GetValue(LineHeightProperty); set => SetValue(LineHeightProperty, value); }
-        public double CharacterSpacing { get => (double)GetValue(CharacterSpacingProperty); set => SetValue(CharacterSpacingProperty, value); }
-    }
-
-    public sealed class FontSizeConverter : TypeConverter
-    {
-        public override object ConvertFromInvariantString(string value) => Xaml.XamlValueConverter.FromString(value, typeof(double));
     }
 
     [ContentProperty(nameof(Spans))]
@@ -102,7 +86,6 @@ namespace Xamarin.Forms
         public Color TextColor { get => (Color)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
         public Color BackgroundColor { get => (Color)GetValue(BackgroundColorProperty); set => SetValue(BackgroundColorProperty, value); }
         public Style Style { get => (Style)GetValue(StyleProperty); set => SetValue(StyleProperty, value); }
-        [TypeConverter(typeof(FontSizeConverter))]
         public double FontSize { get => (double)GetValue(FontSizeProperty); set => SetValue(FontSizeProperty, value); }
         public FontAttributes FontAttributes { get => (FontAttributes)GetValue(FontAttributesProperty); set => SetValue(FontAttributesProperty, value); }
         public string FontFamily { get => (string)GetValue(FontFamilyProperty); set => SetValue(FontFamilyProperty, value); }
@@ -124,33 +107,21 @@ namespace Xamarin.Forms
         public static readonly BindableProperty FontAttributesProperty = P.Make<Button, FontAttributes>(nameof(FontAttributes));
         public static readonly BindableProperty FontFamilyProperty = P.Make<Button, string>(nameof(FontFamily));
         public static readonly BindableProperty BorderColorProperty = P.Make<Button, Color>(nameof(BorderColor), Color.Default);
-        public static readonly BindableProperty BorderWidthProperty = P.Make<Button, double>(nameof(BorderWidth), -1d);
         public static readonly BindableProperty CornerRadiusProperty = P.Make<Button, int>(nameof(CornerRadius), -1);
         public static readonly BindableProperty ImageSourceProperty = P.Make<Button, ImageSource>(nameof(ImageSource));
         public static readonly BindableProperty PaddingProperty = P.Make<Button, Thickness>(nameof(Padding));
-        public static readonly BindableProperty TextTransformProperty = P.Make<Button, TextTransform>(nameof(TextTransform));
         public ICommand Command { get => (ICommand)GetValue(CommandProperty); set => SetValue(CommandProperty, value); }
         public object CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
         public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
         public Color TextColor { get => (Color)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
-        [TypeConverter(typeof(FontSizeConverter))]
         public double FontSize { get => (double)GetValue(FontSizeProperty); set => SetValue(FontSizeProperty, value); }
         public FontAttributes FontAttributes { get => (FontAttributes)GetValue(FontAttributesProperty); set => SetValue(FontAttributesProperty, value); }
         public string FontFamily { get => (string)GetValue(FontFamilyProperty); set => SetValue(FontFamilyProperty, value); }
         public Color BorderColor { get => (Color)GetValue(BorderColorProperty); set => SetValue(BorderColorProperty, value); }
-        public double BorderWidth { get => (double)GetValue(BorderWidthProperty); set => SetValue(BorderWidthProperty, value); }
         public int CornerRadius { get => (int)GetValue(CornerRadiusProperty); set => SetValue(CornerRadiusProperty, value); }
         public ImageSource ImageSource { get => (ImageSource)GetValue(ImageSourceProperty); set => SetValue(ImageSourceProperty, value); }
         public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
-        public TextTransform TextTransform { get => (TextTransform)GetValue(TextTransformProperty); set => SetValue(TextTransformProperty, value); }
         public event EventHandler Clicked;
-        public event EventHandler Pressed;
-        public event EventHandler Released;
-        public void SendClicked()
-        {
-            if (Command?.CanExecute(CommandParameter) ?? true) Command?.Execute(CommandParameter);
-            Clicked?.Invoke(this, EventArgs.Empty);
-        }
     }
 
     public class ImageButton : View
@@ -162,7 +133,6 @@ namespace Xamarin.Forms
         public static readonly BindableProperty PaddingProperty = P.Make<ImageButton, Thickness>(nameof(Padding));
         public static readonly BindableProperty CornerRadiusProperty = P.Make<ImageButton, int>(nameof(CornerRadius));
         public static readonly BindableProperty BorderColorProperty = P.Make<ImageButton, Color>(nameof(BorderColor), Color.Default);
-        public static readonly BindableProperty BorderWidthProperty = P.Make<ImageButton, double>(nameof(BorderWidth));
         public ICommand Command { get => (ICommand)GetValue(CommandProperty); set => SetValue(CommandProperty, value); }
         public object CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
         public ImageSource Source { get => (ImageSource)GetValue(SourceProperty); set => SetValue(SourceProperty, value); }
@@ -170,20 +140,15 @@ namespace Xamarin.Forms
         public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
         public int CornerRadius { get => (int)GetValue(CornerRadiusProperty); set => SetValue(CornerRadiusProperty, value); }
         public Color BorderColor { get => (Color)GetValue(BorderColorProperty); set => SetValue(BorderColorProperty, value); }
-        public double BorderWidth { get => (double)GetValue(BorderWidthProperty); set => SetValue(BorderWidthProperty, value); }
         public event EventHandler Clicked;
-        public event EventHandler Pressed;
-        public event EventHandler Released;
     }
 
     public class Image : View
     {
         public static readonly BindableProperty SourceProperty = P.Make<Image, ImageSource>(nameof(Source));
         public static readonly BindableProperty AspectProperty = P.Make<Image, Aspect>(nameof(Aspect));
-        public static readonly BindableProperty IsAnimationPlayingProperty = P.Make<Image, bool>(nameof(IsAnimationPlaying));
         public ImageSource Source { get => (ImageSource)GetValue(SourceProperty); set => SetValue(SourceProperty, value); }
         public Aspect Aspect { get => (Aspect)GetValue(AspectProperty); set => SetValue(AspectProperty, value); }
-        public bool IsAnimationPlaying { get => (bool)GetValue(IsAnimationPlayingProperty); set => SetValue(IsAnimationPlayingProperty, value); }
     }
 
     public class TextChangedEventArgs : EventArgs
@@ -199,28 +164,19 @@ namespace Xamarin.Forms
             (b, o, n) => ((InputView)b).OnTextChanged((string)o, (string)n));
         public static readonly BindableProperty KeyboardProperty = P.Make<InputView, Keyboard>(nameof(Keyboard), Keyboard.Default);
         public static readonly BindableProperty PlaceholderProperty = P.Make<InputView, string>(nameof(Placeholder));
-        public static readonly BindableProperty PlaceholderColorProperty = P.Make<InputView, Color>(nameof(PlaceholderColor), Color.Default);
         public static readonly BindableProperty TextColorProperty = P.Make<InputView, Color>(nameof(TextColor), Color.Default);
         public static readonly BindableProperty MaxLengthProperty = P.Make<InputView, int>(nameof(MaxLength), int.MaxValue);
-        public static readonly BindableProperty IsReadOnlyProperty = P.Make<InputView, bool>(nameof(IsReadOnly));
-        public static readonly BindableProperty IsSpellCheckEnabledProperty = P.Make<InputView, bool>(nameof(IsSpellCheckEnabled), true);
         public static readonly BindableProperty FontSizeProperty = P.Make<InputView, double>(nameof(FontSize), 14d);
         public static readonly BindableProperty FontAttributesProperty = P.Make<InputView, FontAttributes>(nameof(FontAttributes));
         public static readonly BindableProperty FontFamilyProperty = P.Make<InputView, string>(nameof(FontFamily));
-        public static readonly BindableProperty TextTransformProperty = P.Make<InputView, TextTransform>(nameof(TextTransform));
         public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
         public Keyboard Keyboard { get => (Keyboard)GetValue(KeyboardProperty); set => SetValue(KeyboardProperty, value); }
         public string Placeholder { get => (string)GetValue(PlaceholderProperty); set => SetValue(PlaceholderProperty, value); }
-        public Color PlaceholderColor { get => (Color)GetValue(PlaceholderColorProperty); set => SetValue(PlaceholderColorProperty, value); }
         public Color TextColor { get => (Color)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
         public int MaxLength { get => (int)GetValue(MaxLengthProperty); set => SetValue(MaxLengthProperty, value); }
-        public bool IsReadOnly { get => (bool)GetValue(IsReadOnlyProperty); set => SetValue(IsReadOnlyProperty, value); }
-        public bool IsSpellCheckEnabled { get => (bool)GetValue(IsSpellCheckEnabledProperty); set => SetValue(IsSpellCheckEnabledProperty, value); }
-        [TypeConverter(typeof(FontSizeConverter))]
         public double FontSize { get => (double)GetValue(FontSizeProperty); set => SetValue(FontSizeProperty, value); }
         public FontAttributes FontAttributes { get => (FontAttributes)GetValue(FontAttributesProperty); set => SetValue(FontAttributesProperty, value); }
         public string FontFamily { get => (string)GetValue(FontFamilyProperty); set => SetValue(FontFamilyProperty, value); }
-        public TextTransform TextTransform { get => (TextTransform)GetValue(TextTransformProperty); set => SetValue(TextTransformProperty, value); }
         public event EventHandler<TextChangedEventArgs> TextChanged;
         protected virtual void OnTextChanged(string oldValue, string newValue) => TextChanged?.Invoke(this, new TextChangedEventArgs(oldValue, newValue));
     }
@@ -230,31 +186,15 @@ namespace Xamarin.Forms
         public static readonly BindableProperty IsPasswordProperty = P.Make<Entry, bool>(nameof(IsPassword));
         public static readonly BindableProperty ReturnTypeProperty = P.Make<Entry, ReturnType>(nameof(ReturnType));
         public static readonly BindableProperty ReturnCommandProperty = P.Make<Entry, ICommand>(nameof(ReturnCommand));
-        public static readonly BindableProperty ReturnCommandParameterProperty = P.Make<Entry, object>(nameof(ReturnCommandParameter));
         public static readonly BindableProperty HorizontalTextAlignmentProperty = P.Make<Entry, TextAlignment>(nameof(HorizontalTextAlignment));
         public static readonly BindableProperty VerticalTextAlignmentProperty = P.Make<Entry, TextAlignment>(nameof(VerticalTextAlignment));
         public static readonly BindableProperty ClearButtonVisibilityProperty = P.Make<Entry, ClearButtonVisibility>(nameof(ClearButtonVisibility));
-        public static readonly BindableProperty IsTextPredictionEnabledProperty = P.Make<Entry, bool>(nameof(IsTextPredictionEnabled), true);
-        public static readonly BindableProperty CursorPositionProperty = P.Make<Entry, int>(nameof(CursorPosition));
         public bool IsPassword { get => (bool)GetValue(IsPasswordProperty); set => SetValue(IsPasswordProperty, value); }
         public ReturnType ReturnType { get => (ReturnType)GetValue(ReturnTypeProperty); set => SetValue(ReturnTypeProperty, value); }
         public ICommand ReturnCommand { get => (ICommand)GetValue(ReturnCommandProperty); set => SetValue(ReturnCommandProperty, value); }
-        public object ReturnCommandParameter { get => GetValue(ReturnCommandParameterProperty); set => SetValue(ReturnCommandParameterProperty, value); }
         public TextAlignment HorizontalTextAlignment { get => (TextAlignment)GetValue(HorizontalTextAlignmentProperty); set => SetValue(HorizontalTextAlignmentProperty, value); }
         public TextAlignment VerticalTextAlignment { get => (TextAlignment)GetValue(VerticalTextAlignmentProperty); set => SetValue(VerticalTextAlignmentProperty, value); }
         public ClearButtonVisibility ClearButtonVisibility { get => (ClearButtonVisibility)GetValue(ClearButtonVisibilityProperty); set => SetValue(ClearButtonVisibilityProperty, value); }
-        public bool IsTextPredictionEnabled { get => (bool)GetValue(IsTextPredictionEnabledProperty); set => SetValue(IsTextPredictionEnabledProperty, value); }
-        public int CursorPosition { get => (int)GetValue(CursorPositionProperty); set => SetValue(CursorPositionProperty, value); }
-        public event EventHandler Completed;
-        public void SendCompleted()
-        {
-            Completed?.Invoke(this, EventArgs.Empty);
-            if (ReturnCommand?.CanExecute(ReturnCommandParameter) ?? false) ReturnCommand.Execute(ReturnCommandParameter);
-        }
-    }
-
-    public class Editor : InputView
-    {
         public event EventHandler Completed;
     }
 
@@ -262,22 +202,13 @@ namespace Xamarin.Forms
     {
         public static readonly BindableProperty SearchCommandProperty = P.Make<SearchBar, ICommand>(nameof(SearchCommand));
         public static readonly BindableProperty SearchCommandParameterProperty = P.Make<SearchBar, object>(nameof(SearchCommandParameter));
-        public static readonly BindableProperty CancelButtonColorProperty = P.Make<SearchBar, Color>(nameof(CancelButtonColor), Color.Default);
         public ICommand SearchCommand { get => (ICommand)GetValue(SearchCommandProperty); set => SetValue(SearchCommandProperty, value); }
         public object SearchCommandParameter { get => GetValue(SearchCommandParameterProperty); set => SetValue(SearchCommandParameterProperty, value); }
-        public Color CancelButtonColor { get => (Color)GetValue(CancelButtonColorProperty); set => SetValue(CancelButtonColorProperty, value); }
-        public event EventHandler SearchButtonPressed;
     }
 
     public class CheckedChangedEventArgs : EventArgs
     {
         public CheckedChangedEventArgs(bool value) => Value = value;
-        public bool Value { get; }
-    }
-
-    public class ToggledEventArgs : EventArgs
-    {
-        public ToggledEventArgs(bool value) => Value = value;
         public bool Value { get; }
     }
 
@@ -293,14 +224,10 @@ namespace Xamarin.Forms
 
     public class Switch : View
     {
-        public static readonly BindableProperty IsToggledProperty = P.Make<Switch, bool>(nameof(IsToggled), false, BindingMode.TwoWay,
-            (b, o, n) => ((Switch)b).Toggled?.Invoke(b, new ToggledEventArgs((bool)n)));
-        public static readonly BindableProperty OnColorProperty = P.Make<Switch, Color>(nameof(OnColor), Color.Default);
+        public static readonly BindableProperty IsToggledProperty = P.Make<Switch, bool>(nameof(IsToggled), false, BindingMode.TwoWay);
         public static readonly BindableProperty ThumbColorProperty = P.Make<Switch, Color>(nameof(ThumbColor), Color.Default);
         public bool IsToggled { get => (bool)GetValue(IsToggledProperty); set => SetValue(IsToggledProperty, value); }
-        public Color OnColor { get => (Color)GetValue(OnColorProperty); set => SetValue(OnColorProperty, value); }
         public Color ThumbColor { get => (Color)GetValue(ThumbColorProperty); set => SetValue(ThumbColorProperty, value); }
-        public event EventHandler<ToggledEventArgs> Toggled;
     }
 
     public class RadioButton : TemplatedView
@@ -318,33 +245,14 @@ namespace Xamarin.Forms
         public object Value { get => GetValue(ValueProperty); set => SetValue(ValueProperty, value); }
         public string GroupName { get => (string)GetValue(GroupNameProperty); set => SetValue(GroupNameProperty, value); }
         public Color TextColor { get => (Color)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
-        [TypeConverter(typeof(FontSizeConverter))]
         public double FontSize { get => (double)GetValue(FontSizeProperty); set => SetValue(FontSizeProperty, value); }
         public Color BorderColor { get => (Color)GetValue(BorderColorProperty); set => SetValue(BorderColorProperty, value); }
         public event EventHandler<CheckedChangedEventArgs> CheckedChanged;
     }
 
-    public static class RadioButtonGroup
-    {
-        public static readonly BindableProperty GroupNameProperty = BindableProperty.CreateAttached("GroupName", typeof(string), typeof(RadioButtonGroup), null);
-        public static readonly BindableProperty SelectedValueProperty = BindableProperty.CreateAttached("SelectedValue", typeof(object), typeof(RadioButtonGroup), null, BindingMode.TwoWay);
-        public static string GetGroupName(BindableObject b) => (string)b.GetValue(GroupNameProperty);
-        public static void SetGroupName(BindableObject b, string value) => b.SetValue(GroupNameProperty, value);
-        public static object GetSelectedValue(BindableObject b) => b.GetValue(SelectedValueProperty);
-        public static void SetSelectedValue(BindableObject b, object value) => b.SetValue(SelectedValueProperty, value);
-    }
-
-    public class DateChangedEventArgs : EventArgs
-    {
-        public DateChangedEventArgs(DateTime oldDate, DateTime newDate) { OldDate = oldDate; NewDate = newDate; }
-        public DateTime OldDate { get; }
-        public DateTime NewDate { get; }
-    }
-
     public class DatePicker : View
     {
-        public static readonly BindableProperty DateProperty = P.Make<DatePicker, DateTime>(nameof(Date), DateTime.Today, BindingMode.TwoWay,
-            (b, o, n) => ((DatePicker)b).DateSelected?.Invoke(b, new DateChangedEventArgs((DateTime)o, (DateTime)n)));
+        public static readonly BindableProperty DateProperty = P.Make<DatePicker, DateTime>(nameof(Date), DateTime.Today, BindingMode.TwoWay);
         public static readonly BindableProperty MinimumDateProperty = P.Make<DatePicker, DateTime>(nameof(MinimumDate), new DateTime(1900, 1, 1));
         public static readonly BindableProperty MaximumDateProperty = P.Make<DatePicker, DateTime>(nameof(MaximumDate), new DateTime(2100, 12, 31));
         public static readonly BindableProperty FormatProperty = P.Make<DatePicker, string>(nameof(Format), "d");
@@ -355,9 +263,7 @@ namespace Xamarin.Forms
         public DateTime MaximumDate { get => (DateTime)GetValue(MaximumDateProperty); set => SetValue(MaximumDateProperty, value); }
         public string Format { get => (string)GetValue(FormatProperty); set => SetValue(FormatProperty, value); }
         public Color TextColor { get => (Color)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
-        [TypeConverter(typeof(FontSizeConverter))]
         public double FontSize { get => (double)GetValue(FontSizeProperty); set => SetValue(FontSizeProperty, value); }
-        public event EventHandler<DateChangedEventArgs> DateSelected;
     }
 
     public class Picker : View
@@ -365,22 +271,17 @@ namespace Xamarin.Forms
         public static readonly BindableProperty TitleProperty = P.Make<Picker, string>(nameof(Title));
         public static readonly BindableProperty ItemsSourceProperty = P.Make<Picker, IList>(nameof(ItemsSource));
         public static readonly BindableProperty SelectedIndexProperty = P.Make<Picker, int>(nameof(SelectedIndex), -1, BindingMode.TwoWay);
-        public static readonly BindableProperty SelectedItemProperty = P.Make<Picker, object>(nameof(SelectedItem), null, BindingMode.TwoWay,
-            (b, o, n) => ((Picker)b).SelectedIndexChanged?.Invoke(b, EventArgs.Empty));
+        public static readonly BindableProperty SelectedItemProperty = P.Make<Picker, object>(nameof(SelectedItem), null, BindingMode.TwoWay);
         public static readonly BindableProperty TextColorProperty = P.Make<Picker, Color>(nameof(TextColor), Color.Default);
-        public static readonly BindableProperty TitleColorProperty = P.Make<Picker, Color>(nameof(TitleColor), Color.Default);
         public static readonly BindableProperty FontSizeProperty = P.Make<Picker, double>(nameof(FontSize), 14d);
         public string Title { get => (string)GetValue(TitleProperty); set => SetValue(TitleProperty, value); }
         public IList ItemsSource { get => (IList)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
         public int SelectedIndex { get => (int)GetValue(SelectedIndexProperty); set => SetValue(SelectedIndexProperty, value); }
         public object SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
         public Color TextColor { get => (Color)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
-        public Color TitleColor { get => (Color)GetValue(TitleColorProperty); set => SetValue(TitleColorProperty, value); }
-        [TypeConverter(typeof(FontSizeConverter))]
         public double FontSize { get => (double)GetValue(FontSizeProperty); set => SetValue(FontSizeProperty, value); }
         public BindingBase ItemDisplayBinding { get; set; }
         public IList<string> Items { get; } = new List<string>();
-        public event EventHandler SelectedIndexChanged;
     }
 
     public class ProgressBar : View
@@ -389,7 +290,6 @@ namespace Xamarin.Forms
         public static readonly BindableProperty ProgressColorProperty = P.Make<ProgressBar, Color>(nameof(ProgressColor), Color.Default);
         public double Progress { get => (double)GetValue(ProgressProperty); set => SetValue(ProgressProperty, value); }
         public Color ProgressColor { get => (Color)GetValue(ProgressColorProperty); set => SetValue(ProgressColorProperty, value); }
-        public System.Threading.Tasks.Task<bool> ProgressTo(double value, uint length, Easing easing) { Progress = value; return System.Threading.Tasks.Task.FromResult(true); }
     }
 
     public class ActivityIndicator : View
@@ -467,17 +367,11 @@ namespace Xamarin.Forms
         public static readonly BindableProperty MaximumProperty = P.Make<Slider, double>(nameof(Maximum), 1d);
         public static readonly BindableProperty ValueProperty = P.Make<Slider, double>(nameof(Value), 0d, BindingMode.TwoWay,
             (b, o, n) => ((Slider)b).ValueChanged?.Invoke(b, new ValueChangedEventArgs((double)o, (double)n)));
-        public static readonly BindableProperty MinimumTrackColorProperty = P.Make<Slider, Color>(nameof(MinimumTrackColor), Color.Default);
-        public static readonly BindableProperty MaximumTrackColorProperty = P.Make<Slider, Color>(nameof(MaximumTrackColor), Color.Default);
         public static readonly BindableProperty ThumbColorProperty = P.Make<Slider, Color>(nameof(ThumbColor), Color.Default);
         public double Minimum { get => (double)GetValue(MinimumProperty); set => SetValue(MinimumProperty, value); }
         public double Maximum { get => (double)GetValue(MaximumProperty); set => SetValue(MaximumProperty, value); }
         public double Value { get => (double)GetValue(ValueProperty); set => SetValue(ValueProperty, Math.Max(Minimum, Math.Min(Maximum, value))); }
-        public Color MinimumTrackColor { get => (Color)GetValue(MinimumTrackColorProperty); set => SetValue(MinimumTrackColorProperty, value); }
-        public Color MaximumTrackColor { get => (Color)GetValue(MaximumTrackColorProperty); set => SetValue(MaximumTrackColorProperty, value); }
         public Color ThumbColor { get => (Color)GetValue(ThumbColorProperty); set => SetValue(ThumbColorProperty, value); }
         public event EventHandler<ValueChangedEventArgs> ValueChanged;
-        public event EventHandler DragStarted;
-        public event EventHandler DragCompleted;
     }
 }

@@ -23,8 +23,6 @@ namespace Xamarin.Forms
 
         public static string RuntimePlatform { get; set; } = Android;
         public static TargetIdiom Idiom { get; set; } = TargetIdiom.Phone;
-        public static FlowDirection FlowDirection => FlowDirection.LeftToRight;
-        public static bool IsInvokeRequired => false;
 
         public static void BeginInvokeOnMainThread(Action action) => action();
 
@@ -33,14 +31,7 @@ namespace Xamarin.Forms
         public static Task InvokeOnMainThreadAsync(Func<Task> funcTask) => funcTask();
         public static Task<T> InvokeOnMainThreadAsync<T>(Func<Task<T>> funcTask) => funcTask();
 
-        public static void StartTimer(TimeSpan interval, Func<bool> callback)
-        {
-            Timer timer = null;
-            timer = new Timer(_ => { if (!callback()) timer.Dispose(); }, null, interval, interval);
-        }
-
-        public static double GetNamedSize(NamedSize size, Type targetElementType) => GetNamedSize(size, targetElementType, false);
-        public static double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes)
+        public static double GetNamedSize(NamedSize size, Type targetElementType)
         {
             switch (size)
             {
@@ -53,19 +44,6 @@ namespace Xamarin.Forms
             }
         }
 
-        public static double GetNamedSize(NamedSize size, Element targetElement) => GetNamedSize(size, targetElement?.GetType());
-        public static void SetFlags(IReadOnlyList<string> flags) { }
-        public static void SetFlags(params string[] flags) { }
-
-        public static class Styles
-        {
-            public static readonly string TitleStyleKey = "TitleStyle";
-            public static readonly string SubtitleStyleKey = "SubtitleStyle";
-            public static readonly string BodyStyleKey = "BodyStyle";
-            public static readonly string ListItemTextStyleKey = "ListItemTextStyle";
-            public static readonly string ListItemDetailTextStyleKey = "ListItemDetailTextStyle";
-            public static readonly string CaptionStyleKey = "CaptionStyle";
-        }
     }
 
     public sealed class Command<T> : Command

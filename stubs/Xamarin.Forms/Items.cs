@@ -12,61 +12,24 @@ namespace Xamarin.Forms
         public static readonly BindableProperty ItemsSourceProperty = P.Make<ItemsView, IEnumerable>(nameof(ItemsSource));
         public static readonly BindableProperty ItemTemplateProperty = P.Make<ItemsView, DataTemplate>(nameof(ItemTemplate));
         public static readonly BindableProperty EmptyViewProperty = P.Make<ItemsView, object>(nameof(EmptyView));
-        public static readonly BindableProperty EmptyViewTemplateProperty = P.Make<ItemsView, DataTemplate>(nameof(EmptyViewTemplate));
-        public static readonly BindableProperty RemainingItemsThresholdProperty = P.Make<ItemsView, int>(nameof(RemainingItemsThreshold), -1);
-        public static readonly BindableProperty RemainingItemsThresholdReachedCommandProperty = P.Make<ItemsView, ICommand>(nameof(RemainingItemsThresholdReachedCommand));
         public static readonly BindableProperty HorizontalScrollBarVisibilityProperty = P.Make<ItemsView, ScrollBarVisibility>(nameof(HorizontalScrollBarVisibility));
         public static readonly BindableProperty VerticalScrollBarVisibilityProperty = P.Make<ItemsView, ScrollBarVisibility>(nameof(VerticalScrollBarVisibility));
         public IEnumerable ItemsSource { get => (IEnumerable)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
         public DataTemplate ItemTemplate { get => (DataTemplate)GetValue(ItemTemplateProperty); set => SetValue(ItemTemplateProperty, value); }
         public object EmptyView { get => GetValue(EmptyViewProperty); set => SetValue(EmptyViewProperty, value); }
-        public DataTemplate EmptyViewTemplate { get => (DataTemplate)GetValue(EmptyViewTemplateProperty); set => SetValue(EmptyViewTemplateProperty, value); }
-        public int RemainingItemsThreshold { get => (int)GetValue(RemainingItemsThresholdProperty); set => SetValue(RemainingItemsThresholdProperty, value); }
-        public ICommand RemainingItemsThresholdReachedCommand { get => (ICommand)GetValue(RemainingItemsThresholdReachedCommandProperty); set => SetValue(RemainingItemsThresholdReachedCommandProperty, value); }
         public ScrollBarVisibility HorizontalScrollBarVisibility { get => (ScrollBarVisibility)GetValue(HorizontalScrollBarVisibilityProperty); set => SetValue(HorizontalScrollBarVisibilityProperty, value); }
         public ScrollBarVisibility VerticalScrollBarVisibility { get => (ScrollBarVisibility)GetValue(VerticalScrollBarVisibilityProperty); set => SetValue(VerticalScrollBarVisibilityProperty, value); }
         public ItemSizingStrategy ItemSizingStrategy { get; set; }
-        public event EventHandler RemainingItemsThresholdReached;
-        public event EventHandler<ItemsViewScrolledEventArgs> Scrolled;
-        public event EventHandler<ScrollToRequestEventArgs> ScrollToRequested;
         public void ScrollTo(int index, int groupIndex = -1, ScrollToPosition position = ScrollToPosition.MakeVisible, bool animate = true) { }
         public void ScrollTo(object item, object group = null, ScrollToPosition position = ScrollToPosition.MakeVisible, bool animate = true) { }
     }
 
-    public class ItemsViewScrolledEventArgs : EventArgs
-    {
-        public double HorizontalDelta { get; set; }
-        public double VerticalDelta { get; set; }
-        public double HorizontalOffset { get; set; }
-        public double VerticalOffset { get; set; }
-        public int FirstVisibleItemIndex { get; set; }
-        public int CenterItemIndex { get; set; }
-        public int LastVisibleItemIndex { get; set; }
-    }
-
-    public class ScrollToRequestEventArgs : EventArgs { }
-
-    public class SelectionChangedEventArgs : EventArgs
-    {
-        public SelectionChangedEventArgs(object previousSelection, object currentSelection)
-        {
-            PreviousSelection = previousSelection == null ? new List<object>() : new List<object> { previousSelection };
-            CurrentSelection = currentSelection == null ? new List<object>() : new List<object> { currentSelection };
-        }
-        public IReadOnlyList<object> PreviousSelection { get; }
-        public IReadOnlyList<object> CurrentSelection { get; }
-    }
 
     public abstract class ItemsLayout : BindableObject, IItemsLayout
     {
         protected ItemsLayout(ItemsLayoutOrientation orientation) => Orientation = orientation;
         public ItemsLayoutOrientation Orientation { get; }
-        public SnapPointsType SnapPointsType { get; set; }
-        public SnapPointsAlignment SnapPointsAlignment { get; set; }
     }
-
-    public enum SnapPointsType { None, Mandatory, MandatorySingle }
-    public enum SnapPointsAlignment { Start, Center, End }
 
     public class LinearItemsLayout : ItemsLayout
     {
@@ -76,43 +39,20 @@ namespace Xamarin.Forms
         public double ItemSpacing { get; set; }
     }
 
-    public class GridItemsLayout : ItemsLayout
-    {
-        public GridItemsLayout(ItemsLayoutOrientation orientation) : base(orientation) { }
-        public GridItemsLayout(int span, ItemsLayoutOrientation orientation) : base(orientation) => Span = span;
-        public int Span { get; set; } = 1;
-        public double VerticalItemSpacing { get; set; }
-        public double HorizontalItemSpacing { get; set; }
-    }
-
     public interface IItemsLayout { }
 
     public class CollectionView : ItemsView
     {
-        public static readonly BindableProperty SelectedItemProperty = P.Make<CollectionView, object>(nameof(SelectedItem), null, BindingMode.TwoWay,
-            (b, o, n) => ((CollectionView)b).SelectionChanged?.Invoke(b, new SelectionChangedEventArgs(o, n)));
-        public static readonly BindableProperty SelectedItemsProperty = P.Make<CollectionView, IList<object>>(nameof(SelectedItems), null, BindingMode.OneWay);
-        public static readonly BindableProperty SelectionModeProperty = P.Make<CollectionView, SelectionMode>(nameof(SelectionMode));
-        public static readonly BindableProperty SelectionChangedCommandProperty = P.Make<CollectionView, ICommand>(nameof(SelectionChangedCommand));
-        public static readonly BindableProperty SelectionChangedCommandParameterProperty = P.Make<CollectionView, object>(nameof(SelectionChangedCommandParameter));
+        public static readonly BindableProperty SelectedItemProperty = P.Make<CollectionView, object>(nameof(SelectedItem), null, BindingMode.TwoWay);
         public static readonly BindableProperty HeaderProperty = P.Make<CollectionView, object>(nameof(Header));
-        public static readonly BindableProperty FooterProperty = P.Make<CollectionView, object>(nameof(Footer));
         public static readonly BindableProperty IsGroupedProperty = P.Make<CollectionView, bool>(nameof(IsGrouped));
         public static readonly BindableProperty GroupHeaderTemplateProperty = P.Make<CollectionView, DataTemplate>(nameof(GroupHeaderTemplate));
         public static readonly BindableProperty ItemsLayoutProperty = P.Make<CollectionView, IItemsLayout>(nameof(ItemsLayout), LinearItemsLayout.Vertical);
         public object SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
-        public IList<object> SelectedItems { get => (IList<object>)GetValue(SelectedItemsProperty); set => SetValue(SelectedItemsProperty, value); }
-        public SelectionMode SelectionMode { get => (SelectionMode)GetValue(SelectionModeProperty); set => SetValue(SelectionModeProperty, value); }
-        public ICommand SelectionChangedCommand { get => (ICommand)GetValue(SelectionChangedCommandProperty); set => SetValue(SelectionChangedCommandProperty, value); }
-        public object SelectionChangedCommandParameter { get => GetValue(SelectionChangedCommandParameterProperty); set => SetValue(SelectionChangedCommandParameterProperty, value); }
         public object Header { get => GetValue(HeaderProperty); set => SetValue(HeaderProperty, value); }
-        public object Footer { get => GetValue(FooterProperty); set => SetValue(FooterProperty, value); }
         public bool IsGrouped { get => (bool)GetValue(IsGroupedProperty); set => SetValue(IsGroupedProperty, value); }
         public DataTemplate GroupHeaderTemplate { get => (DataTemplate)GetValue(GroupHeaderTemplateProperty); set => SetValue(GroupHeaderTemplateProperty, value); }
         public IItemsLayout ItemsLayout { get => (IItemsLayout)GetValue(ItemsLayoutProperty); set => SetValue(ItemsLayoutProperty, value); }
-        public DataTemplate HeaderTemplate { get; set; }
-        public DataTemplate FooterTemplate { get; set; }
-        public event EventHandler<SelectionChangedEventArgs> SelectionChanged;
     }
 
     public class ItemTappedEventArgs : EventArgs
@@ -123,37 +63,18 @@ namespace Xamarin.Forms
         public int ItemIndex { get; }
     }
 
-    public class SelectedItemChangedEventArgs : EventArgs
-    {
-        public SelectedItemChangedEventArgs(object selectedItem, int selectedItemIndex) { SelectedItem = selectedItem; SelectedItemIndex = selectedItemIndex; }
-        public object SelectedItem { get; }
-        public int SelectedItemIndex { get; }
-    }
-
-    public class ItemVisibilityEventArgs : EventArgs
-    {
-        public ItemVisibilityEventArgs(object item, int itemIndex) { Item = item; ItemIndex = itemIndex; }
-        public object Item { get; }
-        public int ItemIndex { get; }
-    }
-
     public class ListView : View
     {
         public static readonly BindableProperty ItemsSourceProperty = P.Make<ListView, IEnumerable>(nameof(ItemsSource));
         public static readonly BindableProperty ItemTemplateProperty = P.Make<ListView, DataTemplate>(nameof(ItemTemplate));
         public static readonly BindableProperty SelectedItemProperty = P.Make<ListView, object>(nameof(SelectedItem), null, BindingMode.OneWayToSource);
         public static readonly BindableProperty HasUnevenRowsProperty = P.Make<ListView, bool>(nameof(HasUnevenRows));
-        public static readonly BindableProperty RowHeightProperty = P.Make<ListView, int>(nameof(RowHeight), -1);
         public static readonly BindableProperty IsGroupingEnabledProperty = P.Make<ListView, bool>(nameof(IsGroupingEnabled));
         public static readonly BindableProperty GroupHeaderTemplateProperty = P.Make<ListView, DataTemplate>(nameof(GroupHeaderTemplate));
-        public static readonly BindableProperty SeparatorVisibilityProperty = P.Make<ListView, SeparatorVisibility>(nameof(SeparatorVisibility));
-        public static readonly BindableProperty SeparatorColorProperty = P.Make<ListView, Color>(nameof(SeparatorColor), Color.Default);
         public static readonly BindableProperty IsPullToRefreshEnabledProperty = P.Make<ListView, bool>(nameof(IsPullToRefreshEnabled));
         public static readonly BindableProperty IsRefreshingProperty = P.Make<ListView, bool>(nameof(IsRefreshing), false, BindingMode.TwoWay);
         public static readonly BindableProperty RefreshCommandProperty = P.Make<ListView, ICommand>(nameof(RefreshCommand));
         public static readonly BindableProperty HeaderProperty = P.Make<ListView, object>(nameof(Header));
-        public static readonly BindableProperty FooterProperty = P.Make<ListView, object>(nameof(Footer));
-        public static readonly BindableProperty SelectionModeProperty = P.Make<ListView, ListViewSelectionMode>(nameof(SelectionMode), ListViewSelectionMode.Single);
         public ListView() { }
         public ListView(ListViewCachingStrategy cachingStrategy) => CachingStrategy = cachingStrategy;
         public ListViewCachingStrategy CachingStrategy { get; }
@@ -161,42 +82,27 @@ namespace Xamarin.Forms
         public DataTemplate ItemTemplate { get => (DataTemplate)GetValue(ItemTemplateProperty); set => SetValue(ItemTemplateProperty, value); }
         public object SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
         public bool HasUnevenRows { get => (bool)GetValue(HasUnevenRowsProperty); set => SetValue(HasUnevenRowsProperty, value); }
-        public int RowHeight { get => (int)GetValue(RowHeightProperty); set => SetValue(RowHeightProperty, value); }
         public bool IsGroupingEnabled { get => (bool)GetValue(IsGroupingEnabledProperty); set => SetValue(IsGroupingEnabledProperty, value); }
         public DataTemplate GroupHeaderTemplate { get => (DataTemplate)GetValue(GroupHeaderTemplateProperty); set => SetValue(GroupHeaderTemplateProperty, value); }
-        public SeparatorVisibility SeparatorVisibility { get => (SeparatorVisibility)GetValue(SeparatorVisibilityProperty); set => SetValue(SeparatorVisibilityProperty, value); }
-        public Color SeparatorColor { get => (Color)GetValue(SeparatorColorProperty); set => SetValue(SeparatorColorProperty, value); }
         public bool IsPullToRefreshEnabled { get => (bool)GetValue(IsPullToRefreshEnabledProperty); set => SetValue(IsPullToRefreshEnabledProperty, value); }
         public bool IsRefreshing { get => (bool)GetValue(IsRefreshingProperty); set => SetValue(IsRefreshingProperty, value); }
         public ICommand RefreshCommand { get => (ICommand)GetValue(RefreshCommandProperty); set => SetValue(RefreshCommandProperty, value); }
         public object Header { get => GetValue(HeaderProperty); set => SetValue(HeaderProperty, value); }
-        public object Footer { get => GetValue(FooterProperty); set => SetValue(FooterProperty, value); }
-        public ListViewSelectionMode SelectionMode { get => (ListViewSelectionMode)GetValue(SelectionModeProperty); set => SetValue(SelectionModeProperty, value); }
         public event EventHandler<ItemTappedEventArgs> ItemTapped;
-        public event EventHandler<SelectedItemChangedEventArgs> ItemSelected;
-        public event EventHandler<ItemVisibilityEventArgs> ItemAppearing;
-        public event EventHandler<ItemVisibilityEventArgs> ItemDisappearing;
         public event EventHandler<ScrolledEventArgs> Scrolled;
-        public event EventHandler Refreshing;
         public void ScrollTo(object item, ScrollToPosition position, bool animated) { }
-        public void BeginRefresh() => IsRefreshing = true;
-        public void EndRefresh() => IsRefreshing = false;
     }
-
-    public enum ListViewSelectionMode { None, Single }
 
     public abstract class Cell : Element
     {
         public static readonly BindableProperty IsEnabledProperty = P.Make<Cell, bool>(nameof(IsEnabled), true);
         public bool IsEnabled { get => (bool)GetValue(IsEnabledProperty); set => SetValue(IsEnabledProperty, value); }
         public double Height { get; set; } = -1;
-        public IList<MenuItem> ContextActions { get; } = new ObservableCollection<MenuItem>();
         public event EventHandler Tapped;
         public event EventHandler Appearing;
         public event EventHandler Disappearing;
         protected virtual void OnAppearing() { }
         protected virtual void OnDisappearing() { }
-        public void ForceUpdateSize() { }
     }
 
     [ContentProperty(nameof(View))]
@@ -210,14 +116,6 @@ namespace Xamarin.Forms
         }
     }
 
-    public class TextCell : Cell
-    {
-        public static readonly BindableProperty TextProperty = P.Make<TextCell, string>(nameof(Text));
-        public static readonly BindableProperty DetailProperty = P.Make<TextCell, string>(nameof(Detail));
-        public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
-        public string Detail { get => (string)GetValue(DetailProperty); set => SetValue(DetailProperty, value); }
-    }
-
     [ContentProperty(nameof(Content))]
     public class RefreshView : ContentView
     {
@@ -229,7 +127,6 @@ namespace Xamarin.Forms
         public ICommand Command { get => (ICommand)GetValue(CommandProperty); set => SetValue(CommandProperty, value); }
         public object CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
         public Color RefreshColor { get => (Color)GetValue(RefreshColorProperty); set => SetValue(RefreshColorProperty, value); }
-        public event EventHandler Refreshing;
     }
 
     public static class BindableLayout
@@ -238,7 +135,6 @@ namespace Xamarin.Forms
         public static readonly BindableProperty ItemTemplateProperty = BindableProperty.CreateAttached("ItemTemplate", typeof(DataTemplate), typeof(Layout<View>), null);
         public static readonly BindableProperty ItemTemplateSelectorProperty = BindableProperty.CreateAttached("ItemTemplateSelector", typeof(DataTemplateSelector), typeof(Layout<View>), null);
         public static readonly BindableProperty EmptyViewProperty = BindableProperty.CreateAttached("EmptyView", typeof(object), typeof(Layout<View>), null);
-        public static readonly BindableProperty EmptyViewTemplateProperty = BindableProperty.CreateAttached("EmptyViewTemplate", typeof(DataTemplate), typeof(Layout<View>), null);
         public static IEnumerable GetItemsSource(BindableObject b) => (IEnumerable)b.GetValue(ItemsSourceProperty);
         public static void SetItemsSource(BindableObject b, IEnumerable value) => b.SetValue(ItemsSourceProperty, value);
         public static DataTemplate GetItemTemplate(BindableObject b) => (DataTemplate)b.GetValue(ItemTemplateProperty);
@@ -247,12 +143,7 @@ namespace Xamarin.Forms
         public static void SetItemTemplateSelector(BindableObject b, DataTemplateSelector value) => b.SetValue(ItemTemplateSelectorProperty, value);
         public static object GetEmptyView(BindableObject b) => b.GetValue(EmptyViewProperty);
         public static void SetEmptyView(BindableObject b, object value) => b.SetValue(EmptyViewProperty, value);
-        public static DataTemplate GetEmptyViewTemplate(BindableObject b) => (DataTemplate)b.GetValue(EmptyViewTemplateProperty);
-        public static void SetEmptyViewTemplate(BindableObject b, DataTemplate value) => b.SetValue(EmptyViewTemplateProperty, value);
     }
-
-    public enum SwipeMode { Reveal, Execute }
-    public enum SwipeBehaviorOnInvoked { Auto, Close, RemainOpen }
 
     public interface ISwipeItem
     {
@@ -266,8 +157,6 @@ namespace Xamarin.Forms
         readonly List<ISwipeItem> _items = new List<ISwipeItem>();
         public SwipeItems() { }
         public SwipeItems(IEnumerable<ISwipeItem> swipeItems) => _items.AddRange(swipeItems);
-        public SwipeMode Mode { get; set; }
-        public SwipeBehaviorOnInvoked SwipeBehaviorOnInvoked { get; set; }
         public ISwipeItem this[int index] { get => _items[index]; set => _items[index] = value; }
         public int Count => _items.Count;
         public bool IsReadOnly => false;
@@ -281,15 +170,6 @@ namespace Xamarin.Forms
         public void RemoveAt(int index) => _items.RemoveAt(index);
         public IEnumerator<ISwipeItem> GetEnumerator() => _items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
-    }
-
-    public class SwipeItem : MenuItem, ISwipeItem
-    {
-        public static readonly BindableProperty BackgroundColorProperty = P.Make<SwipeItem, Color>(nameof(BackgroundColor), Color.Default);
-        public static readonly BindableProperty IsVisibleProperty = P.Make<SwipeItem, bool>(nameof(IsVisible), true);
-        public Color BackgroundColor { get => (Color)GetValue(BackgroundColorProperty); set => SetValue(BackgroundColorProperty, value); }
-        public bool IsVisible { get => (bool)GetValue(IsVisibleProperty); set => SetValue(IsVisibleProperty, value); }
-        public event EventHandler<EventArgs> Invoked;
     }
 
     [ContentProperty(nameof(Content))]
@@ -307,40 +187,20 @@ namespace Xamarin.Forms
     {
         public static readonly BindableProperty LeftItemsProperty = P.Make<SwipeView, SwipeItems>(nameof(LeftItems));
         public static readonly BindableProperty RightItemsProperty = P.Make<SwipeView, SwipeItems>(nameof(RightItems));
-        public static readonly BindableProperty TopItemsProperty = P.Make<SwipeView, SwipeItems>(nameof(TopItems));
-        public static readonly BindableProperty BottomItemsProperty = P.Make<SwipeView, SwipeItems>(nameof(BottomItems));
-        public static readonly BindableProperty ThresholdProperty = P.Make<SwipeView, double>(nameof(Threshold));
         public SwipeItems LeftItems { get => (SwipeItems)GetValue(LeftItemsProperty); set => SetValue(LeftItemsProperty, value); }
         public SwipeItems RightItems { get => (SwipeItems)GetValue(RightItemsProperty); set => SetValue(RightItemsProperty, value); }
-        public SwipeItems TopItems { get => (SwipeItems)GetValue(TopItemsProperty); set => SetValue(TopItemsProperty, value); }
-        public SwipeItems BottomItems { get => (SwipeItems)GetValue(BottomItemsProperty); set => SetValue(BottomItemsProperty, value); }
-        public double Threshold { get => (double)GetValue(ThresholdProperty); set => SetValue(ThresholdProperty, value); }
-        public event EventHandler<EventArgs> SwipeStarted;
-        public event EventHandler<EventArgs> SwipeEnded;
-        public void Open(OpenSwipeItem openSwipeItem, bool animated = true) { }
         public void Close(bool animated = true) { }
     }
 
-    public enum OpenSwipeItem { LeftItems, TopItems, RightItems, BottomItems }
-
-    public class SwipedEventArgs : EventArgs
-    {
-        public SwipedEventArgs(object parameter, SwipeDirection direction) { Parameter = parameter; Direction = direction; }
-        public object Parameter { get; }
-        public SwipeDirection Direction { get; }
-    }
 
     public sealed class SwipeGestureRecognizer : GestureRecognizer
     {
         public static readonly BindableProperty CommandProperty = P.Make<SwipeGestureRecognizer, ICommand>(nameof(Command));
         public static readonly BindableProperty CommandParameterProperty = P.Make<SwipeGestureRecognizer, object>(nameof(CommandParameter));
         public static readonly BindableProperty DirectionProperty = P.Make<SwipeGestureRecognizer, SwipeDirection>(nameof(Direction));
-        public static readonly BindableProperty ThresholdProperty = P.Make<SwipeGestureRecognizer, uint>(nameof(Threshold), 100u);
         public ICommand Command { get => (ICommand)GetValue(CommandProperty); set => SetValue(CommandProperty, value); }
         public object CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
         public SwipeDirection Direction { get => (SwipeDirection)GetValue(DirectionProperty); set => SetValue(DirectionProperty, value); }
-        public uint Threshold { get => (uint)GetValue(ThresholdProperty); set => SetValue(ThresholdProperty, value); }
-        public event EventHandler<SwipedEventArgs> Swiped;
     }
 
     public class PanUpdatedEventArgs : EventArgs
@@ -355,7 +215,6 @@ namespace Xamarin.Forms
 
     public class PanGestureRecognizer : GestureRecognizer
     {
-        public int TouchPoints { get; set; } = 1;
         public event EventHandler<PanUpdatedEventArgs> PanUpdated;
     }
 }

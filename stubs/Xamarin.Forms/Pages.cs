@@ -18,38 +18,26 @@ namespace Xamarin.Forms
         public static Func<Page, string, string, string, string, string, int, Keyboard, string, Task<string>> Prompt;
     }
 
-    public class Page : VisualElement, ILayout, IPageController, IElementConfiguration<Page>
+    public class Page : VisualElement, IElementConfiguration<Page>
     {
         public static readonly BindableProperty TitleProperty = BindableProperty.Create(nameof(Title), typeof(string), typeof(Page));
-        public static readonly BindableProperty IconImageSourceProperty = BindableProperty.Create(nameof(IconImageSource), typeof(ImageSource), typeof(Page));
-        public static readonly BindableProperty BackgroundImageSourceProperty = BindableProperty.Create(nameof(BackgroundImageSource), typeof(ImageSource), typeof(Page));
         public static readonly BindableProperty IsBusyProperty = BindableProperty.Create(nameof(IsBusy), typeof(bool), typeof(Page), false);
         public static readonly BindableProperty PaddingProperty = BindableProperty.Create(nameof(Padding), typeof(Thickness), typeof(Page), default(Thickness));
-        public const string BusySetSignalName = "Xamarin.BusySet";
-        public const string AlertSignalName = "Xamarin.SendAlert";
-        public const string ActionSheetSignalName = "Xamarin.ShowActionSheet";
 
         readonly ObservableCollection<ToolbarItem> _toolbarItems = new ObservableCollection<ToolbarItem>();
 
         public string Title { get => (string)GetValue(TitleProperty); set => SetValue(TitleProperty, value); }
-        public ImageSource IconImageSource { get => (ImageSource)GetValue(IconImageSourceProperty); set => SetValue(IconImageSourceProperty, value); }
-        public ImageSource BackgroundImageSource { get => (ImageSource)GetValue(BackgroundImageSourceProperty); set => SetValue(BackgroundImageSourceProperty, value); }
         public bool IsBusy { get => (bool)GetValue(IsBusyProperty); set => SetValue(IsBusyProperty, value); }
         public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
         public IList<ToolbarItem> ToolbarItems => _toolbarItems;
-        public Rectangle ContainerArea { get; set; }
-        public bool IgnoresContainerArea { get; set; }
         public bool IsAppearing { get; private set; }
 
         public event EventHandler Appearing;
         public event EventHandler Disappearing;
-        public event EventHandler LayoutChanged;
 
         protected virtual void OnAppearing() { }
         protected virtual void OnDisappearing() { }
         protected virtual bool OnBackButtonPressed() => false;
-        protected virtual void LayoutChildren(double x, double y, double width, double height) { }
-        public void ForceLayout() => LayoutChanged?.Invoke(this, EventArgs.Empty);
 
         public virtual void SendAppearing()
         {
@@ -80,30 +68,18 @@ namespace Xamarin.Forms
         public Task<string> DisplayActionSheet(string title, string cancel, string destruction, params string[] buttons)
             => DialogHost.ActionSheet?.Invoke(this, title, cancel, destruction, buttons ?? new string[0]) ?? Task.FromResult(cancel);
 
-        public Task<string> DisplayActionSheet(string title, string cancel, string destruction, FlowDirection flowDirection, params string[] buttons)
-            => DisplayActionSheet(title, cancel, destruction, buttons);
-
         public Task<string> DisplayPromptAsync(string title, string message, string accept = "OK", string cancel = "Cancel", string placeholder = null,
             int maxLength = -1, Keyboard keyboard = default(Keyboard), string initialValue = "")
             => DialogHost.Prompt?.Invoke(this, title, message, accept, cancel, placeholder, maxLength, keyboard ?? Keyboard.Default, initialValue)
                ?? Task.FromResult(initialValue);
     }
 
-    public interface ILayout { event EventHandler LayoutChanged; }
-    public interface IPageController { }
-
     [ContentProperty(nameof(Content))]
-    public class ContentPage : TemplatedPage
+    public class ContentPage : Page
     {
         public static readonly BindableProperty ContentProperty = BindableProperty.Create(nameof(Content), typeof(View), typeof(ContentPage), null,
             propertyChanged: (b, o, n) => ((Element)b).SwapChild(o as Element, n as Element));
         public View Content { get => (View)GetValue(ContentProperty); set => SetValue(ContentProperty, value); }
-    }
-
-    public class TemplatedPage : Page
-    {
-        public static readonly BindableProperty ControlTemplateProperty = BindableProperty.Create(nameof(ControlTemplate), typeof(ControlTemplate), typeof(TemplatedPage));
-        public ControlTemplate ControlTemplate { get => (ControlTemplate)GetValue(ControlTemplateProperty); set => SetValue(ControlTemplateProperty, value); }
     }
 
     public interface INavigation
@@ -162,7 +138,6 @@ namespace Xamarin.Forms
             _owner.AddLogicalChild(page);
             _owner.OnCurrentPageChanged();
             if (Visible) page.SendAppearing();
-            _owner.RaisePushed(page);
             return Task.CompletedTask;
         }
 
@@ -178,7 +153,6 @@ namespace Xamarin.Forms
             _owner.RemoveLogicalChild(page);
             _owner.OnCurrentPageChanged();
             if (Visible) Stack.Last().SendAppearing();
-            _owner.RaisePopped(page);
             return Task.FromResult(page);
         }
 
@@ -199,7 +173,6 @@ namespace Xamarin.Forms
             modals.Add(page);
             if (app != null) page.Parent = app;
             page.SendAppearing();
-            app?.RaiseModalPushed(page);
             return Task.CompletedTask;
         }
 
@@ -214,27 +187,14 @@ namespace Xamarin.Forms
             page.SendDisappearing();
             modals.RemoveAt(modals.Count - 1);
             (modals.LastOrDefault() ?? app?.MainPage)?.SendAppearing();
-            app?.RaiseModalPopped(page);
             return Task.FromResult(page);
         }
     }
 
-    public class NavigationEventArgs : EventArgs
-    {
-        public NavigationEventArgs(Page page) => Page = page;
-        public Page Page { get; }
-    }
-
-    public class NavigationPage : Page, IPageContainer<Page>
+    public class NavigationPage : Page
     {
         public static readonly BindableProperty HasNavigationBarProperty = BindableProperty.CreateAttached("HasNavigationBar", typeof(bool), typeof(NavigationPage), true);
         public static readonly BindableProperty HasBackButtonProperty = BindableProperty.CreateAttached("HasBackButton", typeof(bool), typeof(NavigationPage), true);
-        public static readonly BindableProperty BackButtonTitleProperty = BindableProperty.CreateAttached("BackButtonTitle", typeof(string), typeof(NavigationPage), null);
-        public static readonly BindableProperty TitleViewProperty = BindableProperty.CreateAttached("TitleView", typeof(View), typeof(NavigationPage), null);
-        public static readonly BindableProperty TitleIconImageSourceProperty = BindableProperty.CreateAttached("TitleIconImageSource", typeof(ImageSource), typeof(NavigationPage), null);
-        public static readonly BindableProperty BarBackgroundColorProperty = BindableProperty.Create(nameof(BarBackgroundColor), typeof(Color), typeof(NavigationPage), Color.Default);
-        public static readonly BindableProperty BarBackgroundProperty = BindableProperty.Create(nameof(BarBackground), typeof(Brush), typeof(NavigationPage));
-        public static readonly BindableProperty BarTextColorProperty = BindableProperty.Create(nameof(BarTextColor), typeof(Color), typeof(NavigationPage), Color.Default);
         public static readonly BindableProperty CurrentPageProperty = BindableProperty.Create(nameof(CurrentPage), typeof(Page), typeof(NavigationPage));
         public static readonly BindableProperty RootPageProperty = BindableProperty.Create(nameof(RootPage), typeof(Page), typeof(NavigationPage));
 
@@ -243,17 +203,10 @@ namespace Xamarin.Forms
         public NavigationPage() => NavigationImpl = new NavigationImpl(this);
         public NavigationPage(Page root) : this() => PushAsync(root);
 
-        public Color BarBackgroundColor { get => (Color)GetValue(BarBackgroundColorProperty); set => SetValue(BarBackgroundColorProperty, value); }
-        public Brush BarBackground { get => (Brush)GetValue(BarBackgroundProperty); set => SetValue(BarBackgroundProperty, value); }
-        public Color BarTextColor { get => (Color)GetValue(BarTextColorProperty); set => SetValue(BarTextColorProperty, value); }
         public Page CurrentPage => (Page)GetValue(CurrentPageProperty);
         public Page RootPage => (Page)GetValue(RootPageProperty);
         public int StackDepth => NavigationImpl.Stack.Count;
         public IReadOnlyList<Page> Pages => NavigationImpl.Stack.ToList();
-
-        public event EventHandler<NavigationEventArgs> Pushed;
-        public event EventHandler<NavigationEventArgs> Popped;
-        public event EventHandler<NavigationEventArgs> PoppedToRoot;
 
         public Task PushAsync(Page page) => NavigationImpl.PushAsync(page);
         public Task PushAsync(Page page, bool animated) => NavigationImpl.PushAsync(page, animated);
@@ -267,9 +220,6 @@ namespace Xamarin.Forms
             SetValue(CurrentPageProperty, NavigationImpl.Stack.LastOrDefault());
             SetValue(RootPageProperty, NavigationImpl.Stack.FirstOrDefault());
         }
-
-        internal void RaisePushed(Page page) => Pushed?.Invoke(this, new NavigationEventArgs(page));
-        internal void RaisePopped(Page page) => Popped?.Invoke(this, new NavigationEventArgs(page));
 
         public override void SendAppearing()
         {
@@ -296,17 +246,6 @@ namespace Xamarin.Forms
         public static void SetHasNavigationBar(BindableObject page, bool value) => page.SetValue(HasNavigationBarProperty, value);
         public static bool GetHasBackButton(Page page) => (bool)page.GetValue(HasBackButtonProperty);
         public static void SetHasBackButton(Page page, bool value) => page.SetValue(HasBackButtonProperty, value);
-        public static string GetBackButtonTitle(BindableObject page) => (string)page.GetValue(BackButtonTitleProperty);
-        public static void SetBackButtonTitle(BindableObject page, string value) => page.SetValue(BackButtonTitleProperty, value);
-        public static View GetTitleView(BindableObject bindable) => (View)bindable.GetValue(TitleViewProperty);
-        public static void SetTitleView(BindableObject bindable, View value) => bindable.SetValue(TitleViewProperty, value);
-        public static ImageSource GetTitleIconImageSource(BindableObject bindable) => (ImageSource)bindable.GetValue(TitleIconImageSourceProperty);
-        public static void SetTitleIconImageSource(BindableObject bindable, ImageSource value) => bindable.SetValue(TitleIconImageSourceProperty, value);
-    }
-
-    public interface IPageContainer<out T> where T : Page
-    {
-        T CurrentPage { get; }
     }
 
     public class ToolbarItem : MenuItem

@@ -35,15 +35,7 @@ namespace Xamarin.Forms
             return FromUint(v);
         }
 
-        public static bool IsValidHex(string hex) => !FromHex(hex).IsDefault;
         public string ToHex() => $"#{(int)Math.Round(A * 255):X2}{(int)Math.Round(R * 255):X2}{(int)Math.Round(G * 255):X2}{(int)Math.Round(B * 255):X2}";
-        public Color MultiplyAlpha(double alpha) => new Color(R, G, B, A * alpha);
-        public Color WithAlpha(double alpha) => new Color(R, G, B, alpha);
-        public Color AddLuminosity(double delta) => this;
-        public Color WithLuminosity(double luminosity) => this;
-        public Color WithHue(double hue) => this;
-        public Color WithSaturation(double saturation) => this;
-        public double Luminosity => (Math.Max(R, Math.Max(G, B)) + Math.Min(R, Math.Min(G, B))) / 2;
 
         public bool Equals(Color other) => _mode == other._mode && R == other.R && G == other.G && B == other.B && A == other.A;
         public override bool Equals(object obj) => obj is Color c && Equals(c);
@@ -80,8 +72,6 @@ namespace Xamarin.Forms
         public double Top { get; set; }
         public double Right { get; set; }
         public double Bottom { get; set; }
-        public double HorizontalThickness => Left + Right;
-        public double VerticalThickness => Top + Bottom;
         public static implicit operator Thickness(double uniformSize) => new Thickness(uniformSize);
         public bool Equals(Thickness o) => Left == o.Left && Top == o.Top && Right == o.Right && Bottom == o.Bottom;
         public override bool Equals(object obj) => obj is Thickness t && Equals(t);
@@ -160,7 +150,6 @@ namespace Xamarin.Forms
         public Point(double x, double y) { X = x; Y = y; }
         public double X { get; set; }
         public double Y { get; set; }
-        public static Point Zero => new Point();
     }
 
     public struct Size
@@ -168,32 +157,15 @@ namespace Xamarin.Forms
         public Size(double width, double height) { Width = width; Height = height; }
         public double Width { get; set; }
         public double Height { get; set; }
-        public static readonly Size Zero;
-    }
-
-    public struct SizeRequest
-    {
-        public SizeRequest(Size request, Size minimum) { Request = request; Minimum = minimum; }
-        public SizeRequest(Size request) : this(request, request) { }
-        public Size Request { get; set; }
-        public Size Minimum { get; set; }
     }
 
     public struct Rectangle
     {
         public Rectangle(double x, double y, double width, double height) { X = x; Y = y; Width = width; Height = height; }
-        public Rectangle(Point loc, Size sz) : this(loc.X, loc.Y, sz.Width, sz.Height) { }
         public double X { get; set; }
         public double Y { get; set; }
         public double Width { get; set; }
         public double Height { get; set; }
-        public double Left => X;
-        public double Top => Y;
-        public double Right => X + Width;
-        public double Bottom => Y + Height;
-        public Point Location => new Point(X, Y);
-        public Size Size => new Size(Width, Height);
-        public static Rectangle Zero => new Rectangle();
     }
 
     public class Keyboard
@@ -208,18 +180,13 @@ namespace Xamarin.Forms
         public static Keyboard Telephone { get; } = new Keyboard("Telephone");
         public static Keyboard Text { get; } = new Keyboard("Text");
         public static Keyboard Url { get; } = new Keyboard("Url");
-        public static Keyboard Create(KeyboardFlags flags) => new Keyboard("Custom");
         public override string ToString() => _name;
     }
-
-    [Flags] public enum KeyboardFlags { None = 0, CapitalizeSentence = 1, Spellcheck = 2, Suggestions = 4, CapitalizeWord = 8, CapitalizeCharacter = 16, CapitalizeNone = 32, All = -1 }
 
     public abstract class Brush : BindableObject
     {
         public static Brush Default => new SolidColorBrush(Color.Default);
         public static SolidColorBrush Transparent => new SolidColorBrush(Color.Transparent);
-        public static SolidColorBrush White => new SolidColorBrush(Color.White);
-        public static SolidColorBrush Black => new SolidColorBrush(Color.Black);
         public virtual bool IsEmpty => false;
         public static implicit operator Brush(Color color) => new SolidColorBrush(color);
     }
@@ -258,9 +225,4 @@ namespace Xamarin.Forms
         public Point EndPoint { get; set; } = new Point(1, 1);
     }
 
-    public class RadialGradientBrush : GradientBrush
-    {
-        public Point Center { get; set; } = new Point(0.5, 0.5);
-        public double Radius { get; set; } = 0.5;
-    }
 }

@@ -52,15 +52,11 @@ namespace Xamarin.Forms
     public abstract class ImageSource : Element
     {
         public static ImageSource FromFile(string file) => new FileImageSource { File = file };
-        public static ImageSource FromUri(Uri uri) => new UriImageSource { Uri = uri };
-        public static ImageSource FromStream(Func<Stream> stream) => new StreamImageSource { Stream = t => Task.FromResult(stream()) };
         public static ImageSource FromResource(string resource, Assembly sourceAssembly = null) => new StreamImageSource { Resource = resource };
         public static ImageSource FromResource(string resource, Type resolvingType) => FromResource(resource, resolvingType?.Assembly);
         public virtual bool IsEmpty => false;
         public virtual Task<bool> Cancel() => Task.FromResult(false);
-        public static implicit operator ImageSource(string source) => source == null ? null
-            : Uri.TryCreate(source, UriKind.Absolute, out var uri) && uri.Scheme != "file" ? FromUri(uri) : FromFile(source);
-        public static implicit operator ImageSource(Uri uri) => uri == null ? null : FromUri(uri);
+        public static implicit operator ImageSource(string source) => source == null ? null : FromFile(source);
     }
 
     public sealed class FileImageSource : ImageSource
@@ -68,33 +64,13 @@ namespace Xamarin.Forms
         public string File { get; set; }
         public override bool IsEmpty => string.IsNullOrEmpty(File);
         public override string ToString() => File;
-        public static implicit operator FileImageSource(string file) => (FileImageSource)FromFile(file);
-        public static implicit operator string(FileImageSource file) => file?.File;
-    }
-
-    public sealed class UriImageSource : ImageSource
-    {
-        public Uri Uri { get; set; }
-        public bool CachingEnabled { get; set; } = true;
-        public TimeSpan CacheValidity { get; set; } = TimeSpan.FromDays(1);
-        public override bool IsEmpty => Uri == null;
-        public override string ToString() => Uri?.ToString();
     }
 
     public class StreamImageSource : ImageSource
     {
-        public Func<CancellationToken, Task<Stream>> Stream { get; set; }
         internal string Resource;
-        public override bool IsEmpty => Stream == null && Resource == null;
+        public override bool IsEmpty => Resource == null;
         public override string ToString() => Resource;
-    }
-
-    public sealed class FontImageSource : ImageSource
-    {
-        public Color Color { get; set; }
-        public string FontFamily { get; set; }
-        public string Glyph { get; set; }
-        public double Size { get; set; } = 30;
     }
 
     public abstract class TypeConverter
@@ -116,22 +92,6 @@ namespace Xamarin.Forms
     {
         public override object ConvertFromInvariantString(string value) => (ImageSource)value;
         public override string ConvertToInvariantString(object value) => value?.ToString();
-    }
-
-    public sealed class ColorTypeConverter : TypeConverter
-    {
-        public override object ConvertFromInvariantString(string value) => Color.Parse(value);
-        public override string ConvertToInvariantString(object value) => value is Color c ? c.ToHex() : null;
-    }
-
-    public sealed class ThicknessTypeConverter : TypeConverter
-    {
-        public override object ConvertFromInvariantString(string value) => Xaml.XamlValueConverter.FromString(value, typeof(Thickness));
-    }
-
-    public sealed class GridLengthTypeConverter : TypeConverter
-    {
-        public override object ConvertFromInvariantString(string value) => GridLength.Parse(value);
     }
 
     public sealed class RowDefinitionCollectionTypeConverter : TypeConverter
@@ -160,18 +120,11 @@ namespace Xamarin.Forms
         public static readonly BindableProperty CommandParameterProperty = BindableProperty.Create(nameof(CommandParameter), typeof(object), typeof(MenuItem));
         public static readonly BindableProperty TextProperty = BindableProperty.Create(nameof(Text), typeof(string), typeof(MenuItem));
         public static readonly BindableProperty IconImageSourceProperty = BindableProperty.Create(nameof(IconImageSource), typeof(ImageSource), typeof(MenuItem));
-        public static readonly BindableProperty IsDestructiveProperty = BindableProperty.Create(nameof(IsDestructive), typeof(bool), typeof(MenuItem), false);
         public ICommand Command { get => (ICommand)GetValue(CommandProperty); set => SetValue(CommandProperty, value); }
         public object CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
         public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
         public ImageSource IconImageSource { get => (ImageSource)GetValue(IconImageSourceProperty); set => SetValue(IconImageSourceProperty, value); }
-        public bool IsDestructive { get => (bool)GetValue(IsDestructiveProperty); set => SetValue(IsDestructiveProperty, value); }
         public event EventHandler Clicked;
-        public void OnClicked()
-        {
-            Clicked?.Invoke(this, EventArgs.Empty);
-            if (Command?.CanExecute(CommandParameter) ?? false) Command.Execute(CommandParameter);
-        }
     }
 
     public abstract class BaseMenuItem : Element { }
@@ -189,11 +142,6 @@ namespace Xamarin.Forms
         public object CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
         public int NumberOfTapsRequired { get => (int)GetValue(NumberOfTapsRequiredProperty); set => SetValue(NumberOfTapsRequiredProperty, value); }
         public event EventHandler Tapped;
-        public void SendTapped(View sender)
-        {
-            if (Command?.CanExecute(CommandParameter) ?? false) Command.Execute(CommandParameter);
-            Tapped?.Invoke(sender, new TappedEventArgs(CommandParameter));
-        }
     }
 
     public class TappedEventArgs : EventArgs

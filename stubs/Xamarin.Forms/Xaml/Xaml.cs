@@ -14,14 +14,6 @@ namespace Xamarin.Forms
         public string ClrNamespace { get; }
         public string AssemblyName { get; set; }
     }
-
-    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
-    public sealed class XmlnsPrefixAttribute : Attribute
-    {
-        public XmlnsPrefixAttribute(string xmlNamespace, string prefix) { XmlNamespace = xmlNamespace; Prefix = prefix; }
-        public string XmlNamespace { get; }
-        public string Prefix { get; }
-    }
 }
 
 namespace Xamarin.Forms.Internals
@@ -152,14 +144,6 @@ namespace Xamarin.Forms.Xaml
             => new Binding(Path, Mode, Converter, ConverterParameter, StringFormat, Source)
             { UpdateSourceEventName = UpdateSourceEventName, TargetNullValue = TargetNullValue, FallbackValue = FallbackValue };
 
-        object IMarkupExtension.ProvideValue(IServiceProvider serviceProvider) => ProvideValue(serviceProvider);
-    }
-
-    [ContentProperty(nameof(TypeName))]
-    public sealed class TypeExtension : IMarkupExtension<Type>
-    {
-        public string TypeName { get; set; }
-        public Type ProvideValue(IServiceProvider serviceProvider) => XamlLoader.ResolveType(null, TypeName);
         object IMarkupExtension.ProvideValue(IServiceProvider serviceProvider) => ProvideValue(serviceProvider);
     }
 
