@@ -146,3 +146,7 @@ namespace Rg.Plugins.Popup
         }
     }
 }
+
+// Namespaces the project imports without using their members.
+namespace Rg.Plugins.Popup.Enums { public enum MoveAnimationOptions { Center } }
+namespace Rg.Plugins.Popup.Extensions { public static class NavigationExtensions { } }

@@ -60,6 +60,13 @@ namespace Xamarin.Forms
 
     public interface IAnimatable { void BatchBegin(); void BatchCommit(); }
 
+    public static class AnimationExtensions
+    {
+        public static void Animate(this IAnimatable self, string name, Action<double> callback, double start, double end, uint rate = 16, uint length = 250,
+            Easing easing = null, Action<double, bool> finished = null, Func<bool> repeat = null)
+            => new Animation(callback, start, end).Commit(self, name, rate, length, easing, finished, repeat);
+    }
+
     public static class ViewExtensions
     {
         public static void CancelAnimations(this VisualElement view) { }

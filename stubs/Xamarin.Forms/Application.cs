@@ -9,7 +9,7 @@ namespace Xamarin.Forms
 {
     public enum OSAppTheme { Unspecified, Light, Dark }
 
-    public class Application : Element, IElementConfiguration<Application>
+    public class Application : Element
     {
         static Application _current;
         Page _mainPage;
@@ -53,8 +53,6 @@ namespace Xamarin.Forms
         public void SendStart() => OnStart();
         public void SendSleep() => OnSleep();
         public void SendResume() => OnResume();
-
-        public IPlatformElementConfiguration<T, Application> On<T>() where T : IConfigPlatform => new PlatformConfigurationRegistry<T, Application>(this);
     }
 
     public class ResourceDictionary : IDictionary<string, object>

@@ -142,6 +142,9 @@ namespace Xamarin.Forms
             expr.Apply();
         }
 
+        public void SetBinding(BindableProperty targetProperty, string path, BindingMode mode = BindingMode.Default, IValueConverter converter = null, string stringFormat = null)
+            => SetBinding(targetProperty, new Binding(path, mode, converter, stringFormat: stringFormat));
+
         public void RemoveBinding(BindableProperty property)
         {
             if (_bindings.TryGetValue(property, out var expr)) { expr.Detach(); _bindings.Remove(property); }
@@ -197,12 +200,5 @@ namespace Xamarin.Forms
             catch (Exception) { }
             return value;
         }
-    }
-
-    public static class BindableObjectExtensions
-    {
-        public static void SetBinding(this BindableObject self, BindableProperty targetProperty, string path, BindingMode mode = BindingMode.Default,
-            IValueConverter converter = null, string stringFormat = null)
-            => self.SetBinding(targetProperty, new Binding(path, mode, converter, stringFormat: stringFormat));
     }
 }

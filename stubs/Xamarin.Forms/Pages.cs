@@ -153,6 +153,7 @@ namespace Xamarin.Forms
             _owner.RemoveLogicalChild(page);
             _owner.OnCurrentPageChanged();
             if (Visible) Stack.Last().SendAppearing();
+            _owner.RaisePopped(page);
             return Task.FromResult(page);
         }
 
@@ -191,6 +192,12 @@ namespace Xamarin.Forms
         }
     }
 
+    public class NavigationEventArgs : EventArgs
+    {
+        public NavigationEventArgs(Page page) => Page = page;
+        public Page Page { get; }
+    }
+
     public class NavigationPage : Page
     {
         public static readonly BindableProperty HasNavigationBarProperty = BindableProperty.CreateAttached("HasNavigationBar", typeof(bool), typeof(NavigationPage), true);
@@ -214,6 +221,10 @@ namespace Xamarin.Forms
         public Task<Page> PopAsync(bool animated) => NavigationImpl.PopAsync(animated);
         public Task PopToRootAsync() => NavigationImpl.PopToRootAsync();
         public Task PopToRootAsync(bool animated) => NavigationImpl.PopToRootAsync(animated);
+
+        /// Raised after a page left the stack (Prism uses it to finish a system back navigation).
+        public event EventHandler<NavigationEventArgs> Popped;
+        internal void RaisePopped(Page page) => Popped?.Invoke(this, new NavigationEventArgs(page));
 
         internal void OnCurrentPageChanged()
         {

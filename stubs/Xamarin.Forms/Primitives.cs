@@ -166,6 +166,7 @@ namespace Xamarin.Forms
         public double Y { get; set; }
         public double Width { get; set; }
         public double Height { get; set; }
+        public double Left => X;
     }
 
     public class Keyboard

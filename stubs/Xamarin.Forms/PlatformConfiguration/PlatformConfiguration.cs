@@ -23,9 +23,6 @@ namespace Xamarin.Forms.PlatformConfiguration
 {
     public sealed class Android : IConfigPlatform { }
     public sealed class iOS : IConfigPlatform { }
-    public sealed class Windows : IConfigPlatform { }
-    public sealed class Tizen : IConfigPlatform { }
-    public sealed class macOS : IConfigPlatform { }
 }
 
 namespace Xamarin.Forms.PlatformConfiguration.iOSSpecific

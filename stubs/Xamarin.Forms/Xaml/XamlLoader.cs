@@ -358,8 +358,6 @@ namespace Xamarin.Forms.Xaml
             return ns == null ? null : ResolveType(context, ns + prefixedName.Substring(colon + 1), assembly);
         }
 
-        internal static Type ResolveType(XElement context, string name) => ResolveTypeName(context, name, null);
-
         internal static Type ResolveType(XElement context, XName name, Assembly assembly)
         {
             var ns = name.NamespaceName;
