@@ -376,5 +376,6 @@ namespace JaltaLio.Mobile.Application.Core
         public static readonly string csShowOptionsSizeColorWeight = nameof(csShowOptionsSizeColorWeight);
         public static readonly string csIgnoreFilterValueBits = nameof(csIgnoreFilterValueBits);
         #endregion
+        public static readonly string csOrderStatusWithOutStatuses = nameof(csOrderStatusWithOutStatuses);
     }
 }

@@ -199,7 +199,7 @@ mobile.MapGet("/inventory/getinventorystatus", (HttpContext c) =>
     lock (store)
     {
         var l = Loc(c);
-        return J(new { status = store.StatusOf(l), lastModified = l.LastModified });
+        return J(new { status = store.StatusOf(l), lastModified = store.Synced.TryGetValue(c.Request.Headers["session_id"] + "/" + l.Id, out var d) ? d : (DateTime?)null });
     }
 });
 mobile.MapPost("/inventory/scansession", async (HttpContext c) =>
@@ -218,10 +218,11 @@ mobile.MapGet("/tags/getinventorytags", (HttpContext c) =>
         var all = store.Tags.Where(t => t.LocationId == l.Id && (modes.Count == 0 || modes.Any(m => Store.Matches(t, m))) && (from == null || t.Modified >= from))
             .OrderBy(t => t.Modified).ThenBy(t => t.Product.Key).ThenBy(t => t.Serial).ToList();
         var page = all.Skip(QI(c, "skip") ?? 0).Take(QI(c, "take") ?? int.MaxValue);
+        if (status == store.Ready) store.Synced[c.Request.Headers["session_id"] + "/" + l.Id] = l.LastModified;
         return J(new
         {
             Tags = status == store.Ready
-                ? page.Select(t => new TagModel { Key = t.Product.Key, SerialNumber = t.Serial, InventoryStatus = t.Status, ModifiedDate = t.Modified })
+                ? page.Select(t => new TagModel { Key = t.Product.Key, SerialNumber = t.Serial, InventoryStatus = t.Status == "InStock" ? (t.Verified ? "Verified" : "Absent") : t.Status, ModifiedDate = t.Modified })
                 : Enumerable.Empty<TagModel>(),
             Status = status, Count = all.Count
         });

@@ -71,6 +71,8 @@ namespace JaltaLio.Api.Server
         public List<Location> Locations = new();
         public List<Product> Products = new(), Assets = new();
         public List<TagRec> Tags = new();
+        /// When each app session (session_id header) last loaded a location's inventory tags: the lastModified it is told.
+        public Dictionary<string, DateTime> Synced = new();
         public List<OrderDetailResponseModel> Orders = new();
         public List<HandheldReaderInfoResponse> Readers = new();
         readonly HashSet<Guid> _sessions = new();

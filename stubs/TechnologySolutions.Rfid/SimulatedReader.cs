@@ -1,7 +1,7 @@
 // Stand-in for the reader itself (a TSL 1128 handheld, not available here): it answers the commands of the SDK stand-in
 // from the tags in its field, read from the JSON file named by JALTALIO_READER_TAGS (default: reader-tags.json beside the
 // assembly; an array of { "epc", "tid", "rssi" }). Writes and locks change the tags in memory. The host presses and
-// releases the trigger with PressTrigger/ReleaseTrigger.
+// releases the trigger with PressTrigger/ReleaseTrigger; while it is held, the single-press action repeats every 250 ms.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -64,7 +64,7 @@ namespace TechnologySolutions.Rfid.Simulation
         private static AsciiCommander _listener;
         private static TranspondersCommandBase _scan;
         private static bool _pressed;
-        private static Timer _releaseTimer;
+        private static Timer _releaseTimer, _repeatTimer;
         private static TriState _buzzer = TriState.Yes, _vibrate = TriState.Yes, _autoReconnect = TriState.No, _asyncSwitch;
         private static SwitchAction _singlePress, _doublePress;
 
@@ -95,6 +95,7 @@ namespace TechnologySolutions.Rfid.Simulation
                 _pressed = true;
                 if (_asyncSwitch == TriState.Yes) Emit("SW: on");
                 if (_singlePress != SwitchAction.None) RunTriggered(_scan ?? new InventoryCommand());
+                _repeatTimer = new Timer(_ => { lock (Sync) if (_pressed && _singlePress != SwitchAction.None) RunTriggered(_scan ?? new InventoryCommand()); }, null, 250, 250);
             }
         }
 
@@ -104,6 +105,8 @@ namespace TechnologySolutions.Rfid.Simulation
             {
                 _releaseTimer?.Dispose();
                 _releaseTimer = null;
+                _repeatTimer?.Dispose();
+                _repeatTimer = null;
                 if (!_pressed) return;
                 _pressed = false;
                 if (_asyncSwitch == TriState.Yes) Emit("SW: off");

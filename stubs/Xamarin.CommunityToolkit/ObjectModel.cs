@@ -114,7 +114,7 @@ namespace Xamarin.CommunityToolkit.ObjectModel
         public ObservableRangeCollection() { }
         public ObservableRangeCollection(IEnumerable<T> collection) : base(collection) { }
 
-        public void AddRange(IEnumerable<T> collection)
+        public void AddRange(IEnumerable<T> collection, NotifyCollectionChangedAction notificationMode = NotifyCollectionChangedAction.Add)
         {
             var items = collection?.ToList() ?? throw new ArgumentNullException(nameof(collection));
             if (items.Count == 0) return;

@@ -13,6 +13,8 @@ namespace JaltaLio.Common
 
         public int Count => _items.Count;
 
+        public List<T> ValuesList => new List<T>(_items.Keys);
+
         public bool Add(T item) => _items.TryAdd(item, 0);
 
         public bool Contains(T item) => _items.ContainsKey(item);

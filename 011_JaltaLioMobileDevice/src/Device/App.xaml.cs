@@ -8,7 +8,6 @@ using JaltaLio.Mobile.Device;
 using JaltaLio.Mobile.Device.ViewModels;
 using JaltaLio.Mobile.Device.Views;
 using JaltaLio.Mobile.Models.Messages;
-using JaltaLio.Mobile.Presentation.Core.Helpers;
 using JaltaLio.Mobile.Reader;
 using JaltaLio.Mobile.Reader.Interfaces;
 using Prism.Navigation;
@@ -24,7 +23,6 @@ using JaltaLio.Mobile.Application.Contracts.Services.Messages;
 using JaltaLio.Mobile.Presentation.Core;
 using JaltaLio.Mobile.Application.Core.Enums;
 using JaltaLio.Mobile.Application.Core.Enums.Messages;
-using JaltaLio.Mobile.Application.Core.Helpers;
 
 namespace JaltaLio.Mobile
 {
@@ -72,17 +70,13 @@ namespace JaltaLio.Mobile
             messagingService.Send(new ResumeSource(), AppMessagesKey.Resume.ToString());
             var logService = Container.Resolve<ILogService>();
             logService.LogInformation(LoggingMessages.Information.csApplicationOnResume);
-            _commandsBus.SendCommand(enCommand.GetConfig, null);
+            _commandsBus.SendCommand(enCommand.OnApplicationResume, null);
         }
         protected override void OnStart()
         {
             base.OnStart();
             var logService = Container.Resolve<ILogService>();
             logService.LogInformation(LoggingMessages.Information.csApplicationOnStart);
-        }
-
-        protected override async void OnInitialized()
-        {
         }
 
         protected override void RegisterTypes(IContainerRegistry containerRegistry)

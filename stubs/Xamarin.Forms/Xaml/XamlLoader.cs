@@ -1,4 +1,5 @@
-// Stand-in for Xamarin.Forms.Xaml (not served here): LoadFromXaml creates only the x:Name'd elements and the keyed resources.
+// Stand-in for Xamarin.Forms.Xaml (not served here): LoadFromXaml creates only the x:Name'd elements (with the child views of a
+// named layout) and the keyed resources.
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
@@ -76,7 +77,7 @@ namespace Xamarin.Forms.Xaml
             else Walk(root, ctx);
         }
 
-        static void Walk(XElement element, Context ctx)
+        static void Walk(XElement element, Context ctx, IList<View> children = null)
         {
             foreach (var child in element.Elements())
             {
@@ -88,15 +89,16 @@ namespace Xamarin.Forms.Xaml
                     continue;
                 }
                 var name = (string)child.Attribute(XName.Get("Name", X));
-                if (name != null && !local.Contains("."))
+                object instance = null;
+                if ((name != null || children != null) && !local.Contains("."))
                 {
                     var type = ResolveType(child, child.Name, ctx.Assembly);
-                    object instance = null;
                     try { if (type != null && type.GetConstructor(Type.EmptyTypes) != null) instance = Activator.CreateInstance(type); }
                     catch (Exception) { }
-                    if (instance != null) ctx.Scope.RegisterName(name, instance);
+                    if (instance != null && name != null) ctx.Scope.RegisterName(name, instance);
+                    if (instance is View view && children != null) children.Add(view);
                 }
-                Walk(child, ctx);
+                Walk(child, ctx, (instance as Layout<View>)?.Children);
             }
         }
 

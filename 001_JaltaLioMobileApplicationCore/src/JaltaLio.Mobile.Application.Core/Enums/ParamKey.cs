@@ -41,6 +41,7 @@ namespace JaltaLio.Mobile.Application.Core.Enums
         /// <summary>
         /// The reload inventory flag.
         /// </summary>
-        ReloadInventory
+        ReloadInventory,
+        Model
     }
 }

@@ -1,7 +1,6 @@
 using Prism.Ioc;
 using Prism.Modularity;
 using JaltaLio.Mobile.Device.Views.Bases;
-using JaltaLio.Mobile.Services.Settings;
 using JaltaLio.Mobile.ViewModels.Dashboard;
 using JaltaLio.Mobile.ViewModels.Dashboard.Search;
 using JaltaLio.Mobile.ViewModels.Dashboard.Scan;

@@ -72,7 +72,7 @@ namespace JaltaLio.Mobile.Device
                     appSettings.AppCenterSecrets,
                     appSettings.ApplicationProfile.ToString(),
                     Xamarin.Forms.Device.RuntimePlatform,
-                    buildVersionProvider.CurrentVersion,
+                    buildVersionProvider.CurrentVersion.ToString(),
                     sessionId);
             }
 

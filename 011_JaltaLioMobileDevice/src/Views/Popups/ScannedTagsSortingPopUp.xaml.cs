@@ -20,7 +20,7 @@ namespace JaltaLio.Mobile.Device.Views.Popups
                 {
                     new Setter { Property = View.VerticalOptionsProperty, Value = LayoutOptions.Center },
                     new Setter { Property = VisualElement.HeightRequestProperty, Value = 54d },
-                    new Setter { Property = Layout.PaddingProperty, Value = new Thickness(0d) },
+                    new Setter { Property = Xamarin.Forms.Layout.PaddingProperty, Value = new Thickness(0d) },
                     new Setter { Property = Frame.HasShadowProperty, Value = false },
                     new Setter { Property = ShadowEffect.ColorProperty, Value = FindResource("PrimaryColor") },
                     new Setter { Property = ShadowEffect.RadiusProperty, Value = 4d },

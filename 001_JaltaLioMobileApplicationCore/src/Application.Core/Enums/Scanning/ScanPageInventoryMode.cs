@@ -3,6 +3,7 @@ namespace JaltaLio.Mobile.Application.Core.Enums.Scanning
     public enum ScanPageInventoryMode
     {
         Add,
-        Archive
+        Archive,
+        Relocate
     }
 }

@@ -9,6 +9,12 @@ namespace JaltaLio.Mobile.Application.Core.Enums.Tags
         Unknown,
         Archived,
         Inactive,
-        Draft
+        Draft,
+        Known,
+        Filtered,
+        Location,
+        Tag,
+        TagWithB,
+        NoRssi
     }
 }

@@ -60,6 +60,7 @@ namespace JaltaLio.Mobile.Application.BusinessLogic.Services.Users
                 SetLocation(Vendor.Locations.First());
             }
 
+            await _commandsBus.SendCommandAsync(enCommand.PrepareDatabase);
             _commandsBus.SendCommand(enCommand.ReloadMainPage);
         }
 

@@ -4,6 +4,7 @@ namespace JaltaLio.Constant.Enums.Products
     {
         Unknown = 0,
         Draft = 1,
-        Active = 2
+        Active = 2,
+        Archive = 3
     }
 }

@@ -14,6 +14,9 @@ namespace JaltaLio.Mobile.Device.Views.Popups
     [SuppressMessage("ReSharper", "UnusedMember.Global")]
     public partial class OrderItemTagsPopUp : Bases.BasePopUp
     {
+        private OrderItemTagsPopUp ctrThis;
+        private Label ctrLabelVerifiedColon;
+
         public OrderItemTagsPopUp()
         {
             InitializeComponent();
@@ -21,9 +24,9 @@ namespace JaltaLio.Mobile.Device.Views.Popups
 
         private void InitializeComponent()
         {
-            var orderItemTagAllocationTemplate = new DataTemplate(CreateOrderItemTagAllocationView);
-            var orderItemExcessedTagAllocationTemplate = new DataTemplate(CreateOrderItemExcessedTagAllocationView);
-            var notSupportedTemplate = new DataTemplate(CreateNotSupportedView);
+            var orderItemTagAllocationTemplate = new DataTemplate(CreateOrderItemTagView);
+            var orderItemExcessedTagAllocationTemplate = new DataTemplate(CreateOrderItemTagView);
+            var notSupportedTemplate = new DataTemplate(typeof(Label));
             var templateSelector = new OrderItemTagAllocationDataTemplateSelector
             {
                 OrderItemTagAllocationDataTemplate = orderItemTagAllocationTemplate,
@@ -153,7 +156,7 @@ namespace JaltaLio.Mobile.Device.Views.Popups
             quantityLabel.SetBinding(Label.TextProperty, "Quantity");
             quantityLabel.SetBinding(Label.TextColorProperty, new Binding("TextColor", source: verifiedColonLabel));
             quantityLabel.Style = FindResource<Style>("LabelLargeTitleBold");
-            quantityLabel.Triggers.Add(CreatePlacementTypeTrigger("True", "DarkBlueColor"));
+            quantityLabel.Triggers.Add(CreatePlacementTypeTrigger("True", "DarkBluePrimaryColor"));
             quantityLabel.Triggers.Add(CreatePlacementTypeTrigger("False", "WarningColor"));
             verifiedLayout.Children.Add(quantityLabel);
             AddToGrid(grid, verifiedLayout, 8, 1);

@@ -75,7 +75,7 @@ namespace JaltaLio.Mobile.ViewModels.Dashboard
         public override void OnNavigatedTo(INavigationParameters parameters)
         {
             base.OnNavigatedTo(parameters);
-            SetupLocationAsync(forcePopup: true, skipProductId: int.MinValue).SafeFireAndForget(false, null);
+            SetupLocationAsync(true, int.MinValue).SafeFireAndForget(false, null);
         }
 
         protected override void OnAcceptedSelectedLocationChanged(LocationViewModel newLocation)

@@ -12,7 +12,6 @@ using JaltaLio.Mobile.Application.Core;
 using JaltaLio.Mobile.Application.Core.Constants;
 using JaltaLio.Mobile.Application.Core.Enums;
 using JaltaLio.Mobile.Application.Core.Enums.Scanning;
-using JaltaLio.Mobile.Application.Core.Events;
 using JaltaLio.Mobile.Presentation.ViewModels.Bases;
 using JaltaLio.Mobile.Reader.Interfaces;
 using JaltaLio.Mobile.Reader.Models;
@@ -95,11 +94,11 @@ namespace JaltaLio.Mobile.ViewModels.Dashboard
         {
             base.CommandsHandler(command, param);
 
-            if(command == enCommand.StartReadId)
+            if(command == enCommand.TriggerPress)
             {
                 _readerInventoryService.StartScanEpcs(InventoryCommandMode.Standard).SafeFireAndForget(false, null);
             }
-            else if(command == enCommand.StopReadId)
+            else if(command == enCommand.TriggerRelease)
             {
                 _readerInventoryService.StopScanEpcs().SafeFireAndForget(false, null);
             }

@@ -19,6 +19,7 @@ namespace JaltaLio.Mobile.ViewModels.Service
             IRoadShowService roadShowService) : base(viewModelApiFacade)
         {
             _roadShowService = roadShowService;
+            _applicationPreferencies = viewModelApiFacade.ApplicationPreferences;
 
             SearchCommand = new DelegateCommand<string>(SearchExecute);
             Title = viewModelApiFacade.TranslationService.Translate(TranslationConstants.csLocation);

@@ -7,6 +7,12 @@ namespace JaltaLio.Mobile.Device.Views.Popups
 {
     public partial class OrderFilterPopUp : BasePopUp
     {
+        private OrderFilterPopUp ctrThis;
+        private RowDefinition ctrRow1, ctrRow2, ctrRow3, ctrRow4;
+        private BorderTextButton ctrBorderedButtonSortFrom, ctrBorderedButtonSortTo;
+        private DatePicker ctrDatePickerSortFrom, ctrDatePickerSortTo;
+        private Frame ctrFrame;
+
         public OrderFilterPopUp()
         {
             InitializeComponent();
@@ -15,7 +21,6 @@ namespace JaltaLio.Mobile.Device.Views.Popups
         private void InitializeComponent()
         {
             ctrThis = this;
-            SetBinding(BasePopUp.CloseCommandProperty, nameof(OrderFilterPopUpViewModel.CloseCommand));
 
             ctrRow1 = new RowDefinition { Height = GridLength.Auto };
             ctrRow2 = new RowDefinition { Height = GridLength.Auto };
@@ -32,11 +37,11 @@ namespace JaltaLio.Mobile.Device.Views.Popups
             var sortDateToHeader = new Label();
             sortDateToHeader.SetBinding(Label.TextProperty, nameof(OrderFilterPopUpViewModel.SortDateToHeader));
 
-            ctrBorderedButtonSortFrom = new BorderedButton();
-            ctrBorderedButtonSortFrom.SetBinding(BorderedButton.TextProperty, nameof(OrderFilterPopUpViewModel.SortDateFromTitle));
+            ctrBorderedButtonSortFrom = new BorderTextButton();
+            ctrBorderedButtonSortFrom.SetBinding(BorderTextButton.TextProperty, nameof(OrderFilterPopUpViewModel.SortDateFromTitle));
 
-            ctrBorderedButtonSortTo = new BorderedButton();
-            ctrBorderedButtonSortTo.SetBinding(BorderedButton.TextProperty, nameof(OrderFilterPopUpViewModel.SortDateToTitle));
+            ctrBorderedButtonSortTo = new BorderTextButton();
+            ctrBorderedButtonSortTo.SetBinding(BorderTextButton.TextProperty, nameof(OrderFilterPopUpViewModel.SortDateToTitle));
 
             ctrDatePickerSortFrom = new DatePicker { IsVisible = false };
             ctrDatePickerSortFrom.SetBinding(DatePicker.FormatProperty, nameof(OrderFilterPopUpViewModel.DateTimeFormat));

@@ -7,6 +7,7 @@ using JaltaLio.Mobile.Presentation.Controls;
 using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 using JaltaLio.Mobile.Application.Core.Enums;
+using JaltaLio.Mobile.Application.Core.Extensions;
 using JaltaLio.Mobile.Presentation.Core.Extensions;
 using Prism;
 using System.Windows.Input;

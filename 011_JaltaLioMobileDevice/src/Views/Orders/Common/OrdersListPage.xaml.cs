@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace JaltaLio.Mobile.Device.Views.Orders.Common;
 
-[XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class OrdersListPage : BasePage
 {
     private View CreateTransferOrderItemView()
@@ -66,6 +65,6 @@ public partial class OrdersListPage : BasePage
             return value;
         }
 
-        return Application.Current.Resources[key];
+        return Xamarin.Forms.Application.Current.Resources[key];
     }
 }

@@ -12,7 +12,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.CommunityToolkit.Helpers;
-using Xamarin.CommunityToolkit.ObjectModel;
 using Xamarin.Forms;
 
 namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
@@ -49,11 +48,11 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
 
 			OrderTypes.Add(new SelectableViewModel<OrderFilterType>(OrderFilterType.All));
 			OrderTypes.Add(new SelectableViewModel<OrderFilterType>(OrderFilterType.Consignment));
-			OrderTypes.Add(new SelectableViewModel<OrderFilterType>(model.OrderPlacementType == OrderPlacementType.Sale ? OrderFilterType.Sales : OrderFilterType.Purchase) { Title = _translationService.Translate(model.OrderPlacementType == OrderPlacementType.Sale ? TranslationConstants.csSales : TranslationConstants.csPurchases) });
+			OrderTypes.Add(new SelectableViewModel<OrderFilterType>(model.OrderPlacementType == OrderPlacementType.Shipping ? OrderFilterType.Sales : OrderFilterType.Purchase) { Title = _translationService.Translate(model.OrderPlacementType == OrderPlacementType.Shipping ? TranslationConstants.csSales : TranslationConstants.csPurchases) });
 
 			OrderDatePeriods.Add(new SelectableViewModel<OrderDatePeriod>(OrderDatePeriod.Today));
-			OrderDatePeriods.Add(new SelectableViewModel<OrderDatePeriod>(OrderDatePeriod.ThisMonth));
-			OrderDatePeriods.Add(new SelectableViewModel<OrderDatePeriod>(OrderDatePeriod.ThisWeek));
+			OrderDatePeriods.Add(new SelectableViewModel<OrderDatePeriod>(OrderDatePeriod.Month));
+			OrderDatePeriods.Add(new SelectableViewModel<OrderDatePeriod>(OrderDatePeriod.Week));
 
 
 			SortOrderByDates.Add(new SelectableViewModel<OrderDirection>(OrderDirection.DESC));
@@ -97,7 +96,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
 			{
 				SelectOrderFilterByDateCommand.Execute(SortOrderByDates.First(x => x.Model == orderDirection));
 			}
-			else if (model.OrderBy == JaltaLio.Constant.Enums.Orders.OrderOrderField.TagsCount)
+			else if (model.OrderBy == JaltaLio.Constant.Enums.Orders.OrderOrderField.Items)
 			{
 				SelectOrderFilterByTagsCountCommand.Execute(SortOrderByTagsCount.First(x => x.Model == orderDirection));
 			}
@@ -187,11 +186,11 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
 			}
 			else if (_sortDateFrom == csMonthStart && (_sortDateTo == csTodayStart || _sortDateTo == csTodayEnd))
 			{
-				SelectOrderFilterDatePeriodCommand.Execute(OrderDatePeriods.First(x => x.Model == OrderDatePeriod.ThisMonth));
+				SelectOrderFilterDatePeriodCommand.Execute(OrderDatePeriods.First(x => x.Model == OrderDatePeriod.Month));
 			}
 			else if (_sortDateFrom == csWeekStart && (_sortDateTo == csTodayStart || _sortDateTo == csTodayEnd))
 			{
-				SelectOrderFilterDatePeriodCommand.Execute(OrderDatePeriods.First(x => x.Model == OrderDatePeriod.ThisWeek));
+				SelectOrderFilterDatePeriodCommand.Execute(OrderDatePeriods.First(x => x.Model == OrderDatePeriod.Week));
 			}
 		}
 
@@ -232,11 +231,11 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
 					SortDateFrom = csTodayStart;
 					SortDateTo = csTodayEnd;
 					break;
-				case OrderDatePeriod.ThisMonth:
+				case OrderDatePeriod.Month:
 					SortDateFrom = csMonthStart;
 					SortDateTo = csTodayEnd;
 					break;
-				case OrderDatePeriod.ThisWeek:
+				case OrderDatePeriod.Week:
 					SortDateFrom = csWeekStart;
 					SortDateTo = csTodayEnd;
 					break;
@@ -289,7 +288,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
 
 			if (model.IsSelected)
 			{
-				Model.OrderBy = JaltaLio.Constant.Enums.Orders.OrderOrderField.TagsCount;
+				Model.OrderBy = JaltaLio.Constant.Enums.Orders.OrderOrderField.Items;
 				Model.Asc = model.Model == OrderDirection.ASC;
 			}
 		}
@@ -339,7 +338,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
 
 			await Task.Delay(TimeSpan.FromSeconds(0.2));
 
-			await ((IAsyncCommand<OrderFilterModel>)CloseCommand).ExecuteAsync(Model);
+			await ((Xamarin.CommunityToolkit.ObjectModel.IAsyncCommand<OrderFilterModel>)CloseCommand).ExecuteAsync(Model);
 		}
 
 		void OnResetCommand()

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Microsoft.Extensions.Logging;
-using Prism.Commands;
 using Prism.Navigation;
 using JaltaLio.Constant.Enums;
 using JaltaLio.Constant.Enums.Orders;
@@ -23,9 +22,7 @@ using JaltaLio.Mobile.Application.Core.Models.Orders;
 using JaltaLio.Mobile.Application.Core.Models.Products;
 using JaltaLio.Mobile.Device.ViewModels.Base;
 using JaltaLio.Mobile.Device.ViewModels.Locations;
-using JaltaLio.Mobile.Device.ViewModels.Orders.Products;
 using JaltaLio.Mobile.Presentation.Core.Collections;
-using Xamarin.CommunityToolkit.ObjectModel;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
@@ -436,7 +433,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
 
             try
             {
-                if (parameters.TryGetValue(nameof(ParamKey.OrderDetailModel), out OrderDetailModel model))
+                if (parameters.TryGetValue(nameof(ParamKey.Model), out OrderDetailModel model))
                 {
                     Model = model;
 
@@ -462,7 +459,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
                         GetStatusesByOrderStatusVirtual(model.Order.Status));
 
                     DestinationTitle = _translationService.Translate(TranslationConstants.csDestination) + ":";
-                    DraftOrShippingStatusByOrderTypeTitle = _translationService.Translate(Model.Order.Type == OrderType.Shipping
+                    DraftOrShippingStatusByOrderTypeTitle = _translationService.Translate(Model.Order.Type != OrderType.Purchase
                         ? TranslationConstants.csStatusNew
                         : TranslationConstants.csStatusApproved);
 
@@ -498,14 +495,14 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
 
             try
             {
-                if (parameters.TryGetValue(nameof(ParamKey.OrderDetailModel), out OrderDetailModel model))
+                if (parameters.TryGetValue(nameof(ParamKey.Model), out OrderDetailModel model))
                 {
                     Model = model;
 
                     UpdateProductsAndBottomButtons();
 
                     OrderOriginLocationTitle =
-                        _userContext.Vendor.Locations.First(x => x.Id == Model.Order.OriginLocationId).Name;
+                        _userContext.Vendor.Locations.FirstOrDefault(x => x.Id == Model.Order.OriginLocationId)?.Name;
                 }
             }
             catch (Exception e)
@@ -538,14 +535,14 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
                 await _navigationService.ShowWarningPopUpAsync(
                     _translationService.Translate(TranslationConstants.csThisOrderHasBeenChanged) + Environment.NewLine + Environment.NewLine +
                     _translationService.Translate(TranslationConstants.csWouldYouLikeToSaveChanges),
-                    subtitle: GetOrderTitle(),
-                    primaryButtonCommand: SaveOrderCommand,
-                    secondaryButtonCommand: new AsyncCommand(async () =>
+                    preTitle: GetOrderTitle(),
+                    yesCommand: SaveOrderCommand,
+                    noCommand: new AsyncCommand(async () =>
                     {
                         Model = null;
                         await _navigationService.GoBackAsync();
                     }),
-                    warningPopUpType: WarningPopUpType.Question);
+                    popUpType: WarningPopUpType.Question);
                 return false;
             }
 
@@ -619,6 +616,11 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
                 .SafeFireAndForget(false);
         }
 
+        protected virtual int GetDestinationLocationIdVirtual()
+        {
+            return (Model.Order as TransferOrderModel)?.DestinationLocationId ?? 0;
+        }
+
         protected virtual bool IsOriginAnyVerifiedVirtual()
         {
             return Model.Order.OriginVerified > 0;
@@ -668,8 +670,8 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
             switch (status)
             {
                 case OrderStatus.New:
-                case OrderStatus.ProductionQCPassed: return ImagesConstants.csStatusNewApproved;
-                case OrderStatus.ShippingQCPassed: return ImagesConstants.csShippingQCPassed;
+                case OrderStatus.Approved: return ImagesConstants.csStatusNewApproved;
+                case OrderStatus.ShippingQC: return ImagesConstants.csShippingQCPassed;
                 case OrderStatus.Shipped:
                     return IsShippingQCPassed() ? ImagesConstants.csShipped : ImagesConstants.csShippedQcSkipped;
                 case OrderStatus.ReceivingQC:
@@ -725,7 +727,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
 
         protected virtual string GetScanVerifyButtonTitle()
         {
-            if (OrderPlacementType == OrderPlacementType.Purchase)
+            if (OrderPlacementType == OrderPlacementType.Shipping)
             {
                 return _translationService.Translate(Model.Order.OriginVerified < Model.GetQuantity()
                     ? Model.Order.Status == OrderStatus.New
@@ -752,9 +754,9 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
                 _translationService.Translate(TranslationConstants.csWouldYouLikeToShipOrder),
                 (IsNewOrderCreating ? string.Format(_translationService.Translate(TranslationConstants.csOrderHasBeenCreated), Model.Order.Name) : string.Empty) +
                 _translationService.Translate(TranslationConstants.csAllItemsAreVerifiedAndTheOrderIsMarkedAsShippingQC) + Environment.NewLine,
-                primaryButtonCommand: new AsyncCommand(SaveOrderAsShippedAsync),
-                secondaryButtonCommand: new AsyncCommand(ShowOrderPasssedShippingQCNotificationAndNavigateToOrdersListAsync),
-                warningPopUpType: WarningPopUpType.Default);
+                yesCommand: new AsyncCommand(SaveOrderAsShippedAsync),
+                noCommand: new AsyncCommand(ShowOrderPasssedShippingQCNotificationAndNavigateToOrdersListAsync),
+                popUpType: WarningPopUpType.Default);
         }
 
         protected async Task ShowOrderPasssedShippingQCNotificationAndNavigateToOrdersListAsync()
@@ -787,8 +789,8 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
             var parameters = new NavigationParameters
             {
                 {nameof(ParamKey.OrderPlacementType), OrderPlacementType},
-                {nameof(ParamKey.OrderDetailModel), Model},
-                {nameof(ParamKey.SaveOrderCommandDelegate), _refreshProductsAndSaveOrderCommand}
+                {nameof(ParamKey.Model), Model},
+                {nameof(ParamKey.Command), _refreshProductsAndSaveOrderCommand}
             };
 
             return parameters;
@@ -804,13 +806,13 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
                         _translationService.Translate(TranslationConstants.csWouldYouLikeToShipOrder),
                         string.Format(_translationService.Translate(TranslationConstants.csOrderHasBeenCreated), model.Order.Name) + Environment.NewLine +
                         _translationService.Translate(TranslationConstants.csTheOrderIsMarkedAsNew) + Environment.NewLine,
-                        primaryButtonCommand: new AsyncCommand(SaveOrderAsShippedAsync),
-                        secondaryButtonCommand: new AsyncCommand(async () =>
+                        yesCommand: new AsyncCommand(SaveOrderAsShippedAsync),
+                        noCommand: new AsyncCommand(async () =>
                         {
                             await _navigationService.GoBackAsync(GetNavigatedAwareParameters());
                             _notificationsService.ShowNotificationOrderIsCreated(Model.Order.Name);
                         }),
-                        warningPopUpType: WarningPopUpType.Default);
+                        popUpType: WarningPopUpType.Default);
                 }
                 else
                 {
@@ -822,7 +824,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
             }
 
             Model.Order.Status = Model.Order.Status < OrderStatus.Shipped
-                ? OrderStatus.ShippingQCPassed
+                ? OrderStatus.ShippingQC
                 : Model.Order.Status;
             model = await _ordersService.VerifyOnShipping(Model);
 
@@ -938,7 +940,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
 
             UpdateProductsByCountProperties();
 
-            if (OrderPlacementType == OrderPlacementType.Purchase)
+            if (OrderPlacementType == OrderPlacementType.Shipping)
             {
                 if (Model.Order.Status <= OrderStatus.Shipped)
                 {
@@ -946,8 +948,8 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
 
                     IsCanVerify = (AcceptedSelectedLocation.Model.Id == Model.Order.OriginLocationId) &&
                                   (Model.Order.Status == OrderStatus.New ||
-                                   (Model.Order.Status == OrderStatus.ShippingQCPassed ||
-                                    Model.Order.Status == OrderStatus.ProductionQCPassed) &&
+                                   (Model.Order.Status == OrderStatus.ShippingQC ||
+                                    Model.Order.Status == OrderStatus.Approved) &&
                                    isOriginAnyUnverified);
 
                     IsCanSelectProducts = CanSelectProducts();
@@ -1008,8 +1010,8 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
             return _navigationService.ShowWarningPopUpAsync(
                 _translationService.Translate(TranslationConstants.csWouldYouLikeToDeleteThisProductFromTheOrder),
                 model.Title,
-                primaryButtonCommand: primaryButtonCommand,
-                warningPopUpType: WarningPopUpType.Delete);
+                yesCommand: primaryButtonCommand,
+                popUpType: WarningPopUpType.WarningConfirmation);
         }
 
         private async Task OnEditSelectedProductCommand(ProductOrdersViewModel model)
@@ -1074,7 +1076,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
 
         private Task OpenVerifyOrderCommandAsync()
         {
-            if (OrderPlacementType != OrderPlacementType.Transfer)
+            if (OrderPlacementType != OrderPlacementType.Receiving)
             {
                 return IsNewOrderCreating
                     ? _navigationService.ToTransferNewOrdersScanVerifyProductsPageAsync(
@@ -1099,7 +1101,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
 
             await _navigationService.ShowWarningPopUpAsync(
                 _translationService.Translate(TranslationConstants.csPleaseSelectTheDestinationFirst) ?? "",
-                warningPopUpType: WarningPopUpType.OneBtn);
+                popUpType: WarningPopUpType.Confirmation);
             return false;
         }
 
@@ -1148,9 +1150,9 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
                     _translationService.Translate(TranslationConstants.csTheOrderIsMarkedAsShippingQC),
                     _translationService.Translate(TranslationConstants.csThereAreSomeUnverifiedItemsInThisOrder),
                     _translationService.Translate(TranslationConstants.csYouWillBeAbleToResumeVerificationLater),
-                    subtitle: GetOrderTitle(),
-                    primaryButtonCommand: secondaryButtonCommand,
-                    warningPopUpType: WarningPopUpType.OneBtn);
+                    preTitle: GetOrderTitle(),
+                    yesCommand: secondaryButtonCommand,
+                    popUpType: WarningPopUpType.Confirmation);
             }
 
             return _navigationService.ShowWarningPopUpAsync(
@@ -1159,9 +1161,9 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
                 _translationService.Translate(TranslationConstants.csButThisOrderHasSomeUnverifiedTags)
                 , "(" + _translationService.Translate(TranslationConstants.csYouWillBeAbleToResumeVerificationLater) + ")" + Environment.NewLine
                 , _translationService.Translate(TranslationConstants.csWouldYouLikeToShipOrder)
-                , primaryButtonCommand: new AsyncCommand(SaveOrderAsShippedAsync)
-                , secondaryButtonCommand: secondaryButtonCommand
-                , warningPopUpType: WarningPopUpType.Question);
+                , yesCommand: new AsyncCommand(SaveOrderAsShippedAsync)
+                , noCommand: secondaryButtonCommand
+                , popUpType: WarningPopUpType.Question);
         }
 
         private async Task SaveOrderAsShippedAsync()

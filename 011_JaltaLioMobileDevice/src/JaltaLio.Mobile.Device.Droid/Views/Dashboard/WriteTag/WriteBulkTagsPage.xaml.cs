@@ -1,8 +1,7 @@
 using JaltaLio.Mobile.Application.Contracts.Services;
 using JaltaLio.Mobile.Application.Core.Enums;
-using JaltaLio.Mobile.Device.ViewModels.Dashboard.WriteTag;
 using JaltaLio.Mobile.Device.Views.Bases;
-using JaltaLio.Mobile.Device.XAML_CS;
+using Prism.Ioc;
 using JaltaLio.Mobile.Presentation.Controls;
 using Xamarin.Forms;
 
@@ -23,7 +22,7 @@ namespace JaltaLio.Mobile.Device.Views.Dashboard.WriteTag
         {
             base.OnAppearing();
 
-            _keyboardService?.SetKeyboardResizeType(this, KeyboardResizeType.Yes);
+            _keyboardService?.SetKeyboardResizeType(this, KeyboardResizeType.Resize);
 
             ctrSearchEntry.Focus();
         }
@@ -32,7 +31,7 @@ namespace JaltaLio.Mobile.Device.Views.Dashboard.WriteTag
         {
             base.OnDisappearing();
 
-            _keyboardService?.SetKeyboardResizeType(this, KeyboardResizeType.No);
+            _keyboardService?.SetKeyboardResizeType(this, KeyboardResizeType.Pan);
         }
 
         private void ScrollViewScrolled(object sender, ScrolledEventArgs e)

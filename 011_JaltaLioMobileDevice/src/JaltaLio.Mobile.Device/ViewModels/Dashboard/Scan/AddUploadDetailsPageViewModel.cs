@@ -30,7 +30,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Dashboard.Scan
         #region BaseClassImplementation
 
         public override int EstimatedInventoryTagsCount => CurrentInventoryTagsCount + _affectInventoryTagsCount;
-        public override ScanPageInventoryMode ScanPageType => ScanPageInventoryMode.AddToInventory;
+        public override ScanPageInventoryMode ScanPageType => ScanPageInventoryMode.Add;
 
         #endregion
 
@@ -38,34 +38,34 @@ namespace JaltaLio.Mobile.Device.ViewModels.Dashboard.Scan
 
         protected override IList<ScannedTagTypes> NoImpactOnInventoryTypes => new List<ScannedTagTypes>()
             {
-                ScannedTagTypes.BadTags, // Bad tags
-                ScannedTagTypes.ReverifiedProductTags, // Already reverified
-                ScannedTagTypes.UnknownProductTags // Was not in inventory
+                ScannedTagTypes.Draft, // Bad tags
+                ScannedTagTypes.Reverified, // Already reverified
+                ScannedTagTypes.Unknown // Was not in inventory
             };
 
         protected override List<TagTypesSelectViewModel> GetMainTagTypesList(ProductCountersEntity tagCounts) =>
             new()
             {
-                new TagTypesSelectViewModel(ScannedTagTypes.NewProductTags) {
+                new TagTypesSelectViewModel(ScannedTagTypes.New) {
                     IsSelected = true,
                     TagsCount = tagCounts.New
                 }, // new
-                new TagTypesSelectViewModel(ScannedTagTypes.ReverifiedProductTags)
+                new TagTypesSelectViewModel(ScannedTagTypes.Reverified)
                 {
                     IsSelected = true,
                     TagsCount = tagCounts.Reverified
                 }, // extra to reverified
-                new TagTypesSelectViewModel(ScannedTagTypes.FoundProductTags)
+                new TagTypesSelectViewModel(ScannedTagTypes.Found)
                 {
                     IsSelected = true,
                     TagsCount = tagCounts.Found
                 }, // already found
-                new TagTypesSelectViewModel(ScannedTagTypes.UnknownProductTags)
+                new TagTypesSelectViewModel(ScannedTagTypes.Unknown)
                 {
                     IsSelected = false,
                     TagsCount = tagCounts.UnknownTags
                 },
-                new TagTypesSelectViewModel(ScannedTagTypes.BadTags)
+                new TagTypesSelectViewModel(ScannedTagTypes.Draft)
                 {
                     IsSelected = false,
                     TagsCount = tagCounts.Draft

@@ -46,7 +46,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Dashboard.Scan
 
         #region BaseClassImplementation
 
-        public override ScanPageInventoryMode ScanPageType => ScanPageInventoryMode.ArchiveTags;
+        public override ScanPageInventoryMode ScanPageType => ScanPageInventoryMode.Archive;
 
         #endregion
 
@@ -97,7 +97,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Dashboard.Scan
                 IsBusy = true;
                 await base.OnFinishScanSessionCommand();
                 INavigationParameters parameters = new NavigationParameters();
-                parameters.Add(ParamKey.scanSessionId.ToString(), _activeScanSessionService.CurrentSession.Id);
+                parameters.Add(ParamKey.SessionId.ToString(), _activeScanSessionService.CurrentSession.Id);
                 await _navigationService.ToArchiveUploadDetailsAsync(parameters);
             }
             finally
@@ -109,16 +109,16 @@ namespace JaltaLio.Mobile.Device.ViewModels.Dashboard.Scan
         protected override IList<ScannedTagTypeViewModel> GetTagTypesVirtual() =>
             new List<ScannedTagTypeViewModel>()
             {
-                new ScannedTagTypeViewModel(ScannedTagTypes.AllTags),
-                new ScannedTagTypeViewModel(ScannedTagTypes.NewProductTags),
-                new ScannedTagTypeViewModel(ScannedTagTypes.ReverifiedProductTags),
-                new ScannedTagTypeViewModel(ScannedTagTypes.FoundProductTags),
-                new ScannedTagTypeViewModel(ScannedTagTypes.ArchivedProductTags),
-                new ScannedTagTypeViewModel(ScannedTagTypes.InactiveProductTags),
+                new ScannedTagTypeViewModel(ScannedTagTypes.All),
+                new ScannedTagTypeViewModel(ScannedTagTypes.New),
+                new ScannedTagTypeViewModel(ScannedTagTypes.Reverified),
+                new ScannedTagTypeViewModel(ScannedTagTypes.Found),
+                new ScannedTagTypeViewModel(ScannedTagTypes.Archived),
+                new ScannedTagTypeViewModel(ScannedTagTypes.Inactive),
             };
 
         protected override bool IsAcceptableProduct(ProductByTagViewModel productForTag) =>
-            productForTag.Product.Status != ProductStatus.DRAFT && productForTag.Product.Status != ProductStatus.ARCHIVE;
+            productForTag.Product.Status != ProductStatus.Draft && productForTag.Product.Status != ProductStatus.Archive;
 
         #endregion
     }

@@ -30,7 +30,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Dashboard.Scan
         #region BaseClassImplementation
 
         public override int EstimatedInventoryTagsCount => CurrentInventoryTagsCount - _affectInventoryTagsCount;
-        public override ScanPageInventoryMode ScanPageType => ScanPageInventoryMode.ArchiveTags;
+        public override ScanPageInventoryMode ScanPageType => ScanPageInventoryMode.Archive;
 
         #endregion
 
@@ -38,23 +38,23 @@ namespace JaltaLio.Mobile.Device.ViewModels.Dashboard.Scan
 
         protected override IList<ScannedTagTypes> NoImpactOnInventoryTypes => new List<ScannedTagTypes>()
             {
-                ScannedTagTypes.ArchivedProductTags, // Already archived
-                ScannedTagTypes.NewProductTags, // Were not in inventory
+                ScannedTagTypes.Archived, // Already archived
+                ScannedTagTypes.New, // Were not in inventory
             };
 
         protected override List<TagTypesSelectViewModel> GetMainTagTypesList(ProductCountersEntity tagCounts) =>
             new()
             {
-                new TagTypesSelectViewModel(ScannedTagTypes.NewProductTags) {
+                new TagTypesSelectViewModel(ScannedTagTypes.New) {
                     IsSelected = true,
                     TagsCount = tagCounts.New
                 },
-                new TagTypesSelectViewModel(ScannedTagTypes.ReverifiedProductTags)
+                new TagTypesSelectViewModel(ScannedTagTypes.Reverified)
                 {
                     IsSelected = true,
                     TagsCount = tagCounts.Reverified
                 },
-                new TagTypesSelectViewModel(ScannedTagTypes.FoundProductTags)
+                new TagTypesSelectViewModel(ScannedTagTypes.Found)
                 {
                     IsSelected = true,
                     TagsCount = tagCounts.Found
@@ -64,12 +64,12 @@ namespace JaltaLio.Mobile.Device.ViewModels.Dashboard.Scan
         protected override List<ExtraTagTypesSelectViewModel> GetExtraTagTypesList(ProductCountersEntity tagCounts) =>
            new()
            {
-               new ExtraTagTypesSelectViewModel(ScannedTagTypes.ArchivedProductTags) {
+               new ExtraTagTypesSelectViewModel(ScannedTagTypes.Archived) {
                     IsSelected = false,
                     IsEnabled = false,
                     TagsCount = tagCounts.Archived
                 },
-                new ExtraTagTypesSelectViewModel(ScannedTagTypes.InactiveProductTags)
+                new ExtraTagTypesSelectViewModel(ScannedTagTypes.Inactive)
                 {
                     IsSelected = false,
                     TagsCount = tagCounts.Inactive
@@ -82,12 +82,12 @@ namespace JaltaLio.Mobile.Device.ViewModels.Dashboard.Scan
         protected override IList<ScannedTagTypeViewModel> GetTagTypesVirtual() =>
             new List<ScannedTagTypeViewModel>()
             {
-                new ScannedTagTypeViewModel(ScannedTagTypes.AllTags),
-                new ScannedTagTypeViewModel(ScannedTagTypes.NewProductTags),
-                new ScannedTagTypeViewModel(ScannedTagTypes.ReverifiedProductTags),
-                new ScannedTagTypeViewModel(ScannedTagTypes.FoundProductTags),
-                new ScannedTagTypeViewModel(ScannedTagTypes.ArchivedProductTags),
-                new ScannedTagTypeViewModel(ScannedTagTypes.InactiveProductTags),
+                new ScannedTagTypeViewModel(ScannedTagTypes.All),
+                new ScannedTagTypeViewModel(ScannedTagTypes.New),
+                new ScannedTagTypeViewModel(ScannedTagTypes.Reverified),
+                new ScannedTagTypeViewModel(ScannedTagTypes.Found),
+                new ScannedTagTypeViewModel(ScannedTagTypes.Archived),
+                new ScannedTagTypeViewModel(ScannedTagTypes.Inactive),
             };
 
         #endregion

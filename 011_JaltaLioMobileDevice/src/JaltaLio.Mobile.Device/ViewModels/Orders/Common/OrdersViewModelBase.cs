@@ -99,7 +99,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
                 }
             }
 
-            if (parameters.TryGetValue(ParamKey.OrderDetail.ToString(), out OrderDetailModel orderDetail))
+            if (parameters.TryGetValue(ParamKey.Model.ToString(), out OrderDetailModel orderDetail))
             {
                 OrdersTitle = orderDetail.Order.Name;
 

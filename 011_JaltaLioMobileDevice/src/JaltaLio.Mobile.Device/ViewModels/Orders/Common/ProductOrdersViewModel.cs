@@ -44,7 +44,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
             Constant.Enums.OrderType orderType,
             bool originVerified = false,
             bool destinationVerified = false)
-            : this(model.Product.ToModel(model.Tags.Values, quantity, originVerified, destinationVerified), orderPlacementType, orderType)
+            : this(model.Product.ToModel(model.Tags, quantity, originVerified, destinationVerified), orderPlacementType, orderType)
         {
         }
 
@@ -134,7 +134,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
             bool originVerified = false,
             bool destinationVerified = false)
         {
-            SetModel(model.Product.ToModel(model.Tags.Values, quantity, originVerified, destinationVerified), transferOrderType);
+            SetModel(model.Product.ToModel(model.Tags, quantity, originVerified, destinationVerified), transferOrderType);
         }
 
         public void UpdateModel(

@@ -10,11 +10,14 @@ using Xamarin.CommunityToolkit.Effects;
 using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Expander = JaltaLio.Mobile.Presentation.Controls.Expander;
 
 namespace JaltaLio.Mobile.Device.Views.Dashboard.Scan
 {
     public partial class ArchiveTagsPage : BasePage
     {
+        private ArchiveTagsPage PageRoot;
+
         private void InitializeComponent()
         {
             PageRoot = this;
@@ -166,7 +169,7 @@ namespace JaltaLio.Mobile.Device.Views.Dashboard.Scan
             var manualModeTrigger = new DataTrigger(typeof(Grid))
             {
                 Binding = new Binding("CurrentMode"),
-                Value = ScanningMode.Manual
+                Value = ScanningMode.Scanning
             };
             manualModeTrigger.Setters.Add(new Setter { Property = IsVisibleProperty, Value = true });
             sessionButtonsGrid.Triggers.Add(manualModeTrigger);

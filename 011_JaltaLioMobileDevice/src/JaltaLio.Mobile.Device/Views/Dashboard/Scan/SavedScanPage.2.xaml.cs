@@ -85,7 +85,7 @@ namespace JaltaLio.Mobile.Views.Dashboard.Scan
             emptyView.Children.Add(emptyLabel);
 
             BindableLayout.SetEmptyView(sessionsLayout, emptyView);
-            BindableLayout.SetItemTemplate(sessionsLayout, new DataTemplate(LoadDataTemplate));
+            BindableLayout.SetItemTemplate(sessionsLayout, new DataTemplate(new aa { parentValues = new object[] { this } }.LoadDataTemplate));
 
             scrollView.Content = sessionsLayout;
             rootGrid.Children.Add(scrollView);

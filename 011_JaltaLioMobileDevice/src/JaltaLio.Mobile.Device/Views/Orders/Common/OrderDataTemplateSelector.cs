@@ -1,4 +1,5 @@
 using JaltaLio.Constant.Enums;
+using JaltaLio.Constant.Enums.Orders;
 using JaltaLio.Mobile.Device.ViewModels.Orders.Common;
 using Xamarin.Forms;
 
@@ -24,7 +25,7 @@ namespace JaltaLio.Mobile.Device.Views.Orders.Common
                         if (order.Status.Status < OrderStatus.Shipping)
                             return OrderTransferNewApprovedTemplate;
 
-                        if (order.Status.Status < OrderStatus.Receiving)
+                        if (order.Status.Status < OrderStatus.Shipped)
                             return OrderTransferShippingQCShippedTemplate;
 
                         return OrderTransferReceivingQCCompletedTemplate;

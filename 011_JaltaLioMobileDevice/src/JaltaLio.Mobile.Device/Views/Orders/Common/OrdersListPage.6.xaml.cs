@@ -1,7 +1,5 @@
 using JaltaLio.Mobile.Application.Core;
-using JaltaLio.Mobile.Device.Authorizations;
 using JaltaLio.Mobile.Device.ViewModels.Orders.Common;
-using JaltaLio.Mobile.Device.ViewModels.Orders.Inventory;
 using JaltaLio.Mobile.Device.ViewModels.Orders.Purchase;
 using JaltaLio.Mobile.Device.ViewModels.Orders.Sale;
 using JaltaLio.Mobile.Device.ViewModels.Orders.Transfer;

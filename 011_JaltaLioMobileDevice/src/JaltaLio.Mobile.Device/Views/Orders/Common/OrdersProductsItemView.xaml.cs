@@ -9,6 +9,12 @@ namespace JaltaLio.Mobile.Device.Views.Orders.Common
 {
     public partial class OrdersProductsItemView
     {
+        public static readonly BindableProperty QuantityTextColorProperty =
+            BindableProperty.Create(nameof(QuantityTextColor), typeof(Color), typeof(OrdersProductsItemView), Color.Default);
+
+        public static readonly BindableProperty ExcessedTagsQuantityProperty =
+            BindableProperty.Create(nameof(ExcessedTagsQuantity), typeof(int), typeof(OrdersProductsItemView), 0, propertyChanged: ExcessedTagsQuantityPropertyChanged);
+
         private readonly IApplicationPreferences _applicationPreferences;
 
         public OrdersProductsItemView()

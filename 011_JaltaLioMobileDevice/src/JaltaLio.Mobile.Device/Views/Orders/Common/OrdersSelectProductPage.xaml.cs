@@ -22,7 +22,7 @@ namespace JaltaLio.Mobile.Device.Views.Orders.Common
         {
             base.OnAppearing();
 
-            _keyboardService?.SetKeyboardResizeType(this, Application.Core.Enums.KeyboardResizeType.Move);
+            _keyboardService?.SetKeyboardResizeType(this, Application.Core.Enums.KeyboardResizeType.Pan);
             ctrSearchEntry.Focus();
         }
 
@@ -30,7 +30,7 @@ namespace JaltaLio.Mobile.Device.Views.Orders.Common
         {
             base.OnDisappearing();
 
-            _keyboardService?.SetKeyboardResizeType(this, Application.Core.Enums.KeyboardResizeType.Nothing);
+            _keyboardService?.SetKeyboardResizeType(this, Application.Core.Enums.KeyboardResizeType.Resize);
         }
 
         void ScrollViewScrolled(object sender, ScrolledEventArgs e)

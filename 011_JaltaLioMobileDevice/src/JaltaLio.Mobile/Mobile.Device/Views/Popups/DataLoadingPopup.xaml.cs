@@ -16,9 +16,10 @@ using JaltaLio.Mobile.Presentation.Core.AttachedProperties;
 
 namespace JaltaLio.Mobile.Device.Views.Popups
 {
-    [XamlFilePath("Views/Popups/DataLoadingPopup.xaml")]
     public partial class DataLoadingPopup : BasePopUp
     {
+        private Loader _loader;
+
         [GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
         private void InitializeComponent()
         {
@@ -343,7 +344,7 @@ namespace JaltaLio.Mobile.Device.Views.Popups
                 VerticalOptions = LayoutOptions.End,
                 Style = (Style)FindResource("keyBorderedButtonWithShadow"),
                 WidthRequest = 100d,
-                ContentBackgroundColor = (Brush)FindResource("PrimaryColor")
+                ContentBackgroundColor = (Color)FindResource("PrimaryColor")
             };
             Grid.SetRow(retryButton, 1);
             retryButton.SetBinding(BorderedButton.CommandProperty, "LoadDataCommand");

@@ -1,4 +1,3 @@
-using JaltaLio.Mobile.Device.ViewModels.Upload;
 using JaltaLio.Mobile.Device.Views.Bases;
 
 using Xamarin.Forms;

@@ -1,5 +1,4 @@
 using Prism.Navigation;
-using JaltaLio.Mobile.Application.BusinessLogic.Extensions.Navigation;
 using System.Threading.Tasks;
 using Xamarin.CommunityToolkit.ObjectModel;
 

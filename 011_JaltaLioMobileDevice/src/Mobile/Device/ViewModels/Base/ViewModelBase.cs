@@ -4,6 +4,7 @@ using Prism.Navigation;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Threading.Tasks;
+using System.Windows.Input;
 using JaltaLio.Mobile.Application.Core;
 using JaltaLio.Mobile.Application.Core.Enums;
 using JaltaLio.Mobile.Application.Contracts.Services;

@@ -1,6 +1,5 @@
 using Prism.Commands;
 using Prism.Navigation;
-using JaltaLio.Mobile.Application.BusinessLogic.Extensions.Navigation;
 using JaltaLio.Mobile.Application.Contracts.Services;
 using JaltaLio.Mobile.Device.ViewModels.Locations;
 using System.Linq;

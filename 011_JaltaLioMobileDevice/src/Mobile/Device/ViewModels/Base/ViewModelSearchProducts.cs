@@ -6,7 +6,6 @@ using JaltaLio.Mobile.Application.Contracts.Services;
 using JaltaLio.Mobile.Application.Contracts.Services.Products;
 using JaltaLio.Mobile.Device.ViewModels.Base;
 using JaltaLio.Mobile.Reader.Interfaces;
-using JaltaLio.Mobile.Services.Search;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

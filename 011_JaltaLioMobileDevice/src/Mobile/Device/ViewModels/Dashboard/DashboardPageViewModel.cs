@@ -11,7 +11,6 @@ using JaltaLio.Mobile.Application.Core.Constants;
 using JaltaLio.Mobile.Application.Core.Enums;
 using JaltaLio.Mobile.Application.Core.Enums.Orders;
 using JaltaLio.Mobile.ViewModels.Base;
-using Xamarin.CommunityToolkit.ObjectModel;
 
 namespace JaltaLio.Mobile.Device.ViewModels.Dashboard
 {
@@ -65,19 +64,19 @@ namespace JaltaLio.Mobile.Device.ViewModels.Dashboard
                     DashboardItem.Inventory => _navigationService.ToInventory(),
                     DashboardItem.Connection => _navigationService.ToConnectionDetail(),
                     DashboardItem.RawTags => _navigationService.ToRawTags(),
-                    DashboardItem.Products => _navigationService.ToProducts(),
-                    DashboardItem.ArchivedTags => _navigationService.ToArchiveTagsAsync(),
+                    DashboardItem.TestProducts => _navigationService.ToProducts(),
+                    DashboardItem.ArchiveTags => _navigationService.ToArchiveTagsAsync(),
                     DashboardItem.SearchSeek => _navigationService.ToSearchSeek(),
                     DashboardItem.WriteTags => _navigationService.ToWriteTagsSelectionAsync(),
-                    DashboardItem.Ship => _navigationService.ToTransferOrdersListPageAsync(
+                    DashboardItem.TransferOrdersShipping => _navigationService.ToTransferOrdersListPageAsync(
                         new NavigationParameters
                         {
-                            {ParamKey.TransferOrderType.ToString(), OrderPlacementType.Out}
+                            {ParamKey.OrderPlacementType.ToString(), OrderPlacementType.Shipping}
                         }),
-                    DashboardItem.Receive => _navigationService.ToTransferOrdersListPageAsync(
+                    DashboardItem.TransferOrdersReceiving => _navigationService.ToTransferOrdersListPageAsync(
                         new NavigationParameters
                         {
-                            {ParamKey.TransferOrderType.ToString(), OrderPlacementType.In}
+                            {ParamKey.OrderPlacementType.ToString(), OrderPlacementType.Receiving}
                         }),
                     DashboardItem.Settings => _navigationService.ToSettings(),
                     DashboardItem.AddToInventory => _navigationService.ToAddToInventoryAsync(),

@@ -14,6 +14,8 @@ using JaltaLio.Mobile.Application.Core.Models.Settings;
 using JaltaLio.Mobile.Device.ViewModels.Products;
 using JaltaLio.Mobile.ViewModels.Base;
 using Xamarin.CommunityToolkit.ObjectModel;
+using AsyncCommand = Xamarin.CommunityToolkit.ObjectModel.AsyncCommand;
+using DelegateCommand = System.Windows.Input.DelegateCommand;
 
 namespace JaltaLio.Mobile.Device.ViewModels.Dashboard
 {

@@ -1,8 +1,6 @@
 using Prism;
-using Prism.Commands;
 using Prism.Navigation;
 using JaltaLio.Mobile.Application.BusinessLogic.Extensions.Locations;
-using JaltaLio.Mobile.Application.BusinessLogic.Extensions.Navigation;
 using JaltaLio.Mobile.Application.Contracts.Services;
 using JaltaLio.Mobile.Application.Core;
 using JaltaLio.Mobile.Application.Core.Models.Locations;
@@ -15,7 +13,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using Xamarin.CommunityToolkit.ObjectModel;
 
 namespace JaltaLio.Mobile.Device.ViewModels.Base
 {

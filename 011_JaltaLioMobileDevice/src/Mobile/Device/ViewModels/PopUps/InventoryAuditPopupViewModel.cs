@@ -8,6 +8,7 @@ using JaltaLio.Mobile.Application.Contracts.Services.Inventory;
 using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using AsyncCommand = System.Windows.Input.AsyncCommand;
 
 namespace JaltaLio.Mobile.Device.ViewModels.PopUps
 {
@@ -50,7 +51,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.PopUps
             try
             {
                 // Executing audit process.
-                AuditMode = InventoryAuditMode.Proccessing;
+                AuditMode = InventoryAuditMode.Execution;
                 await _inventoryAuditService.ExecuteInventoryAudit();
 
                 await Task.Delay(TimeSpan.FromSeconds(ServerInventoryRecalculationDelay));
@@ -59,7 +60,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.PopUps
             }
             catch
             {
-                AuditMode = InventoryAuditMode.Failed;
+                AuditMode = InventoryAuditMode.Error;
             }
         }
     }

@@ -5,7 +5,6 @@ using JaltaLio.Mobile.Application.Core.Enums;
 using JaltaLio.Mobile.Device.ViewModels.Base;
 using JaltaLio.Mobile.Application.Core.Extensions;
 
-using Xamarin.CommunityToolkit.ObjectModel;
 
 namespace JaltaLio.Mobile.Device.ViewModels.PopUps
 {
@@ -40,12 +39,12 @@ namespace JaltaLio.Mobile.Device.ViewModels.PopUps
 
             PopUpType = popUpType;
             IsConfirmationPopUpType = popUpType == WarningPopUpType.Confirmation || 
-                popUpType == WarningPopUpType.EPCConfirmation || 
-                popUpType == WarningPopUpType.Client;
+                popUpType == WarningPopUpType.WarningConfirmation || 
+                popUpType == WarningPopUpType.ErrorConfirmation;
 
             IsButtonsOrientationHorizontal = buttonsOrientation == WarningPopUpButtonsOrientation.Horizontal;
             IsButtonsOrientationReversed = buttonsOrientation == WarningPopUpButtonsOrientation.VerticalReversed ||
-                buttonsOrientation == WarningPopUpButtonsOrientation.Reversed;
+                buttonsOrientation == WarningPopUpButtonsOrientation.HorizontalReversed;
             YesCommand = new AsyncCommand(execute: YesCommandAsync);
             NoCommand = new AsyncCommand(execute: NoCommandAsync);
         }

@@ -1,5 +1,6 @@
 using Rg.Plugins.Popup.Pages;
 using System.Threading.Tasks;
+using System.Windows.Input;
 using Prism.Ioc;
 using JaltaLio.Mobile.Application.Contracts.Services;
 using JaltaLio.Mobile.Device.ViewModels.Base;

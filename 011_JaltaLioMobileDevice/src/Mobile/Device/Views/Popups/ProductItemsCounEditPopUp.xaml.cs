@@ -70,13 +70,13 @@ namespace JaltaLio.Mobile.Device.Views.Popups
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            _keyboardService?.SetKeyboardResizeType(this, KeyboardResizeType.ResizeLayout);
+            _keyboardService?.SetKeyboardResizeType(this, KeyboardResizeType.Resize);
         }
 
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
-            _keyboardService?.SetKeyboardResizeType(this, KeyboardResizeType.Default);
+            _keyboardService?.SetKeyboardResizeType(this, KeyboardResizeType.Resize);
         }
 
         private Task CancelCommandAsync()

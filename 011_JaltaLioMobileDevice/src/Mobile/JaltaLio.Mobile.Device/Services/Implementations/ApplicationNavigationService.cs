@@ -291,8 +291,8 @@ namespace JaltaLio.Mobile.Device.Services.Implementations
             string noButtonTitle = "",
             ICommand yesCommand = null,
             ICommand noCommand = null,
-            WarningPopUpType popUpType = WarningPopUpType.TwoButtonsMessage,
-            WarningPopUpButtonsOrientation buttonsOrientation = WarningPopUpButtonsOrientation.LeftToRight)
+            WarningPopUpType popUpType = WarningPopUpType.Default,
+            WarningPopUpButtonsOrientation buttonsOrientation = WarningPopUpButtonsOrientation.Vertical)
         {
             _logger.LogInformation(LoggingMessages.Information.csNavigateTo, NavigationRoutes.csWarningPopUp);
 
@@ -306,7 +306,7 @@ namespace JaltaLio.Mobile.Device.Services.Implementations
             _logger.LogInformation(LoggingMessages.Information.csNavigateTo, NavigationRoutes.csErrorPopUp);
 
             return PopupNavigation.Instance.PushAsync(BuildPopup<WarningPopUp>(true,
-                new WarningPopUpViewModel(message, "", "", "", "", "", "", null, null, WarningPopUpType.ErrorMessage, WarningPopUpButtonsOrientation.LeftToRight)));
+                new WarningPopUpViewModel(message, "", "", "", "", "", "", null, null, WarningPopUpType.Error, WarningPopUpButtonsOrientation.Horizontal)));
         }
 
         public Task ShowInfoPopUpAsync(

@@ -9,7 +9,6 @@ using JaltaLio.Mobile.Application.Contracts.Services.Products;
 using JaltaLio.Mobile.Application.Core.Extensions;
 using JaltaLio.Mobile.Application.Core.Models.Orders;
 using JaltaLio.Mobile.Device.ViewModels;
-using JaltaLio.Mobile.Presentation.ViewModels.Orders;
 using JaltaLio.Mobile.Presentation.ViewModels.Products;
 using JaltaLio.Mobile.Reader.Interfaces;
 
@@ -75,7 +74,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
         protected override bool IsCanAddExcessedTagsProductVirtual()
             => Model != null
                 && base.IsCanAddExcessedTagsProductVirtual()
-                && Model.Order.Status == OrderStatus.Processing
+                && Model.Order.Status == OrderStatus.ShippingQC
                 && Model.Order.OriginVerified != Model.GetQuantity();
     }
 }

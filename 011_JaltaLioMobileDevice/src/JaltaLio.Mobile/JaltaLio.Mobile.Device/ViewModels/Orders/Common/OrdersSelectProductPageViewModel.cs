@@ -15,7 +15,6 @@ using JaltaLio.Mobile.Application.Core.Enums;
 using JaltaLio.Mobile.Application.Core.Extensions;
 using JaltaLio.Mobile.Application.Core.Models.Orders;
 using JaltaLio.Mobile.Presentation.Core.Collections;
-using JaltaLio.Mobile.Presentation.ViewModels.Orders;
 using Prism.Navigation;
 
 namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
@@ -163,8 +162,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
 
                 IsSearchResultsEmpty = !products.Any();
                 Products.AddRange(
-                    products.Select(x => new ProductOrdersViewModel(x.ToModel(1), OrderPlacementType, _model.Order.Type)),
-                    notifyCollectionChangedAction: System.Collections.Specialized.NotifyCollectionChangedAction.Add);
+                    products.Select(x => new ProductOrdersViewModel(x.ToModel(1), OrderPlacementType, _model.Order.Type)));
             }
             catch (Exception ex)
             {

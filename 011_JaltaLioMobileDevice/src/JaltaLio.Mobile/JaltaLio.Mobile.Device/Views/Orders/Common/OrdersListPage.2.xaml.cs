@@ -5,7 +5,6 @@ namespace JaltaLio.Mobile.Device.Views.Orders.Common
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
 
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class OrdersListPage : BasePage
     {
         private View CreateOrdersListContent()

@@ -20,14 +20,14 @@ namespace JaltaLio.Mobile.Device.Views.Orders.Common
         {
             base.OnAppearing();
 
-            _keyboardService?.SetKeyboardResizeType(this, KeyboardResizeType.disable);
+            _keyboardService?.SetKeyboardResizeType(this, KeyboardResizeType.Pan);
         }
 
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
 
-            _keyboardService?.SetKeyboardResizeType(this, KeyboardResizeType.enable);
+            _keyboardService?.SetKeyboardResizeType(this, KeyboardResizeType.Resize);
         }
     }
 }

@@ -43,7 +43,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Dashboard.Scan
         public AsyncCommand AskPostponeScanSessionCommand { get; }
         public AsyncCommand PostponeScanSessionCommand { get; }
 
-        public override ScanPageInventoryMode ScanPageType => ScanPageInventoryMode.AddToInventory;
+        public override ScanPageInventoryMode ScanPageType => ScanPageInventoryMode.Add;
 
         public override async void OnNavigatedTo(INavigationParameters parameters)
         {
@@ -89,7 +89,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Dashboard.Scan
 
                 await _navigationService.ToAddUploadDetailsAsync(new NavigationParameters
                 {
-                    { Application.Core.Enums.ParamKey.ScanId.ToString(), _activeScanSessionService.CurrentSession.Id}
+                    { Application.Core.Enums.ParamKey.SessionId.ToString(), _activeScanSessionService.CurrentSession.Id}
                 });
             }
             finally
@@ -131,7 +131,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Dashboard.Scan
 
         private async Task<bool> CheckForSessionIdParamToResume(INavigationParameters parameters)
         {
-            if (parameters?.TryGetValue(Application.Core.Enums.ParamKey.ScanId.ToString(), out int scanSessionId) == true)
+            if (parameters?.TryGetValue(Application.Core.Enums.ParamKey.SessionId.ToString(), out int scanSessionId) == true)
             {
                 await _scanSessionsManagingService.ResumeSessionById(scanSessionId);
                 return true;
@@ -154,7 +154,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Dashboard.Scan
 
             await _scanSessionsManagingService.PostponeAsync(scannedSessionId, true);
             await ClearCounters();
-            CurrentMode = ScanningMode.Ready;
+            CurrentMode = ScanningMode.Init;
         }
 
         private Task OnGoToSavedSessionsCommand()

@@ -7,6 +7,7 @@ using JaltaLio.Mobile.ViewModels.Base;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Windows.Input;
 
 namespace JaltaLio.Mobile.ViewModels.Dashboard.Scan
 {
@@ -83,7 +84,7 @@ namespace JaltaLio.Mobile.ViewModels.Dashboard.Scan
 
         private async Task OnDeleteSessionCommand(SessionModel session)
         {
-            await _navigationService.ShowWarningPopUpAsync(_translationService.Translate(TranslationConstants.csAskDeleteScanSession), buttons: WarningPopUpType.YesNo, leftButton: new DelegateCommand(async () =>
+            await _navigationService.ShowWarningPopUpAsync(_translationService.Translate(TranslationConstants.csAskDeleteScanSession), popUpType: WarningPopUpType.Question, yesCommand: new DelegateCommand(async () =>
             {
                 await _scanSessionService.DeleteAsync(session.Id);
                 await LoadSessions();

@@ -98,18 +98,18 @@ namespace JaltaLio.Mobile.Device.ViewModels.Dashboard.Search
                 default:
                     return;
 
-                case TagSearchingMode.TagFound:
+                case TagSearchingMode.Start:
                     _isListeningSearchResult = true;
                     break;
 
-                case TagSearchingMode.TagUpdate:
+                case TagSearchingMode.Searching:
                     if (!_isListeningSearchResult)
                         NearnessPercent = 0;
                     else
                         NearnessPercent = e.Percent;
                     break;
 
-                case TagSearchingMode.TagSearchLost:
+                case TagSearchingMode.Stop:
                     _isListeningSearchResult = false;
                     NearnessPercent = 0;
                     break;

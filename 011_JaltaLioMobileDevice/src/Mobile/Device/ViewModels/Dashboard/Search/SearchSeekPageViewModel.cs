@@ -64,8 +64,8 @@ namespace JaltaLio.Mobile.ViewModels.Dashboard.Search
         {
             base.CommandsHandler(command, param);
 
-            if (command == enCommand.Back ||
-                command == enCommand.Start)
+            if (command == enCommand.TriggerRelease ||
+                command == enCommand.TriggerPress)
             {
                 BeginSearchCommand.RaiseCanExecuteChanged();
             }

@@ -265,7 +265,7 @@ namespace JaltaLio.Mobile.ViewModels.Dashboard.WriteTag
         {
             base.CommandsHandler(command, param);
 
-            if (command == Application.Core.Enums.enCommand.PressLeftButton || command == Application.Core.Enums.enCommand.TriggerButtonPressed)
+            if (command == Application.Core.Enums.enCommand.TriggerPress)
             {
                 if (IsReaderAvailable)
                 {
@@ -405,7 +405,7 @@ namespace JaltaLio.Mobile.ViewModels.Dashboard.WriteTag
         {
             await base.StartScanCommandAsyncVirtual();
 
-            if (CurrentMode != ScanningMode.Continuous)
+            if (CurrentMode != ScanningMode.Scanning)
             {
                 return;
             }

@@ -14,14 +14,10 @@ using JaltaLio.Mobile.Application.Core;
 using JaltaLio.Mobile.Application.Core.Constants;
 using JaltaLio.Mobile.Application.Core.Enums;
 using JaltaLio.Mobile.Application.Core.Enums.Tags;
-using JaltaLio.Mobile.Application.Core.Helpers;
-using JaltaLio.Mobile.Application.Core.Models.EPCIS;
 using JaltaLio.Mobile.Application.Core.Models.Locations;
 using JaltaLio.Mobile.Application.Core.Models.Products;
 using JaltaLio.Mobile.ViewModels.Base;
-using JaltaLio.Mobile.Device.ViewModels.Popups;
 using JaltaLio.API.Models.Products;
-using JaltaLio.API.Models.EPCIS;
 using JaltaLio.API.Models;
 using JaltaLio.Mobile.Presentation.ViewModels.Tags;
 using JaltaLio.Mobile.Reader.Interfaces;
@@ -111,7 +107,7 @@ namespace JaltaLio.Mobile.ViewModels.Dashboard.WriteTag
 
                 if (isSelected && _selectedTag != null)
                 {
-                    _selectedTag.State = TagCreatorState.Current;
+                    _selectedTag.State = TagCreatorState.Selected;
                 }
             }
         }
@@ -202,7 +198,7 @@ namespace JaltaLio.Mobile.ViewModels.Dashboard.WriteTag
                 await _readerTriggerActionManager.DisableTriggerAction();
             }
 
-            SetupLocationAsync(settingDefault: true).SafeFireAndForget();
+            SetupLocationAsync(true).SafeFireAndForget();
         }
 
         public override async void OnNavigatedFrom(INavigationParameters parameters)
@@ -433,7 +429,7 @@ namespace JaltaLio.Mobile.ViewModels.Dashboard.WriteTag
         {
             do
             {
-                var countStr = await _alertService.PromptAsync(_translationService.Translate(TranslationConstants.csInputProductCount), enKeyboard.Phone, default, "1");
+                var countStr = await _alertService.PromptAsync(_translationService.Translate(TranslationConstants.csInputProductCount), enKeyboard.Telephone, default, "1");
 
                 if (countStr is null)
                 {
@@ -470,7 +466,7 @@ namespace JaltaLio.Mobile.ViewModels.Dashboard.WriteTag
                 tags.Select(i =>
                     new TagGenWithStateViewModel
                     {
-                        State = TagCreatorState.Pending,
+                        State = TagCreatorState.Created,
                         SerialNumber = i.SerialNumber,
                         Epc = i.Epc,
                     })

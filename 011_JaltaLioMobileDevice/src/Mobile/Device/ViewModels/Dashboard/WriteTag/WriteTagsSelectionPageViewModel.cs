@@ -4,6 +4,7 @@ using JaltaLio.Mobile.Application.Contracts.Services;
 using JaltaLio.Mobile.Application.Core;
 using JaltaLio.Mobile.ViewModels.Base;
 using Xamarin.CommunityToolkit.ObjectModel;
+using AsyncCommand = System.Windows.Input.AsyncCommand;
 
 namespace JaltaLio.Mobile.ViewModels.Dashboard.WriteTag
 {

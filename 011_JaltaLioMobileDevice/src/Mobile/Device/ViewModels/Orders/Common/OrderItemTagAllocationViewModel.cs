@@ -27,7 +27,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
                             tag :
                             serialNumber;
 
-            IsVerified = transferOrderType == OrderPlacementType.Origin ?
+            IsVerified = transferOrderType == OrderPlacementType.Shipping ?
                          originVerified :
                          destinationVerified;
         }

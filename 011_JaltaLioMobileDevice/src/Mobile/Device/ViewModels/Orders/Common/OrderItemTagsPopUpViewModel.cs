@@ -38,16 +38,16 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
             IsItemReferenceTitleVisisble = !string.IsNullOrEmpty(ItemReferenceTitle);
 
             bool isEmpty = model.Tags.Empty();
-            IsShippingOrderPlacementType = orderPlacementType == OrderPlacementType.Origin;
+            IsShippingOrderPlacementType = orderPlacementType == OrderPlacementType.Shipping;
             IsShippingQCSkipped = !model.Tags.Any(x => x.OriginVerified);
             IsShippingQCSkippedAndNoTags = IsShippingQCSkipped && isEmpty;
             IsTagsVisible = !isEmpty;
             IsVerifiedInfoVisible = IsTagsVisible;
-            IsShippingQCSTitleVisible = !isEmpty && IsShippingQCSkipped && orderType != OrderType.HardwareStore;
+            IsShippingQCSTitleVisible = !isEmpty && IsShippingQCSkipped && orderType != OrderType.Purchase;
             string noTagsTitle = TranslationConstants.csTagsHaventVerifiedYet;
 
-            if (((orderPlacementType == OrderPlacementType.Origin && isEmpty && (int)orderStatus >= (int)OrderStatus.ShippingSkipped) ||
-                (orderPlacementType == OrderPlacementType.Destination && isEmpty && orderType != OrderType.HardwareStore)))
+            if (((orderPlacementType == OrderPlacementType.Shipping && isEmpty && (int)orderStatus >= (int)OrderStatus.Shipped) ||
+                (orderPlacementType == OrderPlacementType.Receiving && isEmpty && orderType != OrderType.Purchase)))
             {
                 noTagsTitle = TranslationConstants.csShippingQCIsSkipped;
             }

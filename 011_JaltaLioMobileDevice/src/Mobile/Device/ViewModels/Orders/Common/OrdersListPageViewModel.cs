@@ -9,7 +9,6 @@ using JaltaLio.Mobile.Application.Core.Enums.Orders;
 using JaltaLio.Mobile.Application.Core.Extensions;
 using JaltaLio.Mobile.Application.Core.Models.Orders;
 using JaltaLio.Mobile.Application.BusinessLogic.Extensions.Orders;
-using JaltaLio.Mobile.Application.BusinessLogic.Factories.API;
 using JaltaLio.Mobile.Device.ViewModels.Locations;
 using JaltaLio.Mobile.Device.ViewModels.Orders.Purchase;
 using JaltaLio.Mobile.Device.ViewModels.Orders.Sale;
@@ -27,7 +26,6 @@ using Xamarin.Forms;
 using System.Globalization;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
-using JaltaLio.Mobile.Device.ViewModels.Orders.Base;
 
 namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
 {
@@ -147,6 +145,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
             }
 
             InitializeStatuses();
+            IsCanCreateOrder = OrderPlacementType == OrderPlacementType.Shipping && _applicationPreferences.AllowCreatingTransferOrders;
 
             SelectedOrderStatus = Statuses.First();
 
@@ -156,6 +155,17 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
         }
 
         #region -- Private helpers --
+        private void InitializeStatuses()
+        {
+            var statuses = OrderPlacementType == OrderPlacementType.Shipping
+                ? new[] { OrderStatus.New, OrderStatus.ShippingQC, OrderStatus.Shipped, OrderStatus.Completed }
+                : new[] { OrderStatus.Approved, OrderStatus.Shipped, OrderStatus.ReceivingQC, OrderStatus.Completed };
+
+            Statuses.Clear();
+            Statuses.Add(new OrderStatusViewModel(statuses, _translationService, OrderPlacementType));
+            statuses.ForEach(x => Statuses.Add(new OrderStatusViewModel(new[] { x }, _translationService, OrderPlacementType)));
+        }
+
         private async Task HandleOnNavigatedToForInitialized(INavigationParameters parameters)
         {
             if (parameters.Any() == false)
@@ -163,12 +173,12 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
                 return;
             }
 
-            await SetupLocationAsync(getOrdersAndCounters: true);
+            await SetupLocationAsync();
 
             //Handle Parameters
             if (parameters.TryGetValue(ParamKey.Model.ToString(), out OrderDetailModel model) == true)
             {
-                if (model.Order.Status != OrderStatus.Deleted)
+                if (model.Order.Status != OrderStatus.Cancelled)
                 {
                     SelectedOrderStatus = Statuses.FirstOrDefault(x => x.Statuses.Any(e => e == model.Order.Status)) ?? Statuses.First();
                 }
@@ -331,20 +341,20 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
                     OrderTypeStatuses = _orderFilterModel.OrderTypeStatuses
                         .ToDictionary(
                             x => x.Key,
-                            x => SelectedOrderStatus.Statuses.Where(y => OrderFilterModel.SupportedOrderStatusesByOrderType(x.Key).Contains(y)).ToList()
+                            x => SelectedOrderStatus.IsAllStatusesByOrderPlacementType ? new List<OrderStatus> { OrderStatus.All } : SelectedOrderStatus.Statuses.Where(y => OrderFilterModel.SupportedOrderStatusesByOrderType(x.Key).Contains(y)).ToList()
                         ),
                     Offset = _page * _portion,
                     Take = _portion,
-                    OriginLocationId = OrderPlacementType == OrderPlacementType.OutboundOrder
+                    OriginLocationId = OrderPlacementType == OrderPlacementType.Shipping
                         ? AcceptedSelectedLocation.Model.Id
                         : (int?)null,
-                    OriginType = OrderPlacementType == OrderPlacementType.OutboundOrder
+                    OriginType = OrderPlacementType == OrderPlacementType.Shipping
                         ? AcceptedSelectedLocation.Model.Type.ToLocation()
                         : (LocationTypes?)null,
-                    DestinationLocationId = OrderPlacementType == OrderPlacementType.InboundOrder
+                    DestinationLocationId = OrderPlacementType == OrderPlacementType.Receiving
                         ? AcceptedSelectedLocation.Model.Id
                         : (int?)null,
-                    DestinationType = OrderPlacementType == OrderPlacementType.InboundOrder
+                    DestinationType = OrderPlacementType == OrderPlacementType.Receiving
                         ? AcceptedSelectedLocation.Model.Type.ToLocation()
                         : (LocationTypes?)null,
                     OrderBy = _orderFilterModel.OrderBy,
@@ -387,16 +397,16 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
                     SearchString = SearchText,
                     Offset = _pageBySearch * _portion,
                     Take = _portion,
-                    OriginLocationId = OrderPlacementType == OrderPlacementType.OutboundOrder
+                    OriginLocationId = OrderPlacementType == OrderPlacementType.Shipping
                         ? AcceptedSelectedLocation.Model.Id
                         : (int?)null,
-                    OriginType = OrderPlacementType == OrderPlacementType.OutboundOrder
+                    OriginType = OrderPlacementType == OrderPlacementType.Shipping
                         ? AcceptedSelectedLocation.Model.Type.ToLocation()
                         : (LocationTypes?)null,
-                    DestinationLocationId = OrderPlacementType == OrderPlacementType.InboundOrder
+                    DestinationLocationId = OrderPlacementType == OrderPlacementType.Receiving
                         ? AcceptedSelectedLocation.Model.Id
                         : (int?)null,
-                    DestinationType = OrderPlacementType == OrderPlacementType.InboundOrder
+                    DestinationType = OrderPlacementType == OrderPlacementType.Receiving
                         ? AcceptedSelectedLocation.Model.Type.ToLocation()
                         : (LocationTypes?)null,
                     OrderTypeStatuses = new Dictionary<OrderType, List<OrderStatus>>
@@ -406,7 +416,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
                     }
                 };
 
-                if (OrderPlacementType == OrderPlacementType.InboundOrder)
+                if (OrderPlacementType == OrderPlacementType.Receiving)
                 {
                     filterModel.OrderTypeStatuses.Add(OrderType.Purchase, OrderFilterModel.SupportedOrderStatusesByOrderType(OrderType.Purchase).ToList());
                 }
@@ -417,7 +427,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
 
                 if (filterResult.Any())
                 {
-                    OrderSearchItems.AddRange(filterResult.Select(x => GetOrderViewModelByOrderType(x)), NotifyCollectionChangedAction.Add);
+                    OrderSearchItems.AddRange(filterResult.Select(x => GetOrderViewModelByOrderType(x)));
                 }
 
                 IsEmptyOrdersList = !OrderSearchItems.Any() && string.IsNullOrEmpty(SearchText);
@@ -492,7 +502,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
                 }
 
                 SelectedOrderFilterOptions.Add(
-                    new SelectableViewModel<OrderFilterOption>(OrderFilterOption.Type)
+                    new SelectableViewModel<OrderFilterOption>(OrderFilterOption.OrderType)
                     {
                         Title = _translationService.Translate(orderTypeTranslationKey)
                     }
@@ -509,22 +519,22 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
                         case OrderDatePeriod.Today :
                             orderPeriodTranslationKey = TranslationConstants.csToday;
                             break;
-                        case OrderDatePeriod.ThisMonth:
+                        case OrderDatePeriod.Month:
                             orderPeriodTranslationKey = TranslationConstants.csThisMonth;
                             break;
-                        case OrderDatePeriod.ThisWeek:
+                        case OrderDatePeriod.Week:
                             orderPeriodTranslationKey = TranslationConstants.csThisWeek;
                             break;
                     }
 
-                    SelectedOrderFilterOptions.Add(new SelectableViewModel<OrderFilterOption>(OrderFilterOption.Date)
+                    SelectedOrderFilterOptions.Add(new SelectableViewModel<OrderFilterOption>(OrderFilterOption.OrderDatePeriod)
                     {
                         Title = _translationService.Translate(orderPeriodTranslationKey),
                     });
                 }
                 else
                 {
-                    SelectedOrderFilterOptions.Add(new SelectableViewModel<OrderFilterOption>(OrderFilterOption.Date)
+                    SelectedOrderFilterOptions.Add(new SelectableViewModel<OrderFilterOption>(OrderFilterOption.OrderDatePeriod)
                     {
                         Title = $"{_orderFilterModel.StartDate?.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture)}-{_orderFilterModel.EndDate?.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture)}",
                     });
@@ -535,9 +545,9 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
         Task ResetFilterCommandAsync()
         {
             _orderFilterModel.Asc = false;
-            _orderFilterModel.OrderBy = OrderOrderField.UpdatedOnUtc;
+            _orderFilterModel.OrderBy = OrderOrderField.CreatedDate;
             _orderFilterModel.ResetOrderFilterTypesToAll();
-            _orderFilterModel.OrderDirection = OrderDirection.Outbound;
+            _orderFilterModel.OrderDirection = OrderDirection.DESC;
             _orderFilterModel.ResetStartEndDate();
 
             SelectedOrderFilterOptions.Clear();
@@ -551,11 +561,11 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
         {
             SelectedOrderFilterOptions.Remove(model);
 
-            if (model.Model == OrderFilterOption.Type)
+            if (model.Model == OrderFilterOption.OrderType)
             {
                 _orderFilterModel.ResetOrderFilterTypesToAll();
             }
-            else if (model.Model == OrderFilterOption.Date)
+            else if (model.Model == OrderFilterOption.OrderDatePeriod)
             {
                 _orderFilterModel.ResetStartEndDate();
             }
@@ -575,7 +585,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
                 IsBusy = true;
 
                 var orderModel = model.GetModel<OrderModel>();
-                var status = await _ordersService.ChangeOrderStatus(orderModel.Id, OrderStatus.Deleted);
+                var status = await _ordersService.ChangeOrderStatus(orderModel.Id, OrderStatus.Cancelled);
                 if (status)
                 {
                     OrderItems.Remove(model);
@@ -594,7 +604,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
                 string.Empty,
                 confirmPopUpCommand,
                 null,
-                WarningPopUpType.Danger);
+                WarningPopUpType.WarningConfirmation);
         }
 
         private IOrderViewModel GetOrderViewModelByOrderType(OrderModel model)

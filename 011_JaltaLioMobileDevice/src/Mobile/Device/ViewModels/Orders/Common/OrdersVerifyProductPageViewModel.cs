@@ -5,12 +5,9 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Prism.Navigation;
-using JaltaLio.API.Models.Domain.Common;
 using JaltaLio.Common;
 using JaltaLio.Common.Helpers;
-using JaltaLio.Constant.Enums.Common;
 using JaltaLio.Constant.Enums.Orders;
-using JaltaLio.Constant.Enums.Tags;
 using JaltaLio.Mobile.Application.BusinessLogic.Extensions.Orders;
 using JaltaLio.Mobile.Application.Contracts.Services;
 using JaltaLio.Mobile.Application.Contracts.Services.Orders;
@@ -24,7 +21,6 @@ using JaltaLio.Mobile.Application.Core.Models.Orders;
 using JaltaLio.Mobile.Application.Core.Models.Products;
 using JaltaLio.Mobile.Presentation.ViewModels.Products;
 using JaltaLio.Mobile.Reader.Interfaces;
-using Xamarin.CommunityToolkit.ObjectModel;
 
 namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
 {
@@ -131,8 +127,8 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
                     GetOrderTitle(),
                     yesCommand: yesCommand,
                     noCommand: null,
-                    type: WarningPopUpType.YesCancel,
-                    orientation: WarningPopUpButtonsOrientation.VERTICAL);
+                    popUpType: WarningPopUpType.Question,
+                    buttonsOrientation: WarningPopUpButtonsOrientation.Vertical);
             }
             else
             {
@@ -196,7 +192,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
 
         protected async Task UpdateOrAddProcessedProductByTagAsync(ProductOrdersViewModel existedProduct, ProductByTagViewModel product)
         {
-            foreach (var productTag in product.Tags.Values)
+            foreach (var productTag in product.Tags)
             {
                 var tag = TagHelper.FixWrongTag(_userContext.Vendor.Id, _tagParser.Parse(productTag), out _);
                 var tagModel = existedProduct.Model.Tags.FirstOrDefault(x => x.TagSerialNumber == tag.SerialNumber || x.Tag == tag.Value);
@@ -208,6 +204,13 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
                 else
                 {
                     tagModel.Tag = tag.Value;
+
+                    if (_orderPlacementType == OrderPlacementType.Shipping && !tagModel.OriginVerified)
+                    {
+                        tagModel.OriginVerified = true;
+                        existedProduct.Model.OriginVerified = (existedProduct.Model.OriginVerified ?? 0) + 1;
+                        existedProduct.UpdateModel(existedProduct.Model, _orderPlacementType);
+                    }
                 }
             }
         }
@@ -496,8 +499,8 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
 
                     yesCommand: yesCommand,
                     noCommand: null,
-                    type: WarningPopUpType.YesNo,
-                    orientation: WarningPopUpButtonsOrientation.VERTICAL);
+                    popUpType: WarningPopUpType.Question,
+                    buttonsOrientation: WarningPopUpButtonsOrientation.Vertical);
             }
         }
 
@@ -506,7 +509,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
         {
             Model.OrderItems = Products.Select(x => x.Model).ToList();
             Model.Order.DestinationVerified = Model.OrderItems.Sum(x => x.DestinationVerified ?? 0);
-            Model.Order.Status = OrderStatus.MarkedAsVerifiedOnReceivingQC;
+            Model.Order.Status = OrderStatus.ReceivingQC;
 
             var result = await _orderService.VerifyOnReceiving(Model);
             if (result?.Order is null)
@@ -575,8 +578,8 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
                 GetOrderTitle(),
                 yesCommand: okCommand,
                 noCommand: null,
-                type: WarningPopUpType.YesCancel,
-                orientation: WarningPopUpButtonsOrientation.VERTICAL);
+                popUpType: WarningPopUpType.Question,
+                buttonsOrientation: WarningPopUpButtonsOrientation.Vertical);
         }
 
         async Task ShowHideNotCompletedProductsCommandAsync()

@@ -14,16 +14,16 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Purchase
         public PurchaseOrderViewModel(
             PurchaseOrderModel model,
             ITranslationService translationService,
-            IReadOnlyList<LocationModel> locations) : base(model, translationService, locations, OrderPlacementType.StaffingReceiving)
+            IReadOnlyList<LocationModel> locations) : base(model, translationService, locations, OrderPlacementType.Receiving)
         {
-            OrderNameTitle = translationService.Translate(nameof(Translation.Purchase)) + ":";
-            OrderDestinationTitle = translationService.Translate(nameof(Translation.Customer)) + ":";
+            OrderNameTitle = translationService.Translate(csPurchase) + ":";
+            OrderDestinationTitle = translationService.Translate(csCustomer) + ":";
             Destination = locations.FirstOrDefault(x => x.Id == model.DestinationLocationId)?.Name
-                                    ?? translationService.Translate(nameof(Translation.NA));
+                                    ?? translationService.Translate(csNA);
 
-            if (model.Status >= Constant.Enums.Orders.OrderStatus.Receiving)
+            if (model.Status >= Constant.Enums.Orders.OrderStatus.Shipped)
             {
-                TotalDestination = $"{translationService.Translate(nameof(Translation.Receiving))}: {model.DestinationVerified}";
+                TotalDestination = $"{translationService.Translate(csReceiving)}: {model.DestinationVerified}";
                 PercentDestination = (double)model.DestinationVerified / (double)model.Quantity;
             }
         }

@@ -9,6 +9,7 @@ using static JaltaLio.Mobile.Application.Core.TranslationConstants;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Windows.Input;
 
 namespace JaltaLio.Mobile.Device.ViewModels.Orders.Purchase
 {
@@ -37,7 +38,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Purchase
         {
             base.InitializeAsyncVirtual();
 
-            OrdersTypeTitle = _translationService.Translate(nameof(Translation.Purchase)) + ":";
+            OrdersTypeTitle = _translationService.Translate(csPurchase) + ":";
 
             var location = DestinationLocationViewModel.Locations.FirstOrDefault(x => x.Model.Id == _orderModel.DestinationLocationId);
             SetDestinationLocationVirtual(location);
@@ -53,6 +54,8 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Purchase
                 DestinationLocationViewModel.IsAcceptedSelectedLocation = true;
             }
         }
+
+        private bool IsReceiving => OrderPlacementType == Application.Core.Enums.Orders.OrderPlacementType.Receiving;
 
         protected override IEnumerable<OrderStatusViewModel> GetStatusesByOrderStatusVirtual(OrderStatus status)
         {
@@ -73,21 +76,21 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Purchase
                     yield return OrderStatusViewModel.CreateComplete();
                     break;
 
-                case OrderStatus.InTransit when IsReceiving:
+                case OrderStatus.Approved when IsReceiving:
                     yield return OrderStatusViewModel.CreatePurchaseInTransit();
 
                     yield return OrderStatusViewModel.CreateOrderReceiving();
                     break;
-                case OrderStatus.InTransit:
+                case OrderStatus.Approved:
                     yield return OrderStatusViewModel.CreatePurchaseInTransit();
 
                     yield return OrderStatusViewModel.CreateComplete();
                     break;
 
-                case OrderStatus.Receiving when IsReceiving:
+                case OrderStatus.Shipped when IsReceiving:
                     yield return OrderStatusViewModel.CreateOrderReceiving();
                     break;
-                case OrderStatus.Receiving:
+                case OrderStatus.Shipped:
 
                     yield return OrderStatusViewModel.CreateOrderReceiving();
 
@@ -103,7 +106,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Purchase
                     break;
 
                 default:
-                    throw new TranslatedMessageException(string.Format(_resourcesProvider.GetString(nameof(Translation.OrderStatusWithOutStatuses)), status));
+                    throw new TranslatedMessageException(string.Format(_resourcesProvider.GetResourceManager().GetString(csOrderStatusWithOutStatuses), status));
             }
         }
 
@@ -139,22 +142,22 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Purchase
 
         protected override string GetScanVerifyButtonTitle()
         {
-            return _translationService.Translate(nameof(Translation.Verify));
+            return _translationService.Translate(csVerify);
         }
 
         protected override Task VerifyOrderAfterSavingWithAllCompletelyVerifiedProductsAsync()
         {
             return _navigationService.ShowWarningPopUpAsync(
-                _translationService.Translate(nameof(Translation.AllItemsAreVerifiedAndTheOrderIsMarkedAsShippingQC)),
-                orderCancelText: string.Empty,
-                orderCreateText: string.Empty,
+                _translationService.Translate(csAllItemsAreVerifiedAndTheOrderIsMarkedAsShippingQC),
+                title: string.Empty,
+                subMessage: string.Empty,
                 string.Empty,
                 GetOrderTitle(),
-                acceptButtonText: string.Empty,
-                rejectButtonText: string.Empty,
+                okButtonTitle: string.Empty,
+                noButtonTitle: string.Empty,
                 new AsyncCommand(async () => await ShowOrderPasssedShippingQCNotificationAndNavigateToOrdersListAsync()),
                 null,
-                WarningPopUpType.Success);
+                WarningPopUpType.Confirmation);
         }
 
         protected override bool IsProgressVerificationVisibleVirtual()

@@ -13,10 +13,10 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Sale
         public SaleOrderViewModel(
             CustomerOrderModel model,
             ITranslationService translationService,
-            IReadOnlyList<LocationModel> locations) : base(model, translationService, locations, OrderPlacementType.StaffingSale)
+            IReadOnlyList<LocationModel> locations) : base(model, translationService, locations, OrderPlacementType.Shipping)
         {
-            OrderNameTitle = translationService.Translate(nameof(Translation.Sales)) + ":";
-            OrderDestinationTitle = translationService.Translate(nameof(Translation.Customer)) + ":";
+            OrderNameTitle = translationService.Translate(csSales) + ":";
+            OrderDestinationTitle = translationService.Translate(csCustomer) + ":";
             Destination = model.CustomerName;
         }
     }

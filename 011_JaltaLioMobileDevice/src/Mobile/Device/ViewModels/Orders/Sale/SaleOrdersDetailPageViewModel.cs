@@ -9,6 +9,7 @@ using static JaltaLio.Mobile.Application.Core.TranslationConstants;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using System.Windows.Input;
 
 namespace JaltaLio.Mobile.Device.ViewModels.Orders.Sale
 {
@@ -37,9 +38,10 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Sale
         {
             base.InitializeAsyncVirtual();
 
-            OrdersTypeTitle = _translationService.Translate(nameof(Translation.Sale)) + ":";
-            DestinationTitle = _translationService.Translate(nameof(Translation.Customer)) + ":";
+            OrdersTypeTitle = _translationService.Translate(csSale) + ":";
+            DestinationTitle = _translationService.Translate(csCustomer) + ":";
             OrderDestinationLocationTitle = _orderModel.CustomerName;
+            DestinationLocationViewModel.IsAcceptedSelectedLocation = true;
 
             IsStatusReceivingQCAvailable = false;
             IsStatusShippedAvailable = false;
@@ -88,7 +90,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Sale
 
                     break;
                 default:
-                    throw new TranslatedMessageException(string.Format(_resourcesProvider.GetString(nameof(Translation.OrderStatusWithOutStatuses)), status));
+                    throw new TranslatedMessageException(string.Format(_resourcesProvider.GetResourceManager().GetString(csOrderStatusWithOutStatuses), status));
             }
         }
 
@@ -114,19 +116,19 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Sale
 
         protected override string GetScanVerifyButtonTitle()
         {
-            return _translationService.Translate(nameof(Translation.Verify));
+            return _translationService.Translate(csVerify);
         }
 
         protected override Task VerifyOrderAfterSavingWithAllCompletelyVerifiedProductsAsync()
         {
             return _navigationService.ShowWarningPopUpAsync(
-                _translationService.Translate(nameof(Translation.AllItemsAreVerifiedAndTheOrderIsMarkedAsShippingQC)) + Environment.NewLine,
-                orderCancelText: string.Empty,
-                orderCreateText: string.Empty,
-                _translationService.Translate(nameof(Translation.WouldYouLikeToMarkOrderAsCompleted)),
+                _translationService.Translate(csAllItemsAreVerifiedAndTheOrderIsMarkedAsShippingQC) + Environment.NewLine,
+                title: string.Empty,
+                subMessage: string.Empty,
+                _translationService.Translate(csWouldYouLikeToMarkOrderAsCompleted),
                 GetOrderTitle(),
-                acceptButtonText: string.Empty,
-                rejectButtonText: string.Empty,
+                okButtonTitle: string.Empty,
+                noButtonTitle: string.Empty,
                 new AsyncCommand(async () => await MarkOrderAsCompletedWithNotificationAndNavigateToOrdersListAsync()),
                 new AsyncCommand(async () => await ShowOrderPasssedShippingQCNotificationAndNavigateToOrdersListAsync()));
         }

@@ -17,16 +17,16 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Transfer
             IReadOnlyList<LocationModel> locations,
             OrderPlacementType orderPlacementType) : base(model, translationService, locations, orderPlacementType)
         {
-            OrderNameTitle = translationService.Translate(nameof(Translation.Transfer)) + ":";
+            OrderNameTitle = translationService.Translate(csTransfer) + ":";
             var destination = locations.FirstOrDefault(x => x.Id == model.DestinationLocationId)?.Name
-                                    ?? translationService.Translate(nameof(Translation.NA));
+                                    ?? translationService.Translate(csNA);
             Destination = destination;
-            TotalDestination = $"{translationService.Translate(nameof(Translation.Receiving))}: {model.DestinationVerified}";
+            TotalDestination = $"{translationService.Translate(csReceiving)}: {model.DestinationVerified}";
             PercentDestination = (double)model.DestinationVerified / (double)model.Quantity;
 
-            OrderDestinationTitle = translationService.Translate(nameof(Translation.Destination)) + ":";
+            OrderDestinationTitle = translationService.Translate(csDestination) + ":";
 
-            if (orderPlacementType == OrderPlacementType.StaffingReceiving
+            if (orderPlacementType == OrderPlacementType.Receiving
                 && model.Status >= Constant.Enums.Orders.OrderStatus.ShippingQC)
             {
                 var tempOrigin = Origin;
@@ -34,8 +34,8 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Transfer
 
                 Origin = destination;
 
-                OrderDestinationTitle = translationService.Translate(nameof(Translation.Origin)) + ":";
-                OrderOriginTitle = translationService.Translate(nameof(Translation.Destination)) + ":";
+                OrderDestinationTitle = translationService.Translate(csOrigin) + ":";
+                OrderOriginTitle = translationService.Translate(csDestination) + ":";
             }
         }
 

@@ -19,6 +19,7 @@ namespace JaltaLio.Mobile.Views.Dashboard.Scan
         private sealed partial class aa
         {
             private NameScope templateScope;
+            internal object[] parentValues;
 
             internal object LoadDataTemplate()
             {

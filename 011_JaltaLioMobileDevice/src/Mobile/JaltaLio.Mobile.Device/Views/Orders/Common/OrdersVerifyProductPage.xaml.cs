@@ -14,7 +14,7 @@ namespace JaltaLio.Mobile.Device.Views.Orders.Common
 
     public partial class OrdersVerifyProductPage : BasePage
     {
-        public OrdersVerifyProductPage() : base(ContainerLocator.Container.Resolve<ProductOrdersViewModel>())
+        public OrdersVerifyProductPage()
         {
             InitializeComponent();
         }

@@ -2,7 +2,6 @@ using JaltaLio.Mobile.Device.Views.Bases;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
-using JaltaLio.Mobile.Device.Converters;
 
 namespace JaltaLio.Mobile.Views.Dashboard
 {
@@ -79,7 +78,7 @@ namespace JaltaLio.Mobile.Views.Dashboard
                 return (Color)value;
             }
 
-            return (Color)Application.Current.Resources[key];
+            return (Color)Xamarin.Forms.Application.Current.Resources[key];
         }
     }
 }

@@ -1,4 +1,3 @@
-using Prism.Commands;
 using Prism.Navigation;
 using JaltaLio.Common;
 using JaltaLio.Common.Helpers;
@@ -11,7 +10,6 @@ using JaltaLio.Mobile.Application.Core;
 using JaltaLio.Mobile.Application.Core.Enums;
 using JaltaLio.Mobile.Application.Core.Enums.Orders;
 using JaltaLio.Mobile.Application.Core.Enums.Scanning;
-using JaltaLio.Mobile.Application.Core.EventArgs;
 using JaltaLio.Mobile.Application.Core.Extensions;
 using JaltaLio.Mobile.Application.Core.Models;
 using JaltaLio.Mobile.Application.Core.Models.Orders;
@@ -27,7 +25,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using Xamarin.CommunityToolkit.ObjectModel;
 
 namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
 {
@@ -150,7 +147,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
 
                 switch (_orderPlacementType)
                 {
-                    case OrderPlacementType.Ship:
+                    case OrderPlacementType.Shipping:
                         OrderPlacementTypeTitle = _translationService.Translate(TranslationConstants.csShip);
 
                         break;
@@ -165,7 +162,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
                 }
             }
 
-            if (parameters.TryGetValue(ParamKey.Order.ToString(), out OrderDetailModel model))
+            if (parameters.TryGetValue(ParamKey.Model.ToString(), out OrderDetailModel model))
             {
                 Model = model;
 
@@ -200,7 +197,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
                 }
             }
 
-            if (parameters.TryGetValue(ParamKey.Action.ToString(), out IAsyncCommand action))
+            if (parameters.TryGetValue(ParamKey.Command.ToString(), out IAsyncCommand action))
             {
                 _saveOrderCommand = action;
             }
@@ -221,7 +218,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
             {
                 var products = MapParsedTagToProduct(parsedTag);
 
-                foreach (var product in products.Products)
+                foreach (var product in products.recognizedProducts)
                 {
                     var existedProduct = Products.FirstOrDefault(x => x.Model.ProductId == product.Product.Id);
 
@@ -279,7 +276,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
 
                 if (!isCanReduceQuantity || !existedProduct.IsCanRemoveTag(tag.Value))
                 {
-                    if (Model.Order.Status == OrderStatus.WrongDraft)
+                    if (Model.Order.Status == OrderStatus.New)
                     {
                         RemoveTagFromProduct(product.Product.Key, scannedEPC);
 
@@ -329,7 +326,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
 
         protected virtual bool IsCanReduceQuantityForRemovedProductByTag(ProductOrdersViewModel existedProduct) => true;
 
-        protected virtual bool IsChangeAddingProductsModeAvailableVirtual() => _orderPlacementType == OrderPlacementType.Ship;
+        protected virtual bool IsChangeAddingProductsModeAvailableVirtual() => _orderPlacementType == OrderPlacementType.Shipping;
 
         protected virtual Task UpdateProcessedProductByTagVirtualAsync(ProductOrdersViewModel existedProduct, ProductByTagViewModel product)
         {
@@ -343,13 +340,13 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
             if (Products?.Any() == true)
             {
                 await _navigationService.ShowWarningPopUpAsync($"{_translationService.Translate(TranslationConstants.csAllAddeddItemsWillBeCleared)}{Environment.NewLine}{Environment.NewLine}{_translationService.Translate(TranslationConstants.csContinue)}?",
-                    proceedCommand: new AsyncCommand(async () =>
+                    yesCommand: new AsyncCommand(async () =>
                     {
                         await ResetAsync();
                         await _navigationService.GoBackAsync();
                     }),
-                    type: WarningPopUpType.Action,
-                    contentIntoFrame: $"{GetOrderTitle()}");
+                    popUpType: WarningPopUpType.Question,
+                    preTitle: $"{GetOrderTitle()}");
                 return false;
             }
 
@@ -360,7 +357,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
         {
             var parameters = new NavigationParameters();
             parameters.Add(ParamKey.OrderPlacementType.ToString(), _orderPlacementType);
-            parameters.Add(ParamKey.Order.ToString(), Model);
+            parameters.Add(ParamKey.Model.ToString(), Model);
             return parameters;
         }
 
@@ -402,7 +399,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
             ClearProducts();
             ClearScannedTagsAndProducts();
             IsScanStarted = false;
-            CurrentMode = ScanningMode.None;
+            CurrentMode = ScanningMode.Init;
             UpdateDisplayTagsCount();
             RaisePropertyChanged(nameof(IsSelectedProductsVisible));
             RaisePropertyChanged(nameof(IsChangeAddingProductsModeAvailable));
@@ -411,9 +408,9 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
         private Task ClearCommandAsync()
         {
             return _navigationService.ShowWarningPopUpAsync($"{_translationService.Translate(TranslationConstants.csAllAddeddItemsWillBeCleared)}{Environment.NewLine}{Environment.NewLine}{_translationService.Translate(TranslationConstants.csContinue)}?",
-                proceedCommand: new DelegateCommand(ClearScannedInfo),
-                type: WarningPopUpType.Action,
-                contentIntoFrame: $"{GetOrderTitle()}");
+                yesCommand: new DelegateCommand(ClearScannedInfo),
+                popUpType: WarningPopUpType.Question,
+                preTitle: $"{GetOrderTitle()}");
         }
 
         protected virtual Task SaveCommandAsync()
@@ -494,15 +491,15 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
 
             return _navigationService.ShowWarningPopUpAsync(_translationService.Translate(TranslationConstants.csWouldYouLikeToDeleteThisProductFromTheOrder),
                  model.Title,
-                 proceedCommand: new DelegateCommand(() =>
+                 yesCommand: new DelegateCommand(() =>
                  {
                      RemoveItemFromProducts(model);
                      RemoveProduct(model.Model.Key);
                      model.Model.Tags.ForEach(x => RemoveTagFromProduct(model.Model.Key, x.Tag));
                      RaisePropertyChangedByProducts();
                  }),
-                 type: WarningPopUpType.Action,
-                 contentIntoFrame: $"{GetOrderTitle()}");
+                 popUpType: WarningPopUpType.Question,
+                 preTitle: $"{GetOrderTitle()}");
         }
 
         private Task AddExcessedTagsProductCommandAsync(WrongProductViewModel model)
@@ -511,7 +508,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
 
             return _navigationService.ShowWarningPopUpAsync(_translationService.Translate(TranslationConstants.csWouldYouLikeToAddExcessedTagsToTheOrder),
                     model.Title,
-                    proceedCommand: new AsyncCommand(async () =>
+                    yesCommand: new AsyncCommand(async () =>
                     {
                         model.MarkAllTagsAsOriginVerified();
 
@@ -523,7 +520,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
 
                         RaisePropertyChangedByProducts();
                     }),
-                    type: WarningPopUpType.Action);
+                    popUpType: WarningPopUpType.Question);
         }
 
         private void OnChangeModeCommand()

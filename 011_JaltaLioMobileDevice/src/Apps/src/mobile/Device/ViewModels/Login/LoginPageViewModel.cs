@@ -146,7 +146,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Login
                 }
             }
 
-            if (parameters.TryGetValue(ParamKey.Credentials.ToString(), out NavigationToLoginModel result)
+            if (parameters.TryGetValue(ParamKey.Model.ToString(), out NavigationToLoginModel result)
                 && _applicationPreferences.IsRememberMeOnDeviceSelected
                 && _applicationPreferences.AuthIsExist())
             {
@@ -229,8 +229,8 @@ namespace JaltaLio.Mobile.Device.ViewModels.Login
             var email = await _alertService.PromptAsync(
                 _translationService.Translate(TranslationConstants.csInputYourEmail),
                 enKeyboard.Email,
-                okText: _translationService.Translate(TranslationConstants.csResetPassword),
-                cancelText: _translationService.Translate(TranslationConstants.csCancel));
+                accept: _translationService.Translate(TranslationConstants.csResetPassword),
+                cancel: _translationService.Translate(TranslationConstants.csCancel));
 
             if (IsValidEmail(email))
             {
@@ -427,10 +427,10 @@ namespace JaltaLio.Mobile.Device.ViewModels.Login
 
             switch (selectMode)
             {
-                case LocationSelectMode.WithRoadShow:
+                case LocationSelectMode.RoadShow:
                     await OpenRoadShowSearch();
                     break;
-                case LocationSelectMode.WithoutRoadShow:
+                case LocationSelectMode.Store:
                     await OpenDashboardAsync();
                     break;
                 default:

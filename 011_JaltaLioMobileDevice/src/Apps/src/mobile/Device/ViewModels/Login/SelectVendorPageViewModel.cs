@@ -80,10 +80,10 @@ namespace JaltaLio.Mobile.Device.ViewModels.Login
 
             switch (selectMode)
             {
-                case LocationSelectMode.WithRoadShow:
+                case LocationSelectMode.RoadShow:
                     await OpenRoadShowSearch();
                     break;
-                case LocationSelectMode.WithoutRoadShow:
+                case LocationSelectMode.Store:
                     await OpenDashboardAsync();
                     break;
                 default:

@@ -31,12 +31,12 @@ internal abstract class BaseScanFilteringSortingPageViewModel : BaseScanPageView
     {
         new(TagSortingCase.NameAsc),
         new(TagSortingCase.NameDesc),
-        new(TagSortingCase.TimeAsc),
-        new(TagSortingCase.TimeDesc),
+        new(TagSortingCase.ScanTimeAsc),
+        new(TagSortingCase.ScanTimeDesc),
         new(TagSortingCase.SkuAsc),
         new(TagSortingCase.SkuDesc),
-        new(TagSortingCase.CountInfoAsc),
-        new(TagSortingCase.CountInfoDesc)
+        new(TagSortingCase.CountAsc),
+        new(TagSortingCase.CountDesc)
     };
 
     private ScannedTagTypeViewModel _selectedTagTypeFilter;
@@ -153,7 +153,7 @@ internal abstract class BaseScanFilteringSortingPageViewModel : BaseScanPageView
             new(ScannedTagTypes.Location),
             new(ScannedTagTypes.Tag),
             new(ScannedTagTypes.TagWithB),
-            new(ScannedTagTypes.Unrecognized),
+            new(ScannedTagTypes.Unknown),
             new(ScannedTagTypes.NoRssi)
         };
     }
@@ -165,7 +165,7 @@ internal abstract class BaseScanFilteringSortingPageViewModel : BaseScanPageView
 
     protected override async Task DisplayProduct(ProductByTagViewModel productForTag)
     {
-        if (!IsProductsPanelExpanded || SelectedTagTypeFilter.Model == ScannedTagTypes.Unrecognized ||
+        if (!IsProductsPanelExpanded || SelectedTagTypeFilter.Model == ScannedTagTypes.Unknown ||
             !IsAcceptableProduct(productForTag))
         {
             return;
@@ -202,7 +202,7 @@ internal abstract class BaseScanFilteringSortingPageViewModel : BaseScanPageView
 
     protected override async Task AddUnknownTag(Tag scannedTag)
     {
-        var knownTagFromDb = await _scanTagsDataService.GetTagsForSessionByType(_activeScanSessionService.CurrentSession.Id, ScannedTagTypes.Unrecognized);
+        var knownTagFromDb = await _scanTagsDataService.GetTagsForSessionByType(_activeScanSessionService.CurrentSession.Id, ScannedTagTypes.Unknown);
 
         var knownEpc = knownTagFromDb.Select(ft => ft.EPC);
 
@@ -402,25 +402,25 @@ internal abstract class BaseScanFilteringSortingPageViewModel : BaseScanPageView
                 ProductsOnScreen.SortObservableCollection(p => p.Product.Title);
                 break;
             case TagSortingCase.NameDesc:
-                ProductsOnScreen.SortObservableCollection(p => p.Product.Title, SortingOrder.Desc);
+                ProductsOnScreen.SortObservableCollection(p => p.Product.Title, SortingOrder.Descending);
                 break;
-            case TagSortingCase.TimeAsc:
+            case TagSortingCase.ScanTimeAsc:
                 ProductsOnScreen.SortObservableCollection(p => p.LastScannedTime);
                 break;
-            case TagSortingCase.TimeDesc:
-                ProductsOnScreen.SortObservableCollection(p => p.LastScannedTime, SortingOrder.Desc);
+            case TagSortingCase.ScanTimeDesc:
+                ProductsOnScreen.SortObservableCollection(p => p.LastScannedTime, SortingOrder.Descending);
                 break;
             case TagSortingCase.SkuAsc:
                 ProductsOnScreen.SortObservableCollection(p => p.Product.Sku);
                 break;
             case TagSortingCase.SkuDesc:
-                ProductsOnScreen.SortObservableCollection(p => p.Product.Sku, SortingOrder.Desc);
+                ProductsOnScreen.SortObservableCollection(p => p.Product.Sku, SortingOrder.Descending);
                 break;
-            case TagSortingCase.CountInfoAsc:
+            case TagSortingCase.CountAsc:
                 ProductsOnScreen.SortObservableCollection(p => p.Count);
                 break;
-            case TagSortingCase.CountInfoDesc:
-                ProductsOnScreen.SortObservableCollection(p => p.Count, SortingOrder.Desc);
+            case TagSortingCase.CountDesc:
+                ProductsOnScreen.SortObservableCollection(p => p.Count, SortingOrder.Descending);
                 break;
         }
 
@@ -439,10 +439,10 @@ internal abstract class BaseScanFilteringSortingPageViewModel : BaseScanPageView
             case TagSortingCase.NameDesc:
                 sortedProducts = products.OrderByDescending(pr => pr.Product.Title);
                 break;
-            case TagSortingCase.TimeAsc:
+            case TagSortingCase.ScanTimeAsc:
                 sortedProducts = products.OrderBy(pr => pr.LastScannedTime);
                 break;
-            case TagSortingCase.TimeDesc:
+            case TagSortingCase.ScanTimeDesc:
                 sortedProducts = products.OrderByDescending(pr => pr.LastScannedTime);
                 break;
             case TagSortingCase.SkuAsc:
@@ -451,10 +451,10 @@ internal abstract class BaseScanFilteringSortingPageViewModel : BaseScanPageView
             case TagSortingCase.SkuDesc:
                 sortedProducts = products.OrderByDescending(pr => pr.Product.Sku);
                 break;
-            case TagSortingCase.CountInfoAsc:
+            case TagSortingCase.CountAsc:
                 sortedProducts = products.OrderBy(pr => pr.Count);
                 break;
-            case TagSortingCase.CountInfoDesc:
+            case TagSortingCase.CountDesc:
                 sortedProducts = products.OrderByDescending(pr => pr.Count);
                 break;
         }

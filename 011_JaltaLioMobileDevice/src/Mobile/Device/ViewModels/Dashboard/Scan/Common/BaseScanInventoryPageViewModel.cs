@@ -1,18 +1,16 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Windows.Input;
 using Rg.Plugins.Popup.Extensions;
 using Prism.Navigation;
 using JaltaLio.Mobile.Application.Core;
 using JaltaLio.Mobile.Application.Core.Constants;
 using JaltaLio.Mobile.Application.Core.Enums;
-using JaltaLio.Mobile.Presentation.Core.ViewModels;
 using JaltaLio.Mobile.Application.Core.Enums.Tags;
 using JaltaLio.Mobile.Application.Core.Enums.Scanning;
 using JaltaLio.Mobile.Application.Core.Exceptions;
-using JaltaLio.Mobile.Presentation.Controls.Displayers.Popups;
 using JaltaLio.Mobile.Presentation.ViewModels.Tags;
-using JaltaLio.Mobile.Device.Dependency;
 using JaltaLio.Mobile.Presentation.Core.Collections;
 using JaltaLio.Mobile.Device.ViewModels.Locations;
 using JaltaLio.Mobile.Presentation.ViewModels.Products;
@@ -20,10 +18,8 @@ using JaltaLio.Mobile.Application.Contracts.Services;
 using JaltaLio.Mobile.Application.Contracts.Services.Sleep;
 using JaltaLio.Mobile.Reader.Interfaces;
 using JaltaLio.Mobile.Application.Contracts.Services.Products;
-using JaltaLio.Mobile.Presentation.Controls.Helpers;
 using JaltaLio.Mobile.Application.Core.Models.Tags;
 using JaltaLio.Mobile.Presentation.Core.Models.Navigation;
-using JaltaLio.Mobile.Data.LocalDb.Entities.ScanSessions;
 
 namespace JaltaLio.Mobile.Device.ViewModels.Dashboard.Scan.Common
 {
@@ -126,7 +122,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Dashboard.Scan.Common
 
             bool needReloadInventory = false;
             bool unknownProductsUploaded = false;
-            if (parameters?.TryGetValue(ParamKey.AdditionalData.ToString(), out PostScanUploadNavigationParams uploadParams) ?? false)
+            if (parameters?.TryGetValue(ParamKey.Param.ToString(), out PostScanUploadNavigationParams uploadParams) ?? false)
             {
                 needReloadInventory = uploadParams.NeedReloadInventory;
                 unknownProductsUploaded = uploadParams.UnknownProductsUploaded;
@@ -142,7 +138,13 @@ namespace JaltaLio.Mobile.Device.ViewModels.Dashboard.Scan.Common
         }
 
         protected Task StartListeningScans()
-            => Task.CompletedTask;
+        {
+            _scanProductsService.ProductScanned -= OnProductScanned;
+            _scanProductsService.ProductScanned += OnProductScanned;
+            _scanProductsService.ProcessScannedRawTagAction = _activeScanSessionService.AddScannedTag;
+            _commandsBus.SendCommand(enCommand.StartListenRfidTransponders);
+            return Task.CompletedTask;
+        }
 
         #region -- Overrides --
 
@@ -163,6 +165,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Dashboard.Scan.Common
             CountersViewModel.StopListeningScan();
             CountersViewModel.PropertyChanged -= OnCountersViewModelPropertyChanged;
             await _scanProductsService.StopScanService();
+            _commandsBus.SendCommand(enCommand.StopListenRfidTransponders);
             _scanProductsService.ProductScanned -= OnProductScanned;
             _scanProductsService.ProcessScannedRawTagAction = null;
             _currentLocationId = null;
@@ -239,7 +242,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Dashboard.Scan.Common
         private async Task OnManageAutoScanningCommand()
         {
             IsAutoScanning = !IsAutoScanning;
-            CurrentMode = ScanningMode.Multiple;
+            CurrentMode = ScanningMode.Scanning;
 
             if (IsAutoScanning)
             {
@@ -317,8 +320,8 @@ namespace JaltaLio.Mobile.Device.ViewModels.Dashboard.Scan.Common
         {
             base.RaiseCommandsCanExecuteChanged();
 
-            if (CountersViewModel.TotalCount > 0 && CurrentMode == ScanningMode.Unknown)
-                CurrentMode = ScanningMode.Multiple;
+            if (CountersViewModel.TotalCount > 0 && CurrentMode == ScanningMode.Init)
+                CurrentMode = ScanningMode.Scanning;
 
             FinishScanSessionCommand?.RaiseCanExecuteChanged();
             AskClearScannedTagsCommand?.RaiseCanExecuteChanged();
@@ -330,7 +333,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Dashboard.Scan.Common
 
             try
             {
-                await _navigationService.ShowDataLoadingPopup(_translationService.Translate(TranslationConstants.csInventory));
+                await _navigationService.ShowDataLoadingPopup(_translationService.Translate(TranslationConstants.csInventory), true);
 
                 await _activeScanSessionService.GetCurrentInvAndAbsentTagsCount();
                 _inventoryLoaded = true;

@@ -15,9 +15,8 @@ using JaltaLio.Mobile.Application.Core;
 using JaltaLio.Mobile.Application.Core.Constants;
 using JaltaLio.Mobile.Application.Core.Enums;
 using JaltaLio.Mobile.Application.Core.Enums.Scanning;
+using JaltaLio.Mobile.Application.Core.Extensions;
 using JaltaLio.Mobile.Application.Core.Models.Products;
-using JaltaLio.Mobile.Device.Contracts.Services;
-using JaltaLio.Mobile.Device.EventAggregator;
 using JaltaLio.Mobile.Presentation.ViewModels.Products;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -106,7 +105,7 @@ public class BaseScanTagsPageViewModel : BaseScanPageViewModel, IApplicationLife
             if (SetProperty(ref _scanCommandMode, value))
             {
                 _logger.LogInformation(LoggingMessages.Information.csInventoryModeWasSet, _scanCommandMode);
-                if (IsReaderAvailable && CurrentMode == ScanningMode.Reading)
+                if (IsReaderAvailable && CurrentMode == ScanningMode.Scanning)
                 {
                     _readerInventoryService.StartScanEpcs(_scanCommandMode);
                 }
@@ -144,7 +143,7 @@ public class BaseScanTagsPageViewModel : BaseScanPageViewModel, IApplicationLife
 
         await _readerInventoryService.StopScanEpcs();
         IsScanStarted = false;
-        CurrentMode = ScanningMode.NotActive;
+        CurrentMode = ScanningMode.Init;
 
         _readerInventoryService.EpcReceived -= OnEpcReceived;
     }
@@ -305,7 +304,7 @@ public class BaseScanTagsPageViewModel : BaseScanPageViewModel, IApplicationLife
 
         IsScanStarted = true;
 
-        CurrentMode = ScanningMode.Reading;
+        CurrentMode = ScanningMode.Scanning;
 
         _readerInventoryService.EpcReceived += OnEpcReceived;
         return _readerInventoryService.StartScanEpcs(ScanCommandMode);
@@ -397,7 +396,7 @@ public class BaseScanTagsPageViewModel : BaseScanPageViewModel, IApplicationLife
 
         await _essentialsService.ExecuteInMainThreadAsync(async () =>
         {
-            if (CurrentMode != ScanningMode.Reading
+            if (CurrentMode != ScanningMode.Scanning
                 || string.IsNullOrEmpty(epcArgs.EPC)
                 || _products == null)
             {

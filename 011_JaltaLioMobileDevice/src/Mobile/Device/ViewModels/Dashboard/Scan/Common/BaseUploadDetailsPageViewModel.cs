@@ -3,6 +3,8 @@ using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using AsyncCommand = System.Windows.Input.AsyncCommand;
+using DelegateCommand = Prism.Commands.DelegateCommand;
 using System.Collections.Specialized;
 using System.Collections.ObjectModel;
 using Xamarin.CommunityToolkit.ObjectModel;
@@ -10,7 +12,6 @@ using Prism.Commands;
 using Prism.Navigation;
 using Microsoft.Extensions.Logging;
 using JaltaLio.Common.Helpers;
-using JaltaLio.Common.Helpers.Tasks;
 using System.Collections.Generic;
 using JaltaLio.Mobile.Application.Core;
 using JaltaLio.Mobile.Application.Core.Enums.Scanning;
@@ -168,7 +169,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Dashboard.Scan.Common
                 return;
             }
 
-            await SetupLocationAsync(clearLocationSelection: false, oneSuggestionDelay: int.MinValue);
+            await SetupLocationAsync(false, int.MinValue);
             await GetTagsCounters();
         }
 
@@ -176,7 +177,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Dashboard.Scan.Common
         {
             var res = new List<ExtraTagTypesSelectViewModel>()
             {
-                new ExtraTagTypesSelectViewModel(ScannedTagTypes.Archive) { IsSelected = false, TagsCount = tagCounts.Archived },
+                new ExtraTagTypesSelectViewModel(ScannedTagTypes.Archived) { IsSelected = false, TagsCount = tagCounts.Archived },
                 new ExtraTagTypesSelectViewModel(ScannedTagTypes.Inactive) { IsSelected = false, TagsCount = tagCounts.Inactive },
             };
 
@@ -203,7 +204,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Dashboard.Scan.Common
 
             var tagCounts = await _scanTagsCountersDataService.GetTagTypesCountersForSession(_currentScanSessionId, ScanPageType == ScanPageInventoryMode.Relocate);
 
-            UpdateTagTypeCounterByType(ScannedTagTypes.Normal, tagCounts.TotalTags);
+            UpdateTagTypeCounterByType(ScannedTagTypes.All, tagCounts.TotalTags);
 
             var mainTypes = GetMainTagTypesList(tagCounts);
             foreach (var item in mainTypes.Where(x => x.TagsCount > 0))
@@ -290,10 +291,10 @@ namespace JaltaLio.Mobile.Device.ViewModels.Dashboard.Scan.Common
 
         Task OnAskUploadScanSessionCommand()
         {
-            var translationWord = ScanPageType == ScanPageInventoryMode.Search ? TranslationConstants.csAdd : TranslationConstants.csArchiveButtonTitle;
+            var translationWord = ScanPageType == ScanPageInventoryMode.Add ? TranslationConstants.csAdd : TranslationConstants.csArchiveButtonTitle;
 
             return _navigationService.ShowWarningPopUpAsync(string.Format(_translationService.Translate(TranslationConstants.csAskUploadScanSessionTags), _translationService.Translate(translationWord)),
-                onAccepted: new DelegateCommand(async () => await UploadScanSession()));
+                yesCommand: new DelegateCommand(async () => await UploadScanSession()));
         }
 
         async Task UploadScanSession()
@@ -336,7 +337,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Dashboard.Scan.Common
                     //restart inventory flow
                     await _navigationService.GoBackAsync(new NavigationParameters
                     {
-                        { nameof(ParamKey.PostScanUploadNavigationParams), param}
+                        { nameof(ParamKey.Param), param}
                     });
                 }
                 else

@@ -7,7 +7,6 @@ using JaltaLio.Mobile.Application.Core;
 using JaltaLio.Mobile.Application.Core.Constants;
 using JaltaLio.Mobile.Application.Core.Enums.Orders;
 using JaltaLio.Mobile.Application.Core.Models.Orders;
-using JaltaLio.Mobile.Device.Constants;
 using JaltaLio.Mobile.Device.ViewModels.Base;
 using System;
 using System.Linq;
@@ -41,9 +40,18 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
 
         public ICommand OpenProductDetailPopupCommand { get; }
 
+        protected override void InitializeAsyncVirtual()
+        {
+            _orderModel = (TOrderModel)Model.Order;
+            _orderModelOriginal = (OrderDetailModel)Model.Clone();
+            SelectedOrderStatus = Statuses.FirstOrDefault(x => x.Statuses.Contains(Model.Order.Status)) ?? Statuses.First();
+            IsOpenedExistedOrder = true;
+            IsCanEditProducts = CanEditProducts();
+        }
+
         protected virtual bool CanEditProducts()
         {
-            return OrderPlacementType == OrderPlacementType.Rfid && (int)Model.Order.Status < 31;
+            return OrderPlacementType == OrderPlacementType.Shipping && (int)Model.Order.Status < 31;
         }
 
         protected override async Task<bool> SaveOrderAsyncVirtualAsync(OrderDetailModel model)
@@ -61,7 +69,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
 
         protected override Task VerifyOrderAfterSavingAsync(OrderDetailModel model)
         {
-            if (OrderPlacementType == OrderPlacementType.Rfid)
+            if (OrderPlacementType == OrderPlacementType.Shipping)
             {
                 return base.VerifyOrderAfterSavingAsync(model);
             }
@@ -98,7 +106,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
 
         protected override async Task OnSelectOrderStatusCommandAsync(OrderStatusViewModel orderStatusViewModel)
         {
-            if (orderStatusViewModel.Status == Constant.Enums.Orders.OrderStatus.Staged && Model.IsAnyVerifiedTags())
+            if (orderStatusViewModel.Status == Constant.Enums.Orders.OrderStatus.New && Model.IsAnyVerifiedTags())
             {
                 var res = await ShowPopUpToCleanVerifiedTags();
 
@@ -150,8 +158,8 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
                 string.Empty,
                 new DelegateCommand(() => { taskCompletionSource.SetResult(true); }),
                 new DelegateCommand(() => { taskCompletionSource.SetResult(false); }),
-                Enums.WarningPopUpType.Question,
-                Enums.WarningPopUpButtonsOrientation.Horizontal);
+                Application.Core.Enums.WarningPopUpType.Question,
+                Application.Core.Enums.WarningPopUpButtonsOrientation.Horizontal);
 
             return await taskCompletionSource.Task;
         }

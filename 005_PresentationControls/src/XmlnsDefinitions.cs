@@ -1,0 +1,15 @@
+using Xamarin.Forms;
+
+[assembly: XmlnsDefinition("http://jaltalio.com/schemas/toolkit", "JaltaLio.Mobile.Presentation.Controls")]
+[assembly: XmlnsDefinition("http://jaltalio.com/schemas/toolkit", "JaltaLio.Mobile.Presentation.Controls.Triggers")]
+[assembly: XmlnsDefinition("http://jaltalio.com/schemas/toolkit", "JaltaLio.Mobile.Presentation.Core", AssemblyName = "JaltaLio.Mobile.Presentation.Core")]
+[assembly: XmlnsDefinition("http://jaltalio.com/schemas/toolkit", "JaltaLio.Mobile.Presentation.Core.Converters", AssemblyName = "JaltaLio.Mobile.Presentation.Core")]
+[assembly: XmlnsDefinition("http://jaltalio.com/schemas/toolkit", "JaltaLio.Mobile.Presentation.Core.Behaviors", AssemblyName = "JaltaLio.Mobile.Presentation.Core")]
+[assembly: XmlnsDefinition("http://jaltalio.com/schemas/toolkit", "JaltaLio.Mobile.Presentation.Core.AttachedProperties", AssemblyName = "JaltaLio.Mobile.Presentation.Core")]
+[assembly: XmlnsDefinition("http://jaltalio.com/schemas/toolkit", "JaltaLio.Mobile.Presentation.Core.Triggers", AssemblyName = "JaltaLio.Mobile.Presentation.Core")]
+[assembly: XmlnsDefinition("http://jaltalio.com/schemas/toolkit", "JaltaLio.Mobile.Presentation.Core.Extensions", AssemblyName = "JaltaLio.Mobile.Presentation.Core")]
+[assembly: XmlnsDefinition("http://jaltalio.com/schemas/toolkit", "JaltaLio.Mobile.Application.Core", AssemblyName = "JaltaLio.Mobile.Application.Core")]
+[assembly: XmlnsDefinition("http://jaltalio.com/schemas/toolkit", "JaltaLio.Mobile.Application.Core.Enums", AssemblyName = "JaltaLio.Mobile.Application.Core")]
+[assembly: XmlnsDefinition("http://jaltalio.com/schemas/toolkit", "JaltaLio.Mobile.Application.Core.Enums.Inventory", AssemblyName = "JaltaLio.Mobile.Application.Core")]
+[assembly: XmlnsDefinition("http://jaltalio.com/schemas/toolkit", "JaltaLio.Mobile.Application.Core.Enums.Tags", AssemblyName = "JaltaLio.Mobile.Application.Core")]
+[assembly: XmlnsDefinition("http://jaltalio.com/schemas/toolkit", "JaltaLio.Mobile.Presentation.ViewModels.Products", AssemblyName = "JaltaLio.Mobile.Presentation.ViewModels")]
