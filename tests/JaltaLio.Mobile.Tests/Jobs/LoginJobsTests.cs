@@ -1,0 +1,62 @@
+using Xunit;
+
+namespace JaltaLio.Mobile.Tests.Jobs
+{
+    [Collection(JobsCollection.Name)]
+    public class LoginJobsTests
+    {
+        internal static readonly string[] Login = { "set Email demo@jaltalio.example", "set Password demo123", "do LoginCommand" };
+
+        private readonly JobsFixture _app;
+
+        public LoginJobsTests(JobsFixture app) => _app = app;
+
+        [Fact]
+        public void Start_ShowsTheLoginPage()
+        {
+            var output = _app.Run();
+
+            Assert.Contains("=== page LoginPage", output);
+            Assert.Contains("LoginCommand", output);
+        }
+
+        [Fact]
+        public void LogIn_ListsOnlyTheActiveAndTrialVendorsOfTheUser()
+        {
+            var output = _app.Run(Login);
+
+            Assert.Contains("=== page SelectVendorPage", output);
+            Assert.Contains("Name=\"Northwind Apparel\"", output);
+            Assert.Contains("Name=\"Expo Outfitters\"", output);
+            Assert.DoesNotContain("Closed Traders", output);
+        }
+
+        [Fact]
+        public void LogInWithAWrongPassword_StaysOnTheLoginPageWithTheServersError()
+        {
+            var output = _app.Run("set Email demo@jaltalio.example", "set Password wrong", "do LoginCommand");
+
+            Assert.Contains("Invalid username or password", output);
+            Assert.DoesNotContain("=== page SelectVendorPage", output);
+        }
+
+        [Fact]
+        public void ChooseVendor_OpensItsDashboard()
+        {
+            var output = _app.Run(Login[0], Login[1], Login[2], "do OpenVendorCommand Vendors[0]");
+
+            Assert.Contains("=== page DashboardPage", output);
+            Assert.Contains("Title = \"Northwind Apparel\"", output);
+        }
+
+        [Fact]
+        public void ChooseLocation_ShowsItsInventory()
+        {
+            var output = _app.Run(Login[0], Login[1], Login[2], "do OpenVendorCommand Vendors[0]", "do OpenItemCommand Inventory",
+                "do SetSelectedLocationCommand Locations[1]", "do AcceptLocationCommand");
+
+            var inventory = output.Substring(output.LastIndexOf("=== page InventoryPage"));
+            Assert.Contains("Total = 8", inventory);
+        }
+    }
+}
