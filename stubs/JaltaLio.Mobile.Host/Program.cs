@@ -1,6 +1,6 @@
 // Stand-in for the Android head's MainActivity (010, MainActivity.cs) and the phone's buttons: starts `new App(new
 // HostInitializer())` on a main (UI) thread, hands unhandled exceptions to the App as MainActivity does, and reads lines
-// from standard input: set <Path> <value> | do <Path> [<argument>] | back | trigger press|release | wait <s> | sleep |
+// from standard input: set <Path> <value> | do <Path> [<argument>] | back | menu | trigger press|release | wait <s> | sleep |
 // resume | quit. Every alert, action sheet and prompt is printed and the next line is its answer; after each line the
 // screen is printed (Screen.cs).
 using System;
@@ -12,6 +12,7 @@ using System.Threading;
 using System.Threading.Channels;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using Prism.Ioc;
 using TechnologySolutions.Rfid.Simulation;
 using Xamarin.Forms;
 
@@ -120,6 +121,11 @@ namespace JaltaLio.Mobile.Host
                 case "wait":
                     await Task.Delay(TimeSpan.FromSeconds(double.Parse(Arg(1) ?? "1", CultureInfo.InvariantCulture)));
                     break;
+                case "menu":
+                    // the header's menu button (HeaderControl), which the text screen does not draw
+                    await ContainerLocator.Container.Resolve<JaltaLio.Mobile.Application.Contracts.Services.IApplicationNavigationService>()
+                        .ShowMenuPopup((Screen.ViewModel as JaltaLio.Mobile.ViewModels.Base.ViewModelBase)?.NavigationParameters);
+                    break;
                 case "sleep":
                     _app.SendSleep();
                     break;
@@ -127,7 +133,7 @@ namespace JaltaLio.Mobile.Host
                     _app.SendResume();
                     break;
                 default:
-                    Console.WriteLine("? commands: set <Path> <value> | do <Path> [<argument>] | back | trigger press|release | wait <s> | sleep | resume | quit");
+                    Console.WriteLine("? commands: set <Path> <value> | do <Path> [<argument>] | back | menu | trigger press|release | wait <s> | sleep | resume | quit");
                     break;
             }
         }

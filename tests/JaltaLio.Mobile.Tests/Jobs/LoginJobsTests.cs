@@ -50,6 +50,16 @@ namespace JaltaLio.Mobile.Tests.Jobs
         }
 
         [Fact]
+        public void LogOutFromTheMenu_GoesBackToTheLoginPage()
+        {
+            var output = _app.Run(Login[0], Login[1], Login[2], "do OpenVendorCommand Vendors[0]", "menu", "do LogoutCommand");
+
+            var last = output.Substring(output.LastIndexOf("=== "));
+            Assert.StartsWith("=== page LoginPage", last);
+            Assert.Contains("Email = null", last);
+        }
+
+        [Fact]
         public void ChooseLocation_ShowsItsInventory()
         {
             var output = _app.Run(Login[0], Login[1], Login[2], "do OpenVendorCommand Vendors[0]", "do OpenItemCommand Inventory",
