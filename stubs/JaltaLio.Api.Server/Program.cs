@@ -222,7 +222,7 @@ mobile.MapGet("/tags/getinventorytags", (HttpContext c) =>
         return J(new
         {
             Tags = status == store.Ready
-                ? page.Select(t => new TagModel { Key = t.Product.Key, SerialNumber = t.Serial, InventoryStatus = t.Status == "InStock" ? (t.Verified ? "Verified" : "Absent") : t.Status, ModifiedDate = t.Modified })
+                ? page.Select(t => new TagModel { Key = t.Product.Key, SerialNumber = t.Serial, InventoryStatus = t.Status == "InStock" ? (t.Verified ? "Verified" : "Absent") : "Archived", ModifiedDate = t.Modified })
                 : Enumerable.Empty<TagModel>(),
             Status = status, Count = all.Count
         });

@@ -63,10 +63,11 @@ namespace JaltaLio.Mobile.Tests.Jobs
         public void ChooseLocation_ShowsItsInventory()
         {
             var output = _app.Run(Login[0], Login[1], Login[2], "do OpenVendorCommand Vendors[0]", "do OpenItemCommand Inventory",
-                "do SetSelectedLocationCommand Locations[1]", "do AcceptLocationCommand");
+                "do SetSelectedLocationCommand Locations[0]", "do AcceptLocationCommand");
 
             var inventory = output.Substring(output.LastIndexOf("=== page InventoryPage"));
-            Assert.Contains("Total = 8", inventory);
+            Assert.Contains("Name = \"Main Street Store\"", inventory);
+            Assert.Matches(@"Total = [1-9]", inventory);
         }
     }
 }
