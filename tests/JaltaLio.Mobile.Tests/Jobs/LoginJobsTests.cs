@@ -60,6 +60,17 @@ namespace JaltaLio.Mobile.Tests.Jobs
         }
 
         [Fact]
+        public void SettingShowArchiveTags_AddsArchiveToTheDashboard()
+        {
+            var output = _app.Run(Login[0], Login[1], Login[2], "do OpenVendorCommand Vendors[0]", "menu", "do SettingsCommand",
+                "set ShowArchiveTagsMenu true", "back");
+
+            var dashboard = output.Substring(output.LastIndexOf("=== "));
+            Assert.StartsWith("=== page DashboardPage", dashboard);
+            Assert.Contains("IsArchiveTagsMenuAvailable = True", dashboard);
+        }
+
+        [Fact]
         public void ChooseLocation_ShowsItsInventory()
         {
             var output = _app.Run(Login[0], Login[1], Login[2], "do OpenVendorCommand Vendors[0]", "do OpenItemCommand Inventory",
