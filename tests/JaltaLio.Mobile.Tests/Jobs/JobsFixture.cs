@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net.Sockets;
@@ -36,10 +37,13 @@ namespace JaltaLio.Mobile.Tests.Jobs
         }
 
         /// <summary>Runs the host with the script and returns what it printed.</summary>
-        public string Run(params string[] lines)
+        public string Run(params string[] lines) => Run(null, lines);
+
+        /// <summary>Runs the host with more environment variables (e.g. JALTALIO_READER_TAGS) and the script.</summary>
+        public string Run(IDictionary<string, string> env, params string[] lines)
         {
             var data = Path.Combine(Path.GetTempPath(), "jaltalio-job-" + Guid.NewGuid().ToString("N"));
-            using var host = Start("stubs/JaltaLio.Mobile.Host", data);
+            using var host = Start("stubs/JaltaLio.Mobile.Host", data, env);
             var output = host.StandardOutput.ReadToEndAsync();
             host.StandardInput.Write(string.Join("\n", lines) + "\nquit\n");
             host.StandardInput.Close();
@@ -54,7 +58,7 @@ namespace JaltaLio.Mobile.Tests.Jobs
             _server?.Dispose();
         }
 
-        private Process Start(string project, string dataFolder)
+        private Process Start(string project, string dataFolder, IDictionary<string, string> env = null)
         {
             var info = new ProcessStartInfo("dotnet", $"run --no-build --project {Path.Combine(_root, project)}")
             {
@@ -65,6 +69,11 @@ namespace JaltaLio.Mobile.Tests.Jobs
             if (dataFolder != null)
             {
                 info.Environment["JALTALIO_DATA"] = dataFolder;
+            }
+
+            foreach (var (name, value) in env ?? new Dictionary<string, string>())
+            {
+                info.Environment[name] = value;
             }
 
             return Process.Start(info);
