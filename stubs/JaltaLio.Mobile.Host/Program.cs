@@ -27,6 +27,7 @@ namespace JaltaLio.Mobile.Host
         static readonly Queue<Dialog> Dialogs = new Queue<Dialog>();
         static readonly List<Task> Ops = new List<Task>();
         static volatile bool _reading;
+        static Page _commandPage;
         static App _app;
 
         public static int Main()
@@ -150,6 +151,7 @@ namespace JaltaLio.Mobile.Host
                 ?? type.GetMethods().FirstOrDefault(m => m.Name == "Execute" && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType != typeof(object))?.GetParameters()[0].ParameterType
                 ?? typeof(object);
             var argument = Screen.Convert(text, parameterType, vm);
+            _commandPage = Screen.Top();
             if (!command.CanExecute(argument)) { Console.WriteLine($"({path} cannot execute now)"); return; }
             if (run == null) { command.Execute(argument); return; }
             var task = (Task)run.Invoke(command, run.GetParameters().Length == 0 ? null : new[] { argument });
@@ -162,7 +164,7 @@ namespace JaltaLio.Mobile.Host
         }
 
         /// Lets the app work until the commands started have finished, the view model is not busy (at most 10 s) and the
-        /// screen has stayed the same for a moment, or a dialog waits for an answer (at most 60 s).
+        /// screen has stayed the same for a moment, or a dialog or popup waits for an answer (at most 60 s).
         static async Task Settle()
         {
             var start = DateTime.UtcNow;
@@ -174,7 +176,10 @@ namespace JaltaLio.Mobile.Host
                 lock (Dialogs) if (Dialogs.Count > 0) return;
                 await Task.Delay(50);
                 Ops.RemoveAll(t => t.IsCompleted);
-                var busy = Ops.Count > 0 || Ui.Pending > 0 || DateTime.UtcNow < start.AddSeconds(10) && Screen.IsBusy();
+                // a page waiting on the answer of a popup it opened (not one loading) leaves the turn to the user, as a dialog does
+                var waits = Screen.Top() is Rg.Plugins.Popup.Pages.PopupPage popup && popup != _commandPage
+                    && !(Screen.ViewModel is JaltaLio.Mobile.ViewModels.Base.ViewModelBase { IsLoading: true });
+                var busy = (Ops.Count > 0 || DateTime.UtcNow < start.AddSeconds(10) && Screen.IsBusy()) && !waits || Ui.Pending > 0;
                 string now;
                 try { now = Screen.Render(); } catch { now = null; }
                 quiet = !busy && now == last ? quiet + 1 : 0;
