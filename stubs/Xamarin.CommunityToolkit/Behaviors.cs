@@ -44,16 +44,12 @@ namespace Xamarin.CommunityToolkit.Behaviors
     {
         public static readonly BindableProperty EventNameProperty = BindableProperty.Create(nameof(EventName), typeof(string), typeof(EventToCommandBehavior));
         public static readonly BindableProperty CommandProperty = BindableProperty.Create(nameof(Command), typeof(ICommand), typeof(EventToCommandBehavior));
-        public static readonly BindableProperty CommandParameterProperty = BindableProperty.Create(nameof(CommandParameter), typeof(object), typeof(EventToCommandBehavior));
-        public static readonly BindableProperty EventArgsConverterProperty = BindableProperty.Create(nameof(EventArgsConverter), typeof(IValueConverter), typeof(EventToCommandBehavior));
 
         private EventInfo _eventInfo;
         private Delegate _handler;
 
         public string EventName { get => (string)GetValue(EventNameProperty); set => SetValue(EventNameProperty, value); }
         public ICommand Command { get => (ICommand)GetValue(CommandProperty); set => SetValue(CommandProperty, value); }
-        public object CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
-        public IValueConverter EventArgsConverter { get => (IValueConverter)GetValue(EventArgsConverterProperty); set => SetValue(EventArgsConverterProperty, value); }
 
         protected override void OnAttachedTo(VisualElement bindable)
         {
@@ -71,16 +67,14 @@ namespace Xamarin.CommunityToolkit.Behaviors
 
         private void OnTriggerHandled(object sender, EventArgs eventArgs)
         {
-            var parameter = CommandParameter ?? EventArgsConverter?.Convert(eventArgs, typeof(object), null, null);
-            if (Command?.CanExecute(parameter) == true)
-                Command.Execute(parameter);
+            if (Command?.CanExecute(null) == true)
+                Command.Execute(null);
         }
     }
 
     public class UserStoppedTypingBehavior : BaseBehavior<InputView>
     {
         public static readonly BindableProperty CommandProperty = BindableProperty.Create(nameof(Command), typeof(ICommand), typeof(UserStoppedTypingBehavior));
-        public static readonly BindableProperty CommandParameterProperty = BindableProperty.Create(nameof(CommandParameter), typeof(object), typeof(UserStoppedTypingBehavior));
         public static readonly BindableProperty StoppedTypingTimeThresholdProperty = BindableProperty.Create(nameof(StoppedTypingTimeThreshold), typeof(int), typeof(UserStoppedTypingBehavior), 1000);
         public static readonly BindableProperty MinimumLengthThresholdProperty = BindableProperty.Create(nameof(MinimumLengthThreshold), typeof(int), typeof(UserStoppedTypingBehavior), 0);
         public static readonly BindableProperty ShouldDismissKeyboardAutomaticallyProperty = BindableProperty.Create(nameof(ShouldDismissKeyboardAutomatically), typeof(bool), typeof(UserStoppedTypingBehavior), false);
@@ -88,7 +82,6 @@ namespace Xamarin.CommunityToolkit.Behaviors
         private CancellationTokenSource _typing;
 
         public ICommand Command { get => (ICommand)GetValue(CommandProperty); set => SetValue(CommandProperty, value); }
-        public object CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
         public int StoppedTypingTimeThreshold { get => (int)GetValue(StoppedTypingTimeThresholdProperty); set => SetValue(StoppedTypingTimeThresholdProperty, value); }
         public int MinimumLengthThreshold { get => (int)GetValue(MinimumLengthThresholdProperty); set => SetValue(MinimumLengthThresholdProperty, value); }
         public bool ShouldDismissKeyboardAutomatically { get => (bool)GetValue(ShouldDismissKeyboardAutomaticallyProperty); set => SetValue(ShouldDismissKeyboardAutomaticallyProperty, value); }
@@ -103,9 +96,8 @@ namespace Xamarin.CommunityToolkit.Behaviors
             try { await Task.Delay(StoppedTypingTimeThreshold, typing.Token); }
             catch (TaskCanceledException) { return; }
             if ((text?.Length ?? 0) < MinimumLengthThreshold) return;
-            var parameter = CommandParameter ?? text;
-            if (Command?.CanExecute(parameter) == true)
-                Device.BeginInvokeOnMainThread(() => Command.Execute(parameter));
+            if (Command?.CanExecute(text) == true)
+                Device.BeginInvokeOnMainThread(() => Command.Execute(text));
         }
     }
 }

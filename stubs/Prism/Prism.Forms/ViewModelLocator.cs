@@ -56,9 +56,6 @@ namespace Prism.Behaviors
     {
         public static readonly BindableProperty EventNameProperty = BindableProperty.Create(nameof(EventName), typeof(string), typeof(EventToCommandBehavior));
         public static readonly BindableProperty CommandProperty = BindableProperty.Create(nameof(Command), typeof(ICommand), typeof(EventToCommandBehavior));
-        public static readonly BindableProperty CommandParameterProperty = BindableProperty.Create(nameof(CommandParameter), typeof(object), typeof(EventToCommandBehavior));
-        public static readonly BindableProperty EventArgsConverterProperty = BindableProperty.Create(nameof(EventArgsConverter), typeof(IValueConverter), typeof(EventToCommandBehavior));
-        public static readonly BindableProperty EventArgsConverterParameterProperty = BindableProperty.Create(nameof(EventArgsConverterParameter), typeof(object), typeof(EventToCommandBehavior));
         public static readonly BindableProperty EventArgsParameterPathProperty = BindableProperty.Create(nameof(EventArgsParameterPath), typeof(string), typeof(EventToCommandBehavior));
 
         private EventInfo _eventInfo;
@@ -66,9 +63,6 @@ namespace Prism.Behaviors
 
         public string EventName { get => (string)GetValue(EventNameProperty); set => SetValue(EventNameProperty, value); }
         public ICommand Command { get => (ICommand)GetValue(CommandProperty); set => SetValue(CommandProperty, value); }
-        public object CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
-        public IValueConverter EventArgsConverter { get => (IValueConverter)GetValue(EventArgsConverterProperty); set => SetValue(EventArgsConverterProperty, value); }
-        public object EventArgsConverterParameter { get => GetValue(EventArgsConverterParameterProperty); set => SetValue(EventArgsConverterParameterProperty, value); }
         public string EventArgsParameterPath { get => (string)GetValue(EventArgsParameterPathProperty); set => SetValue(EventArgsParameterPathProperty, value); }
 
         protected override void OnAttachedTo(BindableObject bindable)
@@ -87,15 +81,13 @@ namespace Prism.Behaviors
 
         private void OnEventRaised(object sender, EventArgs eventArgs)
         {
-            var parameter = CommandParameter;
-            if (parameter == null && !string.IsNullOrEmpty(EventArgsParameterPath))
+            object parameter = null;
+            if (!string.IsNullOrEmpty(EventArgsParameterPath))
             {
                 parameter = eventArgs;
                 foreach (var name in EventArgsParameterPath.Split('.'))
                     parameter = parameter?.GetType().GetRuntimeProperty(name)?.GetValue(parameter);
             }
-            if (parameter == null && EventArgsConverter != null)
-                parameter = EventArgsConverter.Convert(eventArgs, typeof(object), EventArgsConverterParameter, CultureInfo.CurrentUICulture);
             if (Command?.CanExecute(parameter) == true)
                 Command.Execute(parameter);
         }

@@ -1,8 +1,9 @@
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
+using System.Text.Json;
 using System.Threading;
 using Xunit;
 
@@ -39,11 +40,25 @@ namespace JaltaLio.Mobile.Tests.Jobs
         /// <summary>Runs the host with the script and returns what it printed.</summary>
         public string Run(params string[] lines) => Run(null, lines);
 
-        /// <summary>Runs the host with more environment variables (e.g. JALTALIO_READER_TAGS) and the script.</summary>
-        public string Run(IDictionary<string, string> env, params string[] lines)
+        /// <summary>Runs the script with only those tags in the simulated reader's field.</summary>
+        public string RunWithTagsInField(string[] epcs, params string[] lines)
+        {
+            var file = Path.Combine(Path.GetTempPath(), "jaltalio-tags-" + Guid.NewGuid().ToString("N") + ".json");
+            File.WriteAllText(file, JsonSerializer.Serialize(epcs.Select((epc, i) => new { epc, tid = $"E2801160{i:X16}", rssi = -40 })));
+            try
+            {
+                return Run(file, lines);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        private string Run(string tagsFile, string[] lines)
         {
             var data = Path.Combine(Path.GetTempPath(), "jaltalio-job-" + Guid.NewGuid().ToString("N"));
-            using var host = Start("stubs/JaltaLio.Mobile.Host", data, env);
+            using var host = Start("stubs/JaltaLio.Mobile.Host", data, tagsFile);
             var output = host.StandardOutput.ReadToEndAsync();
             host.StandardInput.Write(string.Join("\n", lines) + "\nquit\n");
             host.StandardInput.Close();
@@ -58,7 +73,7 @@ namespace JaltaLio.Mobile.Tests.Jobs
             _server?.Dispose();
         }
 
-        private Process Start(string project, string dataFolder, IDictionary<string, string> env = null)
+        private Process Start(string project, string dataFolder, string tagsFile = null)
         {
             var info = new ProcessStartInfo("dotnet", $"run --no-build --project {Path.Combine(_root, project)}")
             {
@@ -71,9 +86,9 @@ namespace JaltaLio.Mobile.Tests.Jobs
                 info.Environment["JALTALIO_DATA"] = dataFolder;
             }
 
-            foreach (var (name, value) in env ?? new Dictionary<string, string>())
+            if (tagsFile != null)
             {
-                info.Environment[name] = value;
+                info.Environment["JALTALIO_READER_TAGS"] = tagsFile;
             }
 
             return Process.Start(info);

@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 namespace JaltaLio.Mobile.Tests.Jobs
@@ -6,6 +7,8 @@ namespace JaltaLio.Mobile.Tests.Jobs
     public class LoginJobsTests
     {
         internal static readonly string[] Login = { "set Email demo@jaltalio.example", "set Password demo123", "do LoginCommand" };
+
+        internal static readonly string[] Dashboard = Login.Append("do OpenVendorCommand Vendors[0]").ToArray();
 
         private readonly JobsFixture _app;
 

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Text.Json;
 using JaltaLio.Common;
 using Xunit;
 
@@ -16,8 +14,6 @@ namespace JaltaLio.Mobile.Tests.Jobs
     [Collection(JobsCollection.Name)]
     public class OrdersJobsTests
     {
-        private static readonly string[] Dashboard = LoginJobsTests.Login.Append("do OpenVendorCommand Vendors[0]").ToArray();
-
         private static readonly string[] ScanAndSave = { "wait 5", "trigger press", "wait 1", "trigger release", "do SaveCommand" };
 
         private readonly JobsFixture _app;
@@ -44,7 +40,7 @@ namespace JaltaLio.Mobile.Tests.Jobs
         {
             var name = "TO-" + Guid.NewGuid().ToString("N").Substring(0, 6);
 
-            var output = RunWithTagsInField(Tags("0361234", 77, 2), CreateTransferOrder(name, "Scarf")
+            var output = _app.RunWithTagsInField(Tags("0361234", 77, 2), CreateTransferOrder(name, "Scarf")
                 .Concat(new[] { "do OpenVerifyOrderCommand" }).Concat(ScanAndSave)
                 .Concat(new[] { "do SaveCommand", "do YesCommand", "do OpenOrderDetailPageCommand OrderItems[0]" }).ToArray());
 
@@ -58,7 +54,7 @@ namespace JaltaLio.Mobile.Tests.Jobs
         [Fact]
         public void ReceiveTransferOrder_VerifiesItsTagsAndCompletesIt()
         {
-            var output = RunWithTagsInField(Tags("0614141", 12345, 6, 7), Dashboard.Concat(new[]
+            var output = _app.RunWithTagsInField(Tags("0614141", 12345, 6, 7), LoginJobsTests.Dashboard.Concat(new[]
             {
                 "do OpenItemCommand TransferOrdersReceiving", "do SetSelectedLocationCommand Locations[0]", "do AcceptLocationCommand",
                 "do OpenOrderDetailPageCommand OrderItems[0]", "do OpenVerifyOrderCommand"
@@ -74,7 +70,7 @@ namespace JaltaLio.Mobile.Tests.Jobs
         [Fact]
         public void VerifyPurchaseOrder_ReceivesItsTagsAndCompletesIt()
         {
-            var output = RunWithTagsInField(Tags("0614141", 12346, 101, 102, 103), Dashboard.Concat(new[]
+            var output = _app.RunWithTagsInField(Tags("0614141", 12346, 101, 102, 103), LoginJobsTests.Dashboard.Concat(new[]
             {
                 "do OpenItemCommand TransferOrdersReceiving", "do SetSelectedLocationCommand Locations[1]", "do AcceptLocationCommand",
                 "do OpenOrderDetailPageCommand OrderItems[0]", "do OpenVerifyOrderCommand"
@@ -89,7 +85,7 @@ namespace JaltaLio.Mobile.Tests.Jobs
         [Fact]
         public void VerifySaleOrder_VerifiesItsTagsAndCompletesIt()
         {
-            var output = RunWithTagsInField(Tags("0614141", 12345, 1, 2), Dashboard.Concat(new[]
+            var output = _app.RunWithTagsInField(Tags("0614141", 12345, 1, 2), LoginJobsTests.Dashboard.Concat(new[]
             {
                 "do OpenItemCommand TransferOrdersShipping", "do SetSelectedLocationCommand Locations[0]", "do AcceptLocationCommand",
                 "do OpenOrderDetailPageCommand OrderItems[0]", "do OpenVerifyOrderCommand"
@@ -103,7 +99,7 @@ namespace JaltaLio.Mobile.Tests.Jobs
         }
 
         /// <summary>Ship list of North Warehouse (with creating allowed in the settings), a new order to the Delivery Van with one product.</summary>
-        private static IEnumerable<string> CreateTransferOrder(string name, string product = "Denim") => Dashboard.Concat(new[]
+        private static IEnumerable<string> CreateTransferOrder(string name, string product = "Denim") => LoginJobsTests.Dashboard.Concat(new[]
         {
             "do OpenItemCommand Settings", "set AllowCreatingTransferOrders true", "back",
             "do OpenItemCommand TransferOrdersShipping", "do SetSelectedLocationCommand Locations[1]", "do AcceptLocationCommand",
@@ -114,21 +110,6 @@ namespace JaltaLio.Mobile.Tests.Jobs
         /// <summary>The SGTIN-96 EPCs of one product's serials.</summary>
         private static string[] Tags(string companyPrefix, long itemReference, params long[] serials) =>
             serials.Select(s => Sgtin96.GetHexString(companyPrefix, itemReference, s)).ToArray();
-
-        /// <summary>Runs the script with those tags in the reader's field.</summary>
-        private string RunWithTagsInField(string[] epcs, string[] lines)
-        {
-            var file = Path.Combine(Path.GetTempPath(), "jaltalio-tags-" + Guid.NewGuid().ToString("N") + ".json");
-            File.WriteAllText(file, JsonSerializer.Serialize(epcs.Select((epc, i) => new { epc, tid = $"E2801160{i:X16}", rssi = -40 })));
-            try
-            {
-                return _app.Run(new Dictionary<string, string> { ["JALTALIO_READER_TAGS"] = file }, lines);
-            }
-            finally
-            {
-                File.Delete(file);
-            }
-        }
 
         private static string Last(string output, string screen)
         {

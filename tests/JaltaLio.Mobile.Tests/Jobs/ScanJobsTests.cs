@@ -1,8 +1,5 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Text.Json;
 using System.Text.RegularExpressions;
 using JaltaLio.Common;
 using Xunit;
@@ -17,8 +14,6 @@ namespace JaltaLio.Mobile.Tests.Jobs
     [Collection(JobsCollection.Name)]
     public class ScanJobsTests
     {
-        private static readonly string[] Dashboard = LoginJobsTests.Login.Append("do OpenVendorCommand Vendors[0]").ToArray();
-
         private static readonly string[] Scan = { "wait 2", "trigger press", "trigger release" };
 
         private static readonly string[] Upload = { "do FinishScanSessionCommand", "do UploadScanSessionCommand", "do YesCommand", "wait 2", "back" };
@@ -30,7 +25,7 @@ namespace JaltaLio.Mobile.Tests.Jobs
         [Fact]
         public void ScanAndUpload_AddsTheNewTagsToTheLocationsInventory()
         {
-            var output = _app.Run(Dashboard.Concat(new[]
+            var output = _app.Run(LoginJobsTests.Dashboard.Concat(new[]
                 {
                     "do OpenItemCommand Inventory", "do SetSelectedLocationCommand Locations[1]", "do AcceptLocationCommand", "back",
                     "do OpenItemCommand AddToInventory"
@@ -48,7 +43,7 @@ namespace JaltaLio.Mobile.Tests.Jobs
         [Fact]
         public void PostponeAScan_KeepsItInTheSavedSessionsToContinueLater()
         {
-            var output = _app.Run(Dashboard.Concat(new[] { "do OpenItemCommand AddToInventory", "do SetSelectedLocationCommand Locations[1]" })
+            var output = _app.Run(LoginJobsTests.Dashboard.Concat(new[] { "do OpenItemCommand AddToInventory", "do SetSelectedLocationCommand Locations[1]" })
                 .Concat(Scan).Concat(new[]
                 {
                     "do AskPostponeScanSessionCommand", "do YesCommand", "shelf check", "do GoToSavedSessionsCommand",
@@ -67,7 +62,7 @@ namespace JaltaLio.Mobile.Tests.Jobs
         [Fact]
         public void InventoryAudit_MakesTheVerifiedTagsOfTheLocationAbsent()
         {
-            var output = _app.Run(Dashboard.Concat(new[]
+            var output = _app.Run(LoginJobsTests.Dashboard.Concat(new[]
             {
                 "do OpenItemCommand Inventory", "do SetSelectedLocationCommand Locations[0]", "do AcceptLocationCommand", "set Mode Verified", "back",
                 "do OpenItemCommand AddToInventory", "wait 2", "do AskAuditCommand", "do ExecuteAuditCommand", "back",
@@ -84,7 +79,7 @@ namespace JaltaLio.Mobile.Tests.Jobs
         [Fact]
         public void ArchiveTags_TakesTheScannedTagsOutOfTheLocationsStock()
         {
-            var output = RunWithTagsInField(new[] { Sgtin96.GetHexString("0361234", 77, 1) }, Dashboard.Concat(new[]
+            var output = _app.RunWithTagsInField(new[] { Sgtin96.GetHexString("0361234", 77, 1) }, LoginJobsTests.Dashboard.Concat(new[]
                 {
                     "do OpenItemCommand Inventory", "do SetSelectedLocationCommand Locations[0]", "do AcceptLocationCommand", "back",
                     "do OpenItemCommand Settings", "set ShowArchiveTagsMenu true", "back", "do OpenItemCommand ArchiveTags"
@@ -102,7 +97,7 @@ namespace JaltaLio.Mobile.Tests.Jobs
         [Fact]
         public void ReadRawEpcs_ListsEachTagInTheFieldOnce()
         {
-            var output = _app.Run(Dashboard.Concat(new[] { "do OpenItemCommand RawTags", "trigger press", "wait 1", "trigger release", "do ClearCommand" }).ToArray());
+            var output = _app.Run(LoginJobsTests.Dashboard.Concat(new[] { "do OpenItemCommand RawTags", "trigger press", "wait 1", "trigger release", "do ClearCommand" }).ToArray());
 
             var read = Screen(After(output, "trigger release"), "=== page RawTagsPage");
             Assert.Equal(5, Count(read, "UniqueCount"));
@@ -114,7 +109,7 @@ namespace JaltaLio.Mobile.Tests.Jobs
         [Fact]
         public void SeekATag_ShowsHowNearItIsWhileTheTriggerIsHeld()
         {
-            var output = _app.Run(Dashboard.Concat(new[]
+            var output = _app.Run(LoginJobsTests.Dashboard.Concat(new[]
             {
                 "do OpenItemCommand SearchSeek", "do SearchCommand Tee", "set Selected Products[0]", "do BeginSearchCommand", "trigger press", "trigger release"
             }).ToArray());
@@ -127,7 +122,7 @@ namespace JaltaLio.Mobile.Tests.Jobs
         [Fact]
         public void WriteATag_EncodesANewSerialOfTheProductOnTheTag()
         {
-            var output = RunWithTagsInField(new[] { "E2000017221101011890AAAA" }, Dashboard.Concat(new[]
+            var output = _app.RunWithTagsInField(new[] { "E2000017221101011890AAAA" }, LoginJobsTests.Dashboard.Concat(new[]
             {
                 "do OpenItemCommand WriteTags", "do NavigateToSingleTagEncoding", "do SetSelectedLocationCommand Locations[1]", "do AcceptLocationCommand",
                 "do SearchCommand Scarf", "set Selected Products[0]", "1", "do WriteTagCommand", "Finish",
@@ -146,7 +141,7 @@ namespace JaltaLio.Mobile.Tests.Jobs
         [Fact]
         public void BulkEncode_WritesTheProductOnTheTagsWithoutAKnownProduct()
         {
-            var output = _app.Run(Dashboard.Concat(new[]
+            var output = _app.Run(LoginJobsTests.Dashboard.Concat(new[]
             {
                 "do OpenItemCommand WriteTags", "do NavigateToBulkEncoding", "wait 2", "do SetSelectedLocationCommand Locations[1]", "do AcceptLocationCommand",
                 "set SearchInput Scarf", "do SearchProductsCommand", "do SelectProductCommand ProductsBySearch[0]", "trigger press", "trigger release",
@@ -170,7 +165,7 @@ namespace JaltaLio.Mobile.Tests.Jobs
         [Fact]
         public void ReaderConnection_ShowsTheReaderAndKeepsItsSettings()
         {
-            var output = _app.Run(Dashboard.Concat(new[]
+            var output = _app.Run(LoginJobsTests.Dashboard.Concat(new[]
             {
                 "do OpenItemCommand Connection", "do SettingsCommand", "set IsBuzzerEnabled false", "back", "do SettingsCommand"
             }).ToArray());
@@ -186,7 +181,7 @@ namespace JaltaLio.Mobile.Tests.Jobs
         [Fact]
         public void ProductsSync_KeepsTheVendorsCatalogueOnTheDevice()
         {
-            var output = _app.Run(Dashboard.Concat(new[]
+            var output = _app.Run(LoginJobsTests.Dashboard.Concat(new[]
             {
                 "do OpenItemCommand Settings", "do ProductsReloadCommand", "back", "do OpenItemCommand TestProducts", "do LocalDbCommand", "n", "ok"
             }).ToArray());
@@ -240,21 +235,6 @@ namespace JaltaLio.Mobile.Tests.Jobs
             var match = Regex.Matches(text, $@"^\s*{name} = (\d+)", RegexOptions.Multiline).LastOrDefault();
             Assert.True(match != null, $"'{name}' not shown in:\n{text}");
             return int.Parse(match.Groups[1].Value);
-        }
-
-        /// <summary>Runs the script with only those tags in the reader's field.</summary>
-        private string RunWithTagsInField(string[] epcs, string[] lines)
-        {
-            var file = Path.Combine(Path.GetTempPath(), "jaltalio-tags-" + Guid.NewGuid().ToString("N") + ".json");
-            File.WriteAllText(file, JsonSerializer.Serialize(epcs.Select((epc, i) => new { epc, tid = $"E2801160{i:X16}", rssi = -40 })));
-            try
-            {
-                return _app.Run(new Dictionary<string, string> { ["JALTALIO_READER_TAGS"] = file }, lines);
-            }
-            finally
-            {
-                File.Delete(file);
-            }
         }
     }
 }
