@@ -204,6 +204,21 @@ namespace JaltaLio.Mobile.Tests.Jobs
             Assert.DoesNotContain("xception", output.Substring(output.IndexOf("> do SearchCommand Booth", StringComparison.Ordinal)));
         }
 
+        [Fact]
+        public void ChangeVendor_ScanRecognisesTheNewVendorsTags()
+        {
+            var output = _app.RunWithTagsInField(new[] { Sgtin96.GetHexString("088555501", 42, 1), Sgtin96.GetHexString("088555501", 43, 1) },
+                LoginJobsTests.Dashboard.Concat(new[]
+                {
+                    "do ChangeVendorCommand", "do OpenVendorCommand Vendors[1]", "do LocationSelectModeCommand Store", "back",
+                    "do OpenItemCommand AddToInventory", "do SetSelectedLocationCommand Locations[0]"
+                }).Concat(Scan).ToArray());
+
+            var scanned = Screen(After(output, "trigger release"), "=== page AddToInventoryPage");
+            Assert.Equal(2, Count(scanned, "Found"));
+            Assert.Equal(0, Count(scanned, "Unknown"));
+        }
+
         /// <summary>What the program printed after the script line (the first or last time it was given; or the nth time).</summary>
         private static string After(string output, string line, bool last = false, int nth = 0)
         {

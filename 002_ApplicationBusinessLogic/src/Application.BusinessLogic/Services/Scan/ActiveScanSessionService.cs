@@ -19,7 +19,7 @@ namespace JaltaLio.Mobile.Application.BusinessLogic.Services.Scan
     public class ActiveScanSessionService : IActiveScanSessionService, IDisposable
     {
 
-        private readonly ITagToProductMapperService _tagToProductMapperService;
+        private ITagToProductMapperService _tagToProductMapperService;
         private readonly IDispatcherWithTimer _dispatcherWithTimer;
         private readonly IUniqueFifoCacheService<string> _uniqueFifoCacheService;
         private readonly TagParser _tagParser;
@@ -163,8 +163,9 @@ namespace JaltaLio.Mobile.Application.BusinessLogic.Services.Scan
 
         private void OnCommandsExecutedEvent(Core.Enums.enCommand command, object param = null)
         {
-            if(command == Core.Enums.enCommand.ProceedExit)
+            if(command == Core.Enums.enCommand.VendorChanged)
             {
+                _tagToProductMapperService = ContainerLocator.Current.Resolve<ITagToProductMapperService>();
                 CreateAndInitDateServices();
             }
         }

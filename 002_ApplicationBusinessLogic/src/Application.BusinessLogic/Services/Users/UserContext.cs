@@ -61,6 +61,7 @@ namespace JaltaLio.Mobile.Application.BusinessLogic.Services.Users
             }
 
             await _commandsBus.SendCommandAsync(enCommand.PrepareDatabase);
+            _commandsBus.SendCommand(enCommand.VendorChanged);
             _commandsBus.SendCommand(enCommand.ReloadMainPage);
         }
 

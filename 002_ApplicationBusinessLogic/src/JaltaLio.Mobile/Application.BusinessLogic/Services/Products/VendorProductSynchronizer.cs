@@ -1,4 +1,5 @@
 using Microsoft.Extensions.Logging;
+using Prism.Ioc;
 using JaltaLio.API.Models.Products;
 using JaltaLio.Common.Pagination;
 using JaltaLio.Constant.Enums.Products;
@@ -19,7 +20,7 @@ namespace JaltaLio.Mobile.Application.BusinessLogic.Services.Products
     internal class VendorProductSynchronizer : IVendorProductSynchronizer
     {
         private readonly ILogger _logger;
-        private readonly IVendorProductService _vendorProductService;
+        private IVendorProductService _vendorProductService;
         private readonly IApplicationPreferences _applicationPreferences;
         private readonly IUserContext _userContext;
         private readonly IProductsService _productService;
@@ -92,6 +93,7 @@ namespace JaltaLio.Mobile.Application.BusinessLogic.Services.Products
             if (_userContext.Vendor == null)
                 throw new ArgumentNullException($"{nameof(_userContext.Vendor)} can not be null to perform {nameof(SynchronizeProductsInternalAsync)}");
 
+            _vendorProductService = ContainerLocator.Current.Resolve<IVendorProductService>();
             if (!lastSyncDate.HasValue)
             {
                 await _vendorProductService.DeleteAllProductsAsync();
