@@ -1,7 +1,7 @@
 // Stand-in for the Android head's MainActivity (010, MainActivity.cs) and the phone's buttons: starts `new App(new
 // HostInitializer())` on a main (UI) thread, hands unhandled exceptions to the App as MainActivity does, and reads lines
-// from standard input: set <Path> <value> | do <Path> [<argument>] | back | menu | trigger press|release | wait <s> | sleep |
-// resume | quit. Every alert, action sheet and prompt is printed and the next line is its answer; after each line the
+// from standard input: set <Path> <value> | do <Path> [<argument>] | press <Name> | value <Name> <value> | back | menu |
+// trigger press|release | wait <s> | sleep | resume | quit. Every alert, action sheet and prompt is printed and the next line is its answer; after each line the
 // screen is printed (Screen.cs).
 using System;
 using System.Collections.Concurrent;
@@ -25,7 +25,7 @@ namespace JaltaLio.Mobile.Host
         static readonly MainThread Ui = new MainThread();
         static readonly Channel<string> Input = Channel.CreateUnbounded<string>();
         static readonly Queue<Dialog> Dialogs = new Queue<Dialog>();
-        static readonly List<Task> Ops = new List<Task>();
+        static readonly List<(Task Task, Page Page)> Ops = new List<(Task, Page)>();
         static volatile bool _reading;
         static Page _commandPage;
         static App _app;
@@ -103,6 +103,12 @@ namespace JaltaLio.Mobile.Host
                 case "do":
                     Do(Arg(1), Arg(2));
                     break;
+                case "press":
+                    Press(Arg(1));
+                    break;
+                case "value":
+                    Screen.Set(Screen.Find(Arg(1)), "Value", Arg(2) ?? "");
+                    break;
                 case "back":
                     Rg.Plugins.Popup.Popup.SendBackPressed(() =>
                     {
@@ -134,7 +140,7 @@ namespace JaltaLio.Mobile.Host
                     _app.SendResume();
                     break;
                 default:
-                    Console.WriteLine("? commands: set <Path> <value> | do <Path> [<argument>] | back | menu | trigger press|release | wait <s> | sleep | resume | quit");
+                    Console.WriteLine("? commands: set <Path> <value> | do <Path> [<argument>] | press <Name> | value <Name> <value> | back | menu | trigger press|release | wait <s> | sleep | resume | quit");
                     break;
             }
         }
@@ -144,18 +150,35 @@ namespace JaltaLio.Mobile.Host
         {
             var vm = Screen.ViewModel ?? throw new InvalidOperationException("the page has no view model");
             var command = Screen.Resolve(vm, path ?? "") as ICommand ?? throw new InvalidOperationException($"{path} is not a command");
+            Run(command, path, text != null, parameterType => Screen.Convert(text, parameterType, vm));
+        }
+
+        /// Presses a named button: runs its Command with its CommandParameter, or else raises its Clicked.
+        static void Press(string name)
+        {
+            var element = Screen.Find(name);
+            if (element.GetType().GetProperty("Command")?.GetValue(element) is ICommand command)
+            {
+                var parameter = element.GetType().GetProperty("CommandParameter")?.GetValue(element);
+                Run(command, name, parameter != null, _ => parameter);
+            }
+            else (element.GetType().GetMethod("SendClicked") ?? throw new InvalidOperationException($"{name} has no Command and no Clicked")).Invoke(element, null);
+        }
+
+        static void Run(ICommand command, string path, bool hasArgument, Func<Type, object> argumentOfType)
+        {
             var type = command.GetType();
             var runs = type.GetMethods().Where(m => m.Name == "ExecuteAsync" && m.GetParameters().Length <= 1 && typeof(Task).IsAssignableFrom(m.ReturnType)).ToList();
-            var run = runs.FirstOrDefault(m => m.GetParameters().Length == (text == null ? 0 : 1)) ?? runs.FirstOrDefault();
+            var run = runs.FirstOrDefault(m => m.GetParameters().Length == (hasArgument ? 1 : 0)) ?? runs.FirstOrDefault();
             var parameterType = run?.GetParameters().FirstOrDefault()?.ParameterType
                 ?? type.GetMethods().FirstOrDefault(m => m.Name == "Execute" && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType != typeof(object))?.GetParameters()[0].ParameterType
                 ?? typeof(object);
-            var argument = Screen.Convert(text, parameterType, vm);
+            var argument = argumentOfType(parameterType);
             _commandPage = Screen.Top();
             if (!command.CanExecute(argument)) { Console.WriteLine($"({path} cannot execute now)"); return; }
             if (run == null) { command.Execute(argument); return; }
             var task = (Task)run.Invoke(command, run.GetParameters().Length == 0 ? null : new[] { argument });
-            Ops.Add(Observe(task));
+            Ops.Add((Observe(task), _commandPage));
         }
 
         static async Task Observe(Task task)
@@ -175,11 +198,12 @@ namespace JaltaLio.Mobile.Host
             {
                 lock (Dialogs) if (Dialogs.Count > 0) return;
                 await Task.Delay(50);
-                Ops.RemoveAll(t => t.IsCompleted);
+                Ops.RemoveAll(o => o.Task.IsCompleted);
                 // a page waiting on the answer of a popup it opened (not one loading) leaves the turn to the user, as a dialog does
-                var waits = Screen.Top() is Rg.Plugins.Popup.Pages.PopupPage popup && popup != _commandPage
-                    && !(Screen.ViewModel is JaltaLio.Mobile.ViewModels.Base.ViewModelBase { IsLoading: true });
-                var busy = (Ops.Count > 0 || DateTime.UtcNow < start.AddSeconds(10) && Screen.IsBusy()) && !waits || Ui.Pending > 0;
+                var top = Screen.Top();
+                var loading = Screen.ViewModel is JaltaLio.Mobile.ViewModels.Base.ViewModelBase { IsLoading: true };
+                bool Waits(Page page) => top is Rg.Plugins.Popup.Pages.PopupPage && page != top && !loading;
+                var busy = Ops.Any(o => !Waits(o.Page)) || DateTime.UtcNow < start.AddSeconds(10) && Screen.IsBusy() && !Waits(_commandPage) || Ui.Pending > 0;
                 string now;
                 try { now = Screen.Render(); } catch { now = null; }
                 quiet = !busy && now == last ? quiet + 1 : 0;

@@ -1,5 +1,6 @@
 // Stand-in for the phone's screen: the top popup or current page as text (its view model's properties and commands),
-// and the paths ("Vendors[1].Name") that `set` and `do` use to reach into the view model.
+// the paths ("Vendors[1].Name") that `set` and `do` use to reach into the view model, and the named elements that `press`
+// and `value` use.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -29,6 +30,20 @@ namespace JaltaLio.Mobile.Host
         }
 
         public static object ViewModel => Top()?.BindingContext;
+
+        /// The element of that x:Name in the page or popup on screen, or inside a control it holds (each keeps its own names).
+        public static Element Find(string name)
+        {
+            var pending = new Stack<Element>(new Element[] { Top() });
+            while (pending.Count > 0)
+            {
+                var element = pending.Pop();
+                if (element == null) continue;
+                if (Xamarin.Forms.Internals.NameScope.GetNameScope(element)?.FindByName(name) is Element found) return found;
+                foreach (var child in element.LogicalChildrenInternal) pending.Push(child);
+            }
+            throw new InvalidOperationException($"nothing named {name} on screen");
+        }
 
         public static bool IsBusy() => Try(() => Resolve(ViewModel, "IsBusy") is true);
 

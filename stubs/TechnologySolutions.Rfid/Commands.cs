@@ -105,6 +105,12 @@ namespace TechnologySolutions.Rfid.AsciiProtocol.Commands
 
         internal TagFields Report { get; set; } = TagFields.Epc;
 
+        public override string CommandLine() => base.CommandLine() + QueryParameters();
+
+        /// <summary>The output power and query session, as the command line carries them.</summary>
+        internal string QueryParameters() =>
+            (OutputPower == null ? "" : $" -o {OutputPower}") + (QuerySession == null ? "" : $" -qs {QuerySession.ToString().ToLowerInvariant()}");
+
         public void ApplyQuery(TagFilter filter) => filter.ApplyQuery(this);
         public void ApplySelect(TagFilter filter) => filter.ApplySelect(this);
         public void ApplyReport(TagFields fields) => Report = fields;

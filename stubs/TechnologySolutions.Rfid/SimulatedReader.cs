@@ -2,6 +2,7 @@
 // from the tags in its field, read from the JSON file named by JALTALIO_READER_TAGS (default: reader-tags.json beside the
 // assembly; an array of { "epc", "tid", "rssi" }). Writes and locks change the tags in memory. The host presses and
 // releases the trigger with PressTrigger/ReleaseTrigger; while it is held, the single-press action repeats every 250 ms.
+// Each command is echoed as "CS: " and its command line, with the output power and query session it carries.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -212,7 +213,7 @@ namespace TechnologySolutions.Rfid.Simulation
 
         private static void RunTriggered(TranspondersCommandBase command)
         {
-            Emit("CS: " + command.CommandName);
+            Emit("CS: " + command.CommandName + command.QueryParameters());
             Emit(Run(command) ? "OK:" : "ER: 005");
         }
 

@@ -1,5 +1,6 @@
 // Stand-in for Xamarin.Essentials (not served here): device facts as plain values, the main thread run inline,
-// connectivity (settable), and Clipboard/Email/Browser/AppInfo calls recorded in static lists.
+// connectivity (settable), Browser/AppInfo calls recorded in static lists, and the e-mail and clipboard text the device is
+// handed printed as the Bluetooth settings stand-in does.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -94,16 +95,11 @@ namespace Xamarin.Essentials
 
     public static class Clipboard
     {
-        public static List<string> Texts { get; } = new List<string>();
-        public static bool HasText => Texts.Count > 0;
-
         public static Task SetTextAsync(string text)
         {
-            Texts.Add(text);
+            Console.WriteLine($"[device] clipboard: {text}");
             return Task.CompletedTask;
         }
-
-        public static Task<string> GetTextAsync() => Task.FromResult(HasText ? Texts[Texts.Count - 1] : null);
     }
 
     public class EmailAttachment
@@ -122,11 +118,10 @@ namespace Xamarin.Essentials
 
     public static class Email
     {
-        public static List<EmailMessage> Composed { get; } = new List<EmailMessage>();
-
         public static Task ComposeAsync(EmailMessage message)
         {
-            Composed.Add(message);
+            Console.WriteLine($"[device] e-mail to {string.Join(", ", message.To)}, subject \"{message.Subject}\", attachments: "
+                + string.Join(", ", message.Attachments.ConvertAll(a => a.FullPath)));
             return Task.CompletedTask;
         }
     }

@@ -122,6 +122,7 @@ namespace Xamarin.Forms
         public ImageSource ImageSource { get => (ImageSource)GetValue(ImageSourceProperty); set => SetValue(ImageSourceProperty, value); }
         public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
         public event EventHandler Clicked;
+        public void SendClicked() => Clicked?.Invoke(this, EventArgs.Empty);
     }
 
     public class ImageButton : View
@@ -141,6 +142,7 @@ namespace Xamarin.Forms
         public int CornerRadius { get => (int)GetValue(CornerRadiusProperty); set => SetValue(CornerRadiusProperty, value); }
         public Color BorderColor { get => (Color)GetValue(BorderColorProperty); set => SetValue(BorderColorProperty, value); }
         public event EventHandler Clicked;
+        public void SendClicked() => Clicked?.Invoke(this, EventArgs.Empty);
     }
 
     public class Image : View

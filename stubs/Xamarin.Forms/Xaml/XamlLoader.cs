@@ -1,5 +1,6 @@
 // Stand-in for Xamarin.Forms.Xaml (not served here): LoadFromXaml creates only the x:Name'd elements (with the child views of a
-// named layout) and the keyed resources.
+// named layout), the app's own XAML controls (with their attributes; outside a created layout they join the root's logical
+// children) and the keyed resources.
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
@@ -90,13 +91,18 @@ namespace Xamarin.Forms.Xaml
                 }
                 var name = (string)child.Attribute(XName.Get("Name", X));
                 object instance = null;
-                if ((name != null || children != null) && !local.Contains("."))
+                var type = local.Contains(".") ? null : ResolveType(child, child.Name, ctx.Assembly);
+                var ownXaml = type?.GetField("__XamlSource", BindingFlags.NonPublic | BindingFlags.Static) != null;
+                if (name != null || children != null || ownXaml)
                 {
-                    var type = ResolveType(child, child.Name, ctx.Assembly);
                     try { if (type != null && type.GetConstructor(Type.EmptyTypes) != null) instance = Activator.CreateInstance(type); }
                     catch (Exception) { }
                     if (instance != null && name != null) ctx.Scope.RegisterName(name, instance);
                     if (instance is View view && children != null) children.Add(view);
+                    else if (instance is View control && ownXaml && ctx.Root is Element root) root.AddLogicalChild(control);
+                    if (instance != null && ownXaml)
+                        foreach (var attr in child.Attributes().Where(a => a.Name.Namespace == XNamespace.None && !a.IsNamespaceDeclaration))
+                            SetMember(instance, child, attr.Name.LocalName, attr.Value, ctx);
                 }
                 Walk(child, ctx, (instance as Layout<View>)?.Children);
             }

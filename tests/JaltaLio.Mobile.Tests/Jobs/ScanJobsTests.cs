@@ -205,6 +205,23 @@ namespace JaltaLio.Mobile.Tests.Jobs
         }
 
         [Fact]
+        public void TuneScanParameters_ShowInTheReadersNextInventoryCommand()
+        {
+            var output = _app.Run(LoginJobsTests.Dashboard.Concat(new[]
+            {
+                "do OpenItemCommand Settings", "set ShowArchiveTagsMenu true", "back", "do OpenItemCommand ArchiveTags",
+                "do SetSelectedLocationCommand Locations[0]", "wait 2", "press ctrBorderedImageButtonSettings",
+                "do SelectScanModeCommand ScanModes[0]", "do SelectSessionCommand Sessions[2]", "ok", "do ApplyCommand",
+                "press ctrBorderedButtonDensitySessionMode", "value ctrSlider 18", "wait 1"
+            }).ToArray());
+
+            Assert.Contains("=== popup ScanReaderSettingsPopUp", After(output, "press ctrBorderedImageButtonSettings"));
+            Assert.Contains("-qs s2\n", After(output, "do ApplyCommand"));
+            Assert.Contains("-qs s3\n", After(output, "press ctrBorderedButtonDensitySessionMode"));
+            Assert.Contains("CS: .iv -x -n -p -o 18 -qs s3\n", After(output, "wait 1"));
+        }
+
+        [Fact]
         public void ChangeVendor_ScanRecognisesTheNewVendorsTags()
         {
             var output = _app.RunWithTagsInField(new[] { Sgtin96.GetHexString("088555501", 42, 1), Sgtin96.GetHexString("088555501", 43, 1) },
