@@ -18,11 +18,11 @@ namespace EFCore.BulkExtensions.Sqlite
 
     public static class DbContextBulkExtensions
     {
-        public static Task BulkInsertAsync<T>(this DbContext context, IList<T> entities, BulkConfig bulkConfig = null) where T : class =>
-            Run(context, entities, bulkConfig, (table, columns, keys, e) => Insert(context, table, columns, e));
+        public static Task BulkInsertAsync<T>(this DbContext context, IList<T> entities) where T : class =>
+            Run(context, entities, null, (table, columns, keys, e) => Insert(context, table, columns, e));
 
         // Updates the row whose UpdateByProperties (default: the primary key) match, else inserts it.
-        public static Task BulkInsertOrUpdateAsync<T>(this DbContext context, IList<T> entities, BulkConfig bulkConfig = null) where T : class =>
+        public static Task BulkInsertOrUpdateAsync<T>(this DbContext context, IList<T> entities, BulkConfig bulkConfig) where T : class =>
             Run(context, entities, bulkConfig, async (table, columns, keys, e) =>
             {
                 var set = columns.Where(c => !keys.Contains(c)).ToList();
@@ -35,7 +35,7 @@ namespace EFCore.BulkExtensions.Sqlite
                 }
             });
 
-        public static Task BulkDeleteAsync<T>(this DbContext context, IList<T> entities, BulkConfig bulkConfig = null) where T : class =>
+        public static Task BulkDeleteAsync<T>(this DbContext context, IList<T> entities) where T : class =>
             Run(context, entities, null, (table, columns, keys, e) =>
                 context.Database.ExecuteSqlRawAsync($"DELETE FROM \"{table}\" WHERE {Where(keys, 0)}", keys.Select(p => Value(p, e)).ToArray()));
 

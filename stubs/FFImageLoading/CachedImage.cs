@@ -7,21 +7,15 @@ using Xamarin.Forms;
 
 namespace FFImageLoading.Work
 {
-    public interface ITransformation
-    {
-        string Key { get; }
-    }
+    public interface ITransformation { }
 }
 
 namespace FFImageLoading.Transformations
 {
     public class TintTransformation : ITransformation
     {
-        public TintTransformation() { }
-        public TintTransformation(string hexColor) => HexColor = hexColor;
-        public string HexColor { get; set; }
+        public TintTransformation(string hexColor) { }
         public bool EnableSolidColor { get; set; }
-        public string Key => "TintTransformation" + HexColor + EnableSolidColor;
     }
 }
 
@@ -29,13 +23,7 @@ namespace FFImageLoading.Forms
 {
     public static class CachedImageEvents
     {
-        public class ErrorEventArgs : EventArgs
-        {
-            public ErrorEventArgs(Exception exception) => Exception = exception;
-            public Exception Exception { get; }
-        }
-
-        public class SuccessEventArgs : EventArgs { }
+        public class ErrorEventArgs : EventArgs { }
         public class FinishEventArgs : EventArgs { }
     }
 
@@ -56,14 +44,9 @@ namespace FFImageLoading.Forms
         [TypeConverter(typeof(ImageSourceConverter))]
         public ImageSource ErrorPlaceholder { get => (ImageSource)GetValue(ErrorPlaceholderProperty); set => SetValue(ErrorPlaceholderProperty, value); }
         public List<ITransformation> Transformations { get => (List<ITransformation>)GetValue(TransformationsProperty); set => SetValue(TransformationsProperty, value); }
-        public int DownsampleWidth { get; set; }
-        public int DownsampleHeight { get; set; }
-        public bool DownsampleToViewSize { get; set; }
 
         public event EventHandler<CachedImageEvents.ErrorEventArgs> Error;
-        public event EventHandler<CachedImageEvents.SuccessEventArgs> Success;
         public event EventHandler<CachedImageEvents.FinishEventArgs> Finish;
-        public void ReloadImage() { }
     }
 }
 
@@ -73,19 +56,11 @@ namespace FFImageLoading.Svg.Forms
 
     public class SvgImageSource : ImageSource
     {
-        public SvgImageSource(ImageSource imageSource, int vectorWidth, int vectorHeight, bool useDipUnits)
-        { ImageSource = imageSource; VectorWidth = vectorWidth; VectorHeight = vectorHeight; }
+        public SvgImageSource(ImageSource imageSource) => ImageSource = imageSource;
         public ImageSource ImageSource { get; }
-        public int VectorWidth { get; set; }
-        public int VectorHeight { get; set; }
 
-        public static SvgImageSource FromResource(string resource, Assembly resolvingAssembly = null, int vectorWidth = 0, int vectorHeight = 0,
-            bool useDipUnits = true, Dictionary<string, string> replaceStringMap = null)
-            => new SvgImageSource(ImageSource.FromResource(resource, resolvingAssembly), vectorWidth, vectorHeight, useDipUnits);
-
-        public static SvgImageSource FromFile(string file, int vectorWidth = 0, int vectorHeight = 0, bool useDipUnits = true,
-            Dictionary<string, string> replaceStringMap = null)
-            => new SvgImageSource(ImageSource.FromFile(file), vectorWidth, vectorHeight, useDipUnits);
+        public static SvgImageSource FromResource(string resource, Assembly resolvingAssembly)
+            => new SvgImageSource(ImageSource.FromResource(resource, resolvingAssembly));
 
         public override string ToString() => ImageSource?.ToString();
     }

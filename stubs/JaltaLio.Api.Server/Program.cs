@@ -130,7 +130,7 @@ portal.MapGet("/vendors", (HttpContext c) =>
     var statuses = c.Request.Query["statuses"].Select(s => Enum.TryParse<VendorStatuses>(s, true, out var v) ? v : throw new ApiError(400, $"Unknown vendor status '{s}'")).ToList();
     lock (store)
         return J(store.Vendors.Where(v => U(c).VendorIds.Contains(v.Id) && (statuses.Count == 0 || statuses.Contains(Enum.Parse<VendorStatuses>(v.Status))))
-            .Skip(QI(c, "offset") ?? 0).Take(QI(c, "take") ?? 1000).Select(v => new VendorResponseModel
+            .Take(QI(c, "take") ?? 1000).Select(v => new VendorResponseModel
             {
                 Id = v.Id, Name = v.Name, Abbreviation = v.Abbreviation, RoadshowSupport = v.RoadshowSupport,
                 Locations = store.Locations.Where(l => l.VendorId == v.Id).Select(ToModel).ToList(),
@@ -144,7 +144,7 @@ portal.MapGet("/locations", (HttpContext c) =>
     {
         ids.ForEach(i => store.Vendor(U(c), i));
         return J(store.Locations.Where(l => U(c).VendorIds.Contains(l.VendorId) && (ids.Count == 0 || ids.Contains(l.VendorId)))
-            .Skip(QI(c, "offset") ?? 0).Take(QI(c, "take") ?? 1000).Select(ToModel).ToList());
+            .Take(QI(c, "take") ?? 1000).Select(ToModel).ToList());
     }
 });
 portal.MapGet("/customer/{vendorId:int}/company-prefixes", (HttpContext c, int vendorId) =>
@@ -286,7 +286,6 @@ orders.MapPost("/filter", async (HttpContext c) =>
         var q = store.Orders.Where(d => d.Order.VendorId == f.VendorId);
         if (f.OrderTypeStatuses?.Count > 0)
             q = q.Where(d => f.OrderTypeStatuses.TryGetValue(d.Order.Type, out var s) && (s == null || s.Count == 0 || s.Contains(OrderStatus.All) || s.Contains(d.Order.Status)));
-        else if (f.OrderTypes?.Count > 0) q = q.Where(d => f.OrderTypes.Contains(d.Order.Type));
         if (!string.IsNullOrWhiteSpace(f.SearchString)) q = q.Where(d => d.Order.Name?.Contains(f.SearchString, StringComparison.OrdinalIgnoreCase) == true);
         if (f.OriginLocationId is int o) q = q.Where(d => d.Order.OriginLocationId == o);
         if (f.DestinationLocationId is int dl) q = q.Where(d => Store.Destination(d.Order) == dl);
@@ -294,8 +293,7 @@ orders.MapPost("/filter", async (HttpContext c) =>
         if (f.EndDate is DateTime ed) q = q.Where(d => d.Order.CreateDate <= ed);
         Func<OrderDetailResponseModel, object> by = f.OrderBy switch
         {
-            OrderOrderField.OrderName => d => d.Order.Name, OrderOrderField.Status => d => d.Order.Status,
-            OrderOrderField.Id => d => d.Order.Id, OrderOrderField.Items => d => d.Order.Quantity, _ => d => d.Order.CreateDate
+            OrderOrderField.Items => d => d.Order.Quantity, _ => d => d.Order.CreateDate
         };
         return Page(c, (f.Asc ? q.OrderBy(by) : q.OrderByDescending(by)).Select(d => d.Order).ToList(), f.Offset, f.Take, Json.Orders);
     }
@@ -330,8 +328,7 @@ orders.MapPut("/{id:int}/status", async (HttpContext c, int id) =>
     var r = await Body<OrderChangeStatusRequest>(c);
     lock (store)
     {
-        var all = (r.OrderIds?.Count > 0 ? r.OrderIds : new List<int> { id }).Select(i => store.Order(U(c), i)).ToList();
-        all.ForEach(d => store.SetStatus(d, r.Status));
+        store.SetStatus(store.Order(U(c), id), r.Status);
         return J(true);
     }
 });
@@ -359,12 +356,9 @@ IResult Search(HttpContext c, List<Product> list)
     {
         var v = store.Vendor(U(c), Req(c, "vendorId"));
         var q = list.Where(p => p.VendorId == v.Id && p.IsDeleted == deleted && (from == null || p.Updated >= from)
-                                && (status == null || string.Equals(p.Status.ToString(), status, StringComparison.OrdinalIgnoreCase) || ((int)p.Status).ToString() == status)
+                                && (status == null || string.Equals(p.Status.ToString(), status, StringComparison.OrdinalIgnoreCase))
                                 && (keyword == null || new[] { p.Name, p.Sku, p.Key, p.Category, p.ItemNumber }.Any(s => s?.Contains(keyword, StringComparison.OrdinalIgnoreCase) == true)));
-        q = Q(c, "order")?.ToLowerInvariant() switch
-        {
-            "modified" or "updatedate" => q.OrderBy(p => p.Updated), "title" => q.OrderBy(p => p.Name), "sku" => q.OrderBy(p => p.Sku), _ => q.OrderBy(p => p.Id)
-        };
+        q = string.Equals(Q(c, "order"), "UpdateDate", StringComparison.OrdinalIgnoreCase) ? q.OrderBy(p => p.Updated) : q.OrderBy(p => p.Id);
         return Page(c, q.Cast<ProductResponseModel>().ToList(), QI(c, "offset") ?? 0, QI(c, "take") ?? 100);
     }
 }

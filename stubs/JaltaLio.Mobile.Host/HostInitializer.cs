@@ -40,16 +40,14 @@ namespace JaltaLio.Mobile.Host
     /// Stand-in for the Android BluetoothService: Bluetooth is on and access is granted; opening the settings is printed.
     public class BluetoothService : IBluetoothService
     {
-        public int SettingsOpened { get; private set; }
         public Task<BluetoothStateInfo> CheckBluetoothStateAsync() => Task.FromResult(new BluetoothStateInfo(true, true, false));
-        public void OpenBluetoothSettings() { SettingsOpened++; Console.WriteLine("[device] Bluetooth settings opened"); }
+        public void OpenBluetoothSettings() => Console.WriteLine("[device] Bluetooth settings opened");
     }
 
-    /// Stand-in for the Android SleepMode (keeps the screen awake or not): records the mode.
+    /// Stand-in for the Android SleepMode (keeps the screen awake or not): there is no screen to keep awake.
     public class SleepMode : ISleepMode
     {
-        public NativeSleepMode Mode { get; private set; }
-        public void SetSleepMode(NativeSleepMode mode) => Mode = mode;
+        public void SetSleepMode(NativeSleepMode mode) { }
     }
 
     /// Stand-in for the Android ToneGenerator (the seek page's beep): silent.

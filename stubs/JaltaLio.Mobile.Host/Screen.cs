@@ -163,7 +163,6 @@ namespace JaltaLio.Mobile.Host
             if (t == typeof(string) || t == typeof(object) && !LooksLikePath(text, root)) return text;
             if (t.IsEnum) return Enum.Parse(t, text, true);
             if (t == typeof(bool)) return text.ToLowerInvariant() is "true" or "yes" or "y" or "1" or "on";
-            if (t == typeof(DateTime)) return DateTime.Parse(text, CultureInfo.InvariantCulture);
             if (t == typeof(Guid)) return Guid.Parse(text);
             if (IsSimple(t)) return System.Convert.ChangeType(text, t, CultureInfo.InvariantCulture);
             return Resolve(root, text);

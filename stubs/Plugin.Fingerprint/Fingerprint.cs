@@ -5,30 +5,23 @@ using Plugin.Fingerprint.Abstractions;
 
 namespace Plugin.Fingerprint.Abstractions
 {
-    public enum AuthenticationType { None, Fingerprint, Face, TouchId = Fingerprint, FaceId = Face }
-    public enum FingerprintAuthenticationResultStatus { Unknown, Succeeded, FallbackRequested, Failed, Canceled, TooManyAttempts, UnknownError, NotAvailable, Denied }
+    public enum AuthenticationType { None, TouchId, FaceId }
+    public enum FingerprintAuthenticationResultStatus { Succeeded = 1 }
 
     public class AuthenticationRequestConfiguration
     {
-        public AuthenticationRequestConfiguration(string title, string reason) { Title = title; Reason = reason; }
-        public string Title { get; }
-        public string Reason { get; }
-        public string CancelTitle { get; set; }
-        public string FallbackTitle { get; set; }
-        public bool AllowAlternativeAuthentication { get; set; }
-        public bool ConfirmationRequired { get; set; } = true;
+        public AuthenticationRequestConfiguration(string title, string reason) { }
     }
 
     public class FingerprintAuthenticationResult
     {
         public bool Authenticated => Status == FingerprintAuthenticationResultStatus.Succeeded;
         public FingerprintAuthenticationResultStatus Status { get; set; }
-        public string ErrorMessage { get; set; }
     }
 
     public interface IFingerprint
     {
-        Task<bool> IsAvailableAsync(bool allowAlternativeAuthentication = false);
+        Task<bool> IsAvailableAsync(bool allowAlternativeAuthentication);
         Task<AuthenticationType> GetAuthenticationTypeAsync();
         Task<FingerprintAuthenticationResult> AuthenticateAsync(AuthenticationRequestConfiguration authRequestConfig, CancellationToken cancellationToken = default);
     }
@@ -38,12 +31,12 @@ namespace Plugin.Fingerprint
 {
     public static class CrossFingerprint
     {
-        public static IFingerprint Current { get; set; } = new AcceptingFingerprint();
+        public static IFingerprint Current { get; } = new AcceptingFingerprint();
 
         sealed class AcceptingFingerprint : IFingerprint
         {
-            public Task<bool> IsAvailableAsync(bool allowAlternativeAuthentication = false) => Task.FromResult(true);
-            public Task<AuthenticationType> GetAuthenticationTypeAsync() => Task.FromResult(AuthenticationType.Fingerprint);
+            public Task<bool> IsAvailableAsync(bool allowAlternativeAuthentication) => Task.FromResult(true);
+            public Task<AuthenticationType> GetAuthenticationTypeAsync() => Task.FromResult(AuthenticationType.TouchId);
             public Task<FingerprintAuthenticationResult> AuthenticateAsync(AuthenticationRequestConfiguration authRequestConfig, CancellationToken cancellationToken = default)
                 => Task.FromResult(new FingerprintAuthenticationResult { Status = FingerprintAuthenticationResultStatus.Succeeded });
         }

@@ -15,34 +15,17 @@ namespace Rg.Plugins.Popup.Pages
     {
         public static readonly BindableProperty CloseWhenBackgroundIsClickedProperty = BindableProperty.Create(nameof(CloseWhenBackgroundIsClicked), typeof(bool), typeof(PopupPage), true);
         public static readonly BindableProperty BackgroundInputTransparentProperty = BindableProperty.Create(nameof(BackgroundInputTransparent), typeof(bool), typeof(PopupPage), false);
-        public static readonly BindableProperty HasSystemPaddingProperty = BindableProperty.Create(nameof(HasSystemPadding), typeof(bool), typeof(PopupPage), true);
 
         public bool CloseWhenBackgroundIsClicked { get => (bool)GetValue(CloseWhenBackgroundIsClickedProperty); set => SetValue(CloseWhenBackgroundIsClickedProperty, value); }
         public bool BackgroundInputTransparent { get => (bool)GetValue(BackgroundInputTransparentProperty); set => SetValue(BackgroundInputTransparentProperty, value); }
-        public bool HasSystemPadding { get => (bool)GetValue(HasSystemPaddingProperty); set => SetValue(HasSystemPaddingProperty, value); }
-
-        public event EventHandler BackgroundClicked;
 
         protected virtual bool OnBackgroundClicked() => CloseWhenBackgroundIsClicked;
-
-        /// What a tap outside the popup does: raise BackgroundClicked and close the popup when OnBackgroundClicked says so.
-        public async Task SendBackgroundClick()
-        {
-            BackgroundClicked?.Invoke(this, EventArgs.Empty);
-            if (OnBackgroundClicked() && PopupNavigation.Instance.PopupStack.Contains(this))
-                await PopupNavigation.Instance.RemovePageAsync(this);
-        }
     }
 }
 
 namespace Rg.Plugins.Popup.Events
 {
-    public class PopupNavigationEventArgs : EventArgs
-    {
-        public PopupNavigationEventArgs(PopupPage page, bool isAnimated) { Page = page; IsAnimated = isAnimated; }
-        public PopupPage Page { get; }
-        public bool IsAnimated { get; }
-    }
+    public class PopupNavigationEventArgs : EventArgs { }
 }
 
 namespace Rg.Plugins.Popup.Exceptions
@@ -51,25 +34,17 @@ namespace Rg.Plugins.Popup.Exceptions
     {
         public RGPopupStackInvalidException(string message) : base(message) { }
     }
-
-    public class RGPageInvalidException : Exception
-    {
-        public RGPageInvalidException(string message) : base(message) { }
-    }
 }
 
 namespace Rg.Plugins.Popup.Contracts
 {
     public interface IPopupNavigation
     {
-        event EventHandler<PopupNavigationEventArgs> Pushing;
-        event EventHandler<PopupNavigationEventArgs> Pushed;
-        event EventHandler<PopupNavigationEventArgs> Popping;
         event EventHandler<PopupNavigationEventArgs> Popped;
         IReadOnlyList<PopupPage> PopupStack { get; }
         Task PushAsync(PopupPage page, bool animate = true);
         Task PopAsync(bool animate = true);
-        Task PopAllAsync(bool animate = true);
+        Task PopAllAsync(bool animate);
         Task RemovePageAsync(PopupPage page, bool animate = true);
     }
 }
@@ -80,16 +55,12 @@ namespace Rg.Plugins.Popup.Services
     {
         static Contracts.IPopupNavigation _instance;
         public static Contracts.IPopupNavigation Instance => _instance ?? (_instance = new PopupNavigationImpl());
-        public static void SetInstance(Contracts.IPopupNavigation instance) => _instance = instance;
     }
 
     internal sealed class PopupNavigationImpl : Contracts.IPopupNavigation
     {
         readonly List<PopupPage> _stack = new List<PopupPage>();
 
-        public event EventHandler<PopupNavigationEventArgs> Pushing;
-        public event EventHandler<PopupNavigationEventArgs> Pushed;
-        public event EventHandler<PopupNavigationEventArgs> Popping;
         public event EventHandler<PopupNavigationEventArgs> Popped;
 
         public IReadOnlyList<PopupPage> PopupStack => _stack.ToList();
@@ -97,10 +68,8 @@ namespace Rg.Plugins.Popup.Services
         public Task PushAsync(PopupPage page, bool animate = true)
         {
             if (_stack.Contains(page)) return Task.FromException(new RGPopupStackInvalidException("The page has been pushed already. Pop or remove the page before to push it again"));
-            Pushing?.Invoke(this, new PopupNavigationEventArgs(page, animate));
             _stack.Add(page);
             page.SendAppearing();
-            Pushed?.Invoke(this, new PopupNavigationEventArgs(page, animate));
             return Task.CompletedTask;
         }
 
@@ -110,7 +79,7 @@ namespace Rg.Plugins.Popup.Services
                 : RemovePageAsync(_stack[_stack.Count - 1], animate);
         }
 
-        public async Task PopAllAsync(bool animate = true)
+        public async Task PopAllAsync(bool animate)
         {
             if (_stack.Count == 0) throw new RGPopupStackInvalidException("No Page in PopupStack");
             while (_stack.Count > 0) await RemovePageAsync(_stack[_stack.Count - 1], animate);
@@ -119,10 +88,9 @@ namespace Rg.Plugins.Popup.Services
         public Task RemovePageAsync(PopupPage page, bool animate = true)
         {
             if (!_stack.Contains(page)) return Task.FromException(new RGPopupStackInvalidException("The page has not been pushed yet or has been removed already"));
-            Popping?.Invoke(this, new PopupNavigationEventArgs(page, animate));
             _stack.Remove(page);
             page.SendDisappearing();
-            Popped?.Invoke(this, new PopupNavigationEventArgs(page, animate));
+            Popped?.Invoke(this, new PopupNavigationEventArgs());
             return Task.CompletedTask;
         }
     }
@@ -133,7 +101,7 @@ namespace Rg.Plugins.Popup
     public static class Popup
     {
         /// The device's back button: the top popup handles it, or is closed; returns false when there is no popup.
-        public static bool SendBackPressed(Action backPressedHandler = null)
+        public static bool SendBackPressed(Action backPressedHandler)
         {
             var top = PopupNavigation.Instance.PopupStack.LastOrDefault();
             if (top == null)
@@ -148,5 +116,4 @@ namespace Rg.Plugins.Popup
 }
 
 // Namespaces the project imports without using their members.
-namespace Rg.Plugins.Popup.Enums { public enum MoveAnimationOptions { Center } }
 namespace Rg.Plugins.Popup.Extensions { public static class NavigationExtensions { } }

@@ -104,7 +104,7 @@ namespace TechnologySolutions.Rfid.AsciiOperations
         public TagAccessFilterFields Write(MemoryBank bank, int wordOffset, string data) => new TagAccessFilterFields(this, () =>
             new WriteTransponderCommand { Bank = (Databank)bank, Offset = wordOffset, Data = data, Length = TagMemory.Parse(data).LengthWords });
 
-        public TagAccessFilterFields Lock(string payload) => new TagAccessFilterFields(this, () => new LockCommand { LockPayload = payload });
+        public TagAccessFilterFields Lock(string payload) => new TagAccessFilterFields(this, () => new LockCommand());
 
         internal T Apply<T>(T command) where T : TranspondersCommandBase
         {

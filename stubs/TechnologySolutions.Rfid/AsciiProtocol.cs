@@ -155,7 +155,7 @@ namespace TechnologySolutions.Rfid.AsciiProtocol
         public string ReadData { get; set; }
         public int? WordsWritten { get; set; }
         public bool IsLockSuccess { get; set; }
-        public TransponderAccessErrorCode? TransponderAccessErrorCode { get; set; }
+        public TransponderAccessErrorCode? TransponderAccessErrorCode { get; }
         public TransponderBackscatterErrorCode? TransponderBackscatterErrorCode { get; set; }
     }
 

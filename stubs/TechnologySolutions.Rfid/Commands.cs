@@ -147,7 +147,6 @@ namespace TechnologySolutions.Rfid.AsciiProtocol.Commands
                     case "RD": _pending.ReadData = line.Value; return true;
                     case "WW": _pending.WordsWritten = int.Parse(line.Value); return true;
                     case "LS": _pending.IsLockSuccess = true; return true;
-                    case "EA": _pending.TransponderAccessErrorCode = line.Value.ParseParameterAs<TransponderAccessErrorCode>(); return true;
                     case "EB": _pending.TransponderBackscatterErrorCode = line.Value.ParseParameterAs<TransponderBackscatterErrorCode>(); return true;
                 }
                 Flush(synchronous);
@@ -195,8 +194,6 @@ namespace TechnologySolutions.Rfid.AsciiProtocol.Commands
     public class LockCommand : TranspondersCommandBase
     {
         public LockCommand() : base(".lo") { }
-
-        public string LockPayload { get; set; }
     }
 
     public class AbortCommand : AsciiCommandBase

@@ -56,8 +56,8 @@ namespace TechnologySolutions.Rfid.Simulation
 
     public static class SimulatedReader
     {
-        public const string TagsFileVariable = "JALTALIO_READER_TAGS";
-        public const string DefaultTagsFile = "reader-tags.json";
+        private const string TagsFileVariable = "JALTALIO_READER_TAGS";
+        private const string DefaultTagsFile = "reader-tags.json";
 
         internal static readonly object Sync = new object();
 
@@ -71,12 +71,12 @@ namespace TechnologySolutions.Rfid.Simulation
 
         static SimulatedReader() => ResetSwitch();
 
-        public static string SerialNumber { get; set; } = "000123";
-        public static string FirmwareVersion { get; set; } = "2.4.1";
-        public static string BluetoothMacAddress { get; set; } = "00:07:80:00:01:23";
-        public static int BatteryLevel { get; set; } = 87;
-        public static int MinimumOutputPower { get; set; } = 10;
-        public static int MaximumOutputPower { get; set; } = 29;
+        public static string SerialNumber { get; } = "000123";
+        public static string FirmwareVersion { get; } = "2.4.1";
+        public static string BluetoothMacAddress { get; } = "00:07:80:00:01:23";
+        public static int BatteryLevel { get; } = 87;
+        public static int MinimumOutputPower { get; } = 10;
+        public static int MaximumOutputPower { get; } = 29;
 
         /// <summary>The Bluetooth name, with the model number the app looks for.</summary>
         public static string Name => "1128-" + SerialNumber;

@@ -21,7 +21,6 @@ namespace Xamarin.CommunityToolkit.ObjectModel
     public interface IAsyncCommand<in T> : ICommand
     {
         Task ExecuteAsync(T parameter);
-        void RaiseCanExecuteChanged();
     }
 
     public abstract class BaseAsyncCommand<T> : ICommand
@@ -85,9 +84,8 @@ namespace Xamarin.CommunityToolkit.ObjectModel
 
     public class AsyncCommand : BaseAsyncCommand<object>, IAsyncCommand
     {
-        public AsyncCommand(Func<Task> execute, Func<object, bool> canExecute = null, Action<Exception> onException = null,
-            bool continueOnCapturedContext = false, bool allowsMultipleExecutions = true)
-            : base(_ => execute(), canExecute, onException, continueOnCapturedContext, allowsMultipleExecutions) { }
+        public AsyncCommand(Func<Task> execute, bool allowsMultipleExecutions = true)
+            : base(_ => execute(), null, null, false, allowsMultipleExecutions) { }
 
         public AsyncCommand(Func<Task> execute, Func<bool> canExecute, Action<Exception> onException = null,
             bool continueOnCapturedContext = false, bool allowsMultipleExecutions = true)
@@ -98,12 +96,11 @@ namespace Xamarin.CommunityToolkit.ObjectModel
 
     public class AsyncCommand<T> : BaseAsyncCommand<T>, IAsyncCommand<T>
     {
-        public AsyncCommand(Func<T, Task> execute, Func<object, bool> canExecute = null, Action<Exception> onException = null,
-            bool continueOnCapturedContext = false, bool allowsMultipleExecutions = true)
-            : base(execute, canExecute, onException, continueOnCapturedContext, allowsMultipleExecutions) { }
+        public AsyncCommand(Func<T, Task> execute, bool allowsMultipleExecutions = true)
+            : base(execute, null, null, false, allowsMultipleExecutions) { }
 
-        public AsyncCommand(Func<T, Task> execute, Func<bool> canExecute, Action<Exception> onException = null,
-            bool continueOnCapturedContext = false, bool allowsMultipleExecutions = true)
+        public AsyncCommand(Func<T, Task> execute, Func<bool> canExecute, Action<Exception> onException,
+            bool continueOnCapturedContext, bool allowsMultipleExecutions)
             : base(execute, canExecute == null ? null : _ => canExecute(), onException, continueOnCapturedContext, allowsMultipleExecutions) { }
 
         public Task ExecuteAsync(T parameter) => ExecuteCore(parameter);

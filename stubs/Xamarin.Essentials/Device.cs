@@ -1,6 +1,6 @@
 // Stand-in for Xamarin.Essentials (not served here): device facts as plain values, the main thread run inline,
-// connectivity (settable), Browser/AppInfo calls recorded in static lists, and the e-mail and clipboard text the device is
-// handed printed as the Bluetooth settings stand-in does.
+// connectivity always on the internet, Browser/AppInfo calls accepted and dropped, and the e-mail and clipboard text the
+// device is handed printed as the Bluetooth settings stand-in does.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -8,11 +8,7 @@ using System.Threading.Tasks;
 
 namespace Xamarin.Essentials
 {
-    public class FeatureNotSupportedException : NotSupportedException
-    {
-        public FeatureNotSupportedException() { }
-        public FeatureNotSupportedException(string message) : base(message) { }
-    }
+    public class FeatureNotSupportedException : NotSupportedException { }
 
     public sealed class DevicePlatform
     {
@@ -20,7 +16,6 @@ namespace Xamarin.Essentials
         private DevicePlatform(string name) => _name = name;
         public static DevicePlatform Android { get; } = new DevicePlatform("Android");
         public static DevicePlatform iOS { get; } = new DevicePlatform("iOS");
-        public static DevicePlatform Unknown { get; } = new DevicePlatform("Unknown");
         public override string ToString() => _name;
     }
 
@@ -31,22 +26,21 @@ namespace Xamarin.Essentials
         public static DeviceIdiom Phone { get; } = new DeviceIdiom("Phone");
         public static DeviceIdiom Tablet { get; } = new DeviceIdiom("Tablet");
         public static DeviceIdiom Desktop { get; } = new DeviceIdiom("Desktop");
-        public static DeviceIdiom Unknown { get; } = new DeviceIdiom("Unknown");
         public override string ToString() => _name;
     }
 
-    public enum DeviceType { Unknown, Physical, Virtual }
+    public enum DeviceType { Virtual }
 
     public static class DeviceInfo
     {
-        public static string Model { get; set; } = "Host";
-        public static string Manufacturer { get; set; } = "JaltaLio";
-        public static string Name { get; set; } = Environment.MachineName;
+        public static string Model { get; } = "Host";
+        public static string Manufacturer { get; } = "JaltaLio";
+        public static string Name { get; } = Environment.MachineName;
         public static string VersionString => Version.ToString();
-        public static Version Version { get; set; } = Environment.OSVersion.Version;
-        public static DevicePlatform Platform { get; set; } = DevicePlatform.Android;
-        public static DeviceIdiom Idiom { get; set; } = DeviceIdiom.Phone;
-        public static DeviceType DeviceType { get; set; } = DeviceType.Virtual;
+        public static Version Version { get; } = Environment.OSVersion.Version;
+        public static DevicePlatform Platform { get; } = DevicePlatform.Android;
+        public static DeviceIdiom Idiom { get; } = DeviceIdiom.Phone;
+        public static DeviceType DeviceType { get; } = DeviceType.Virtual;
     }
 
     public readonly struct DisplayInfo
@@ -59,14 +53,14 @@ namespace Xamarin.Essentials
 
     public static class DeviceDisplay
     {
-        public static DisplayInfo MainDisplayInfo { get; set; } = new DisplayInfo(720, 1280, 2);
+        public static DisplayInfo MainDisplayInfo { get; } = new DisplayInfo(720, 1280, 2);
     }
 
-    public enum NetworkAccess { Unknown, None, Local, ConstrainedInternet, Internet }
+    public enum NetworkAccess { Internet }
 
     public static class Connectivity
     {
-        public static NetworkAccess NetworkAccess { get; set; } = NetworkAccess.Internet;
+        public static NetworkAccess NetworkAccess { get; } = NetworkAccess.Internet;
     }
 
     public static class MainThread
@@ -89,8 +83,7 @@ namespace Xamarin.Essentials
         private static Version AppVersion => Assembly.GetEntryAssembly()?.GetName().Version ?? new Version(1, 0, 0, 0);
         public static string VersionString => AppVersion.ToString(3);
         public static string BuildString => AppVersion.Revision.ToString();
-        public static int SettingsUIShown { get; private set; }
-        public static void ShowSettingsUI() => SettingsUIShown++;
+        public static void ShowSettingsUI() { }
     }
 
     public static class Clipboard
@@ -126,16 +119,10 @@ namespace Xamarin.Essentials
         }
     }
 
-    public enum BrowserLaunchMode { SystemPreferred, External }
+    public enum BrowserLaunchMode { SystemPreferred }
 
     public static class Browser
     {
-        public static List<string> Opened { get; } = new List<string>();
-
-        public static Task OpenAsync(string uri, BrowserLaunchMode launchMode)
-        {
-            Opened.Add(uri);
-            return Task.CompletedTask;
-        }
+        public static Task OpenAsync(string uri, BrowserLaunchMode launchMode) => Task.CompletedTask;
     }
 }

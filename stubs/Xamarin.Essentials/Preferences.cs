@@ -29,14 +29,6 @@ namespace Xamarin.Essentials
         public static void Set(string key, int value) => Write(key, value.ToString(CultureInfo.InvariantCulture));
         public static void Set(string key, DateTime value) => Write(key, value.ToBinary().ToString(CultureInfo.InvariantCulture));
 
-        public static bool ContainsKey(string key) { lock (Sync) return Load().ContainsKey(key); }
-        public static void Remove(string key) => Write(key, null);
-
-        public static void Clear()
-        {
-            lock (Sync) { Load().Clear(); Save(); }
-        }
-
         private static T Read<T>(string key, T defaultValue, Func<string, T> parse)
         {
             lock (Sync)
@@ -66,9 +58,6 @@ namespace Xamarin.Essentials
             Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
             File.WriteAllText(FilePath, JsonSerializer.Serialize(_values));
         }
-
-        // Drops the cached values so the file (e.g. after JALTALIO_DATA changed) is read again.
-        public static void Reload() { lock (Sync) _values = null; }
     }
 
     public static class VersionTracking
@@ -77,13 +66,12 @@ namespace Xamarin.Essentials
         private const string BuildsKey = "VersionTracking.Builds";
         private static bool _tracked;
 
-        public static bool IsFirstLaunchEver { get { Track(); return _firstEver; } }
         public static bool IsFirstLaunchForCurrentVersion { get { Track(); return _firstVersion; } }
         public static bool IsFirstLaunchForCurrentBuild { get { Track(); return _firstBuild; } }
         public static string CurrentVersion => AppInfo.VersionString;
         public static string CurrentBuild => AppInfo.BuildString;
 
-        private static bool _firstEver, _firstVersion, _firstBuild;
+        private static bool _firstVersion, _firstBuild;
 
         public static void Track()
         {
@@ -91,7 +79,6 @@ namespace Xamarin.Essentials
             _tracked = true;
             var versions = Preferences.Get(VersionsKey, "").Split('|', StringSplitOptions.RemoveEmptyEntries).ToList();
             var builds = Preferences.Get(BuildsKey, "").Split('|', StringSplitOptions.RemoveEmptyEntries).ToList();
-            _firstEver = versions.Count == 0 && builds.Count == 0;
             _firstVersion = !versions.Contains(CurrentVersion);
             _firstBuild = !builds.Contains(CurrentBuild);
             if (_firstVersion) Preferences.Set(VersionsKey, string.Join("|", versions.Append(CurrentVersion)));

@@ -5,48 +5,23 @@ using System.Threading.Tasks;
 
 namespace Xamarin.Forms
 {
-    public class Easing
-    {
-        readonly Func<double, double> _f;
-        public Easing(Func<double, double> easingFunc) => _f = easingFunc;
-        public double Ease(double v) => _f(v);
-        public static readonly Easing Linear = new Easing(x => x);
-        public static readonly Easing SinIn = new Easing(x => x);
-        public static readonly Easing SinOut = new Easing(x => x);
-        public static readonly Easing SinInOut = new Easing(x => x);
-        public static readonly Easing CubicIn = new Easing(x => x);
-        public static readonly Easing CubicOut = new Easing(x => x);
-        public static readonly Easing CubicInOut = new Easing(x => x);
-        public static readonly Easing BounceIn = new Easing(x => x);
-        public static readonly Easing BounceOut = new Easing(x => x);
-        public static readonly Easing SpringIn = new Easing(x => x);
-        public static readonly Easing SpringOut = new Easing(x => x);
-        public static implicit operator Easing(Func<double, double> func) => new Easing(func);
-    }
+    public class Easing { }
 }
 
 namespace Xamarin.Forms
 {
-    public class Animation : System.Collections.IEnumerable
+    public class Animation
     {
-        readonly System.Collections.Generic.List<Animation> _children = new System.Collections.Generic.List<Animation>();
         readonly Action<double> _callback;
-        readonly double _start, _end;
+        readonly double _end;
         readonly Action _finished;
 
-        public Animation() { }
         public Animation(Action<double> callback, double start = 0.0f, double end = 1.0f, Easing easing = null, Action finished = null)
-        { _callback = callback; _start = start; _end = end; _finished = finished; }
-
-        public void Add(double beginAt, double finishAt, Animation animation) => _children.Add(animation);
-        public Animation Insert(double beginAt, double finishAt, Animation animation) { _children.Add(animation); return this; }
-        public Animation WithConcurrent(Animation animation, double beginAt = 0, double finishAt = 1) { _children.Add(animation); return this; }
-        public System.Collections.IEnumerator GetEnumerator() => _children.GetEnumerator();
+        { _callback = callback; _end = end; _finished = finished; }
 
         internal void Finish()
         {
             _callback?.Invoke(_end);
-            foreach (var child in _children) child.Finish();
             _finished?.Invoke();
         }
 
@@ -58,7 +33,7 @@ namespace Xamarin.Forms
         }
     }
 
-    public interface IAnimatable { void BatchBegin(); void BatchCommit(); }
+    public interface IAnimatable { }
 
     public static class AnimationExtensions
     {

@@ -2,13 +2,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
 using System.Threading.Tasks;
 
 namespace Xamarin.Forms
 {
-    public enum OSAppTheme { Unspecified, Light, Dark }
-
     public class Application : Element
     {
         static Application _current;
@@ -42,10 +39,6 @@ namespace Xamarin.Forms
             set => _resources = value;
         }
 
-        public OSAppTheme UserAppTheme { get; set; }
-        public OSAppTheme RequestedTheme => OSAppTheme.Light;
-        public INavigation Navigation => ModalNavigation;
-
         protected virtual void OnStart() { }
         protected virtual void OnSleep() { }
         protected virtual void OnResume() { }
@@ -55,15 +48,9 @@ namespace Xamarin.Forms
         public void SendResume() => OnResume();
     }
 
-    public class ResourceDictionary : IDictionary<string, object>
+    public class ResourceDictionary : IEnumerable<KeyValuePair<string, object>>
     {
         readonly Dictionary<string, object> _inner = new Dictionary<string, object>();
-        ICollection<ResourceDictionary> _merged;
-
-        public ICollection<ResourceDictionary> MergedDictionaries => _merged ?? (_merged = new List<ResourceDictionary>());
-        public Type MergedWith { get; set; }
-        public Uri Source { get; set; }
-        public void SetAndLoadSource(Uri value, string resourcePath, System.Reflection.Assembly assembly, object lineInfo) => Source = value;
 
         public object this[string key]
         {
@@ -75,30 +62,10 @@ namespace Xamarin.Forms
             set => _inner[key] = value;
         }
 
-        public bool TryGetValue(string key, out object value)
-        {
-            if (_inner.TryGetValue(key, out value)) return true;
-            if (_merged != null)
-                foreach (var dict in _merged.Reverse())
-                    if (dict.TryGetValue(key, out value)) return true;
-            value = null;
-            return false;
-        }
+        public bool TryGetValue(string key, out object value) => _inner.TryGetValue(key, out value);
 
         public void Add(string key, object value) => _inner.Add(key, value);
-        public void Add(Style style) => _inner[style.Class ?? style.TargetType.FullName] = style;
-        public void Add(ResourceDictionary mergedResourceDictionary) => MergedDictionaries.Add(mergedResourceDictionary);
-        public bool ContainsKey(string key) => TryGetValue(key, out _);
-        public bool Remove(string key) => _inner.Remove(key);
-        public void Clear() => _inner.Clear();
-        public int Count => _inner.Count;
-        public ICollection<string> Keys => _inner.Keys;
-        public ICollection<object> Values => _inner.Values;
-        public bool IsReadOnly => false;
-        public void Add(KeyValuePair<string, object> item) => _inner.Add(item.Key, item.Value);
-        public bool Contains(KeyValuePair<string, object> item) => ((ICollection<KeyValuePair<string, object>>)_inner).Contains(item);
-        public void CopyTo(KeyValuePair<string, object>[] array, int arrayIndex) => ((ICollection<KeyValuePair<string, object>>)_inner).CopyTo(array, arrayIndex);
-        public bool Remove(KeyValuePair<string, object> item) => _inner.Remove(item.Key);
+        public void Add(Style style) => _inner[style.TargetType.FullName] = style;
         public IEnumerator<KeyValuePair<string, object>> GetEnumerator() => _inner.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }

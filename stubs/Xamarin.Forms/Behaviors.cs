@@ -14,9 +14,7 @@ namespace Xamarin.Forms
 
     public abstract class Behavior : BindableObject, IAttachedObject
     {
-        protected Behavior() : this(typeof(BindableObject)) { }
-        internal Behavior(Type associatedType) => AssociatedType = associatedType;
-        protected Type AssociatedType { get; }
+        protected Behavior() { }
         void IAttachedObject.AttachTo(BindableObject bindable) => OnAttachedTo(bindable);
         void IAttachedObject.DetachFrom(BindableObject bindable) => OnDetachingFrom(bindable);
         protected virtual void OnAttachedTo(BindableObject bindable) { }
@@ -25,21 +23,18 @@ namespace Xamarin.Forms
 
     public abstract class Behavior<T> : Behavior where T : BindableObject
     {
-        protected Behavior() : base(typeof(T)) { }
+        protected Behavior() { }
         protected override void OnAttachedTo(BindableObject bindable) { base.OnAttachedTo(bindable); OnAttachedTo((T)bindable); }
         protected override void OnDetachingFrom(BindableObject bindable) { OnDetachingFrom((T)bindable); base.OnDetachingFrom(bindable); }
         protected virtual void OnAttachedTo(T bindable) { }
         protected virtual void OnDetachingFrom(T bindable) { }
     }
 
-    public class Effect
-    {
-        public string ResolveId { get; internal set; }
-    }
+    public class Effect { }
 
     public class RoutingEffect : Effect
     {
-        protected internal RoutingEffect(string effectId) => ResolveId = effectId;
+        protected internal RoutingEffect(string effectId) { }
     }
 
     [ContentProperty(nameof(Value))]
@@ -56,7 +51,6 @@ namespace Xamarin.Forms
         public Style(Type targetType) => TargetType = targetType;
         public Type TargetType { get; }
         public Style BasedOn { get; set; }
-        public string Class { get; set; }
         public IList<Setter> Setters { get; } = new List<Setter>();
         public IList<TriggerBase> Triggers { get; } = new List<TriggerBase>();
     }
@@ -65,8 +59,6 @@ namespace Xamarin.Forms
     {
         internal TriggerBase(Type targetType) => TargetType = targetType;
         public Type TargetType { get; }
-        public IList<TriggerAction> EnterActions { get; } = new List<TriggerAction>();
-        public IList<TriggerAction> ExitActions { get; } = new List<TriggerAction>();
         void IAttachedObject.AttachTo(BindableObject bindable) { }
         void IAttachedObject.DetachFrom(BindableObject bindable) { }
     }
@@ -89,14 +81,6 @@ namespace Xamarin.Forms
         public IList<Setter> Setters { get; } = new List<Setter>();
     }
 
-    [ContentProperty(nameof(Setters))]
-    public sealed class MultiTrigger : TriggerBase
-    {
-        public MultiTrigger(Type targetType) : base(targetType) { }
-        public IList<Condition> Conditions { get; } = new List<Condition>();
-        public IList<Setter> Setters { get; } = new List<Setter>();
-    }
-
     [ContentProperty(nameof(Actions))]
     public sealed class EventTrigger : TriggerBase
     {
@@ -105,26 +89,14 @@ namespace Xamarin.Forms
         public IList<TriggerAction> Actions { get; } = new List<TriggerAction>();
     }
 
-    public abstract class Condition { }
-
-    public sealed class BindingCondition : Condition
-    {
-        public BindingBase Binding { get; set; }
-        public object Value { get; set; }
-    }
-
     public abstract class TriggerAction
     {
-        internal TriggerAction(Type associatedType) => AssociatedType = associatedType;
-        protected Type AssociatedType { get; }
-        protected abstract void Invoke(object sender);
-        internal void DoInvoke(object sender) => Invoke(sender);
+        internal TriggerAction() { }
     }
 
     public abstract class TriggerAction<T> : TriggerAction where T : BindableObject
     {
-        protected TriggerAction() : base(typeof(T)) { }
-        protected override void Invoke(object sender) => Invoke((T)sender);
+        protected TriggerAction() { }
         protected abstract void Invoke(T sender);
     }
 
@@ -133,16 +105,13 @@ namespace Xamarin.Forms
     {
         public string Name { get; set; }
         public IList<Setter> Setters { get; } = new List<Setter>();
-        public Type TargetType { get; set; }
     }
 
     [ContentProperty(nameof(States))]
     public sealed class VisualStateGroup
     {
         public string Name { get; set; }
-        public Type TargetType { get; set; }
         public IList<VisualState> States { get; } = new List<VisualState>();
-        public VisualState CurrentState { get; internal set; }
     }
 
     public class VisualStateGroupList : List<VisualStateGroup>
@@ -154,7 +123,6 @@ namespace Xamarin.Forms
     {
         public static readonly BindableProperty VisualStateGroupsProperty = BindableProperty.CreateAttached("VisualStateGroups", typeof(VisualStateGroupList), typeof(VisualElement), null,
             defaultValueCreator: b => new VisualStateGroupList());
-        public static IList<VisualStateGroup> GetVisualStateGroups(VisualElement visualElement) => (IList<VisualStateGroup>)visualElement.GetValue(VisualStateGroupsProperty);
         public static void SetVisualStateGroups(VisualElement visualElement, VisualStateGroupList value) => visualElement.SetValue(VisualStateGroupsProperty, value);
     }
 }

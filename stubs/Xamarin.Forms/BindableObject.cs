@@ -19,10 +19,8 @@ namespace Xamarin.Forms
 
         public string PropertyName { get; private set; }
         public Type ReturnType { get; private set; }
-        public Type DeclaringType { get; private set; }
         public object DefaultValue { get; private set; }
         public BindingMode DefaultBindingMode { get; private set; }
-        public bool IsReadOnly { get; private set; }
         internal BindingPropertyChangedDelegate Changed;
         internal BindingPropertyChangingDelegate Changing;
         internal ValidateValueDelegate Validate;
@@ -38,7 +36,7 @@ namespace Xamarin.Forms
                 defaultValue = Activator.CreateInstance(returnType);
             return new BindableProperty
             {
-                PropertyName = propertyName, ReturnType = returnType, DeclaringType = declaringType, DefaultValue = defaultValue,
+                PropertyName = propertyName, ReturnType = returnType, DefaultValue = defaultValue,
                 DefaultBindingMode = defaultBindingMode == BindingMode.Default ? BindingMode.OneWay : defaultBindingMode,
                 Validate = validateValue, Changed = propertyChanged, Changing = propertyChanging, Coerce = coerceValue,
                 DefaultValueCreator = defaultValueCreator
@@ -52,24 +50,7 @@ namespace Xamarin.Forms
             => Create(propertyName, returnType, declaringType, defaultValue, defaultBindingMode, validateValue, propertyChanged,
                 propertyChanging, coerceValue, defaultValueCreator);
 
-        public static BindablePropertyKey CreateReadOnly(string propertyName, Type returnType, Type declaringType, object defaultValue = null,
-            BindingMode defaultBindingMode = BindingMode.OneWayToSource, ValidateValueDelegate validateValue = null,
-            BindingPropertyChangedDelegate propertyChanged = null, BindingPropertyChangingDelegate propertyChanging = null,
-            CoerceValueDelegate coerceValue = null, CreateDefaultValueDelegate defaultValueCreator = null)
-        {
-            var p = Create(propertyName, returnType, declaringType, defaultValue, defaultBindingMode, validateValue, propertyChanged,
-                propertyChanging, coerceValue, defaultValueCreator);
-            p.IsReadOnly = true;
-            return new BindablePropertyKey(p);
-        }
-
         public override string ToString() => PropertyName;
-    }
-
-    public sealed class BindablePropertyKey
-    {
-        internal BindablePropertyKey(BindableProperty property) => BindableProperty = property;
-        public BindableProperty BindableProperty { get; }
     }
 
     public abstract class BindableObject : INotifyPropertyChanged
@@ -83,7 +64,6 @@ namespace Xamarin.Forms
         internal bool BindingContextIsExplicit;
 
         public event PropertyChangedEventHandler PropertyChanged;
-        public event PropertyChangingEventHandler PropertyChanging;
         public event EventHandler BindingContextChanged;
 
         public object BindingContext
@@ -100,10 +80,7 @@ namespace Xamarin.Forms
             return property.DefaultValue;
         }
 
-        public bool IsSet(BindableProperty property) => _values.ContainsKey(property);
-
         public void SetValue(BindableProperty property, object value) => SetValueCore(property, value, true);
-        public void SetValue(BindablePropertyKey propertyKey, object value) => SetValueCore(propertyKey.BindableProperty, value, true);
 
         internal void SetValueCore(BindableProperty property, object value, bool fromUser)
         {
@@ -115,24 +92,11 @@ namespace Xamarin.Forms
             var old = GetValue(property);
             if (Equals(old, value)) { _values[property] = value; return; }
             property.Changing?.Invoke(this, old, value);
-            OnPropertyChanging(property.PropertyName);
             _values[property] = value;
             OnPropertyChanged(property.PropertyName);
             property.Changed?.Invoke(this, old, value);
             if (fromUser && _bindings.TryGetValue(property, out var expr)) expr.TargetChanged(value);
         }
-
-        public void ClearValue(BindableProperty property)
-        {
-            var old = GetValue(property);
-            _values.Remove(property);
-            var now = GetValue(property);
-            if (Equals(old, now)) return;
-            OnPropertyChanged(property.PropertyName);
-            property.Changed?.Invoke(this, old, now);
-        }
-
-        public void ClearValue(BindablePropertyKey propertyKey) => ClearValue(propertyKey.BindableProperty);
 
         public void SetBinding(BindableProperty targetProperty, BindingBase binding)
         {
@@ -174,11 +138,6 @@ namespace Xamarin.Forms
 
         protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
             => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-
-        protected virtual void OnPropertyChanging([CallerMemberName] string propertyName = null)
-            => PropertyChanging?.Invoke(this, new PropertyChangingEventArgs(propertyName));
-
-        public void Dispatch(Action action) => action();
 
         internal static object ConvertTo(object value, Type type)
         {

@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Forms (not served here): bindings (Binding, MultiBinding, TemplateBinding, relative sources) and converters.
+// Stand-in for Xamarin.Forms (not served here): bindings (Binding, MultiBinding, relative sources) and converters.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -18,7 +18,6 @@ namespace Xamarin.Forms
     public interface IMultiValueConverter
     {
         object Convert(object[] values, Type targetType, object parameter, CultureInfo culture);
-        object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture);
     }
 
     public abstract class BindingBase
@@ -26,7 +25,6 @@ namespace Xamarin.Forms
         public BindingMode Mode { get; set; }
         public string StringFormat { get; set; }
         public object FallbackValue { get; set; }
-        public object TargetNullValue { get; set; }
         internal virtual object Evaluate(BindableObject target, BindableProperty property, BindingExpression expr, out bool ok)
         {
             ok = false;
@@ -47,7 +45,6 @@ namespace Xamarin.Forms
         public object Source { get; set; }
         public IValueConverter Converter { get; set; }
         public object ConverterParameter { get; set; }
-        public string UpdateSourceEventName { get; set; }
 
         internal object ResolveSource(BindableObject target, BindableProperty property)
         {
@@ -79,7 +76,6 @@ namespace Xamarin.Forms
             var value = GetRaw(target, property, expr, out ok);
             if (!ok) return FallbackValue;
             if (Converter != null) value = Converter.Convert(value, property.ReturnType, ConverterParameter, CultureInfo.CurrentCulture);
-            if (value == null && TargetNullValue != null) value = TargetNullValue;
             if (StringFormat != null) value = string.Format(CultureInfo.CurrentCulture, StringFormat, value);
             return value;
         }
@@ -153,35 +149,15 @@ namespace Xamarin.Forms
     {
         public IList<BindingBase> Bindings { get; set; } = new List<BindingBase>();
         public IMultiValueConverter Converter { get; set; }
-        public object ConverterParameter { get; set; }
         static readonly BindableProperty AnyProperty = BindableProperty.Create("Value", typeof(object), typeof(MultiBinding));
 
         internal override object Evaluate(BindableObject target, BindableProperty property, BindingExpression expr, out bool ok)
         {
             var values = Bindings.Select(b => b.Evaluate(target, AnyProperty, expr, out _)).ToArray();
             ok = true;
-            object value = Converter != null ? Converter.Convert(values, property.ReturnType, ConverterParameter, CultureInfo.CurrentCulture)
+            return Converter != null ? Converter.Convert(values, property.ReturnType, null, CultureInfo.CurrentCulture)
                 : StringFormat != null ? string.Format(CultureInfo.CurrentCulture, StringFormat, values) : values.FirstOrDefault();
-            if (value == null && TargetNullValue != null) value = TargetNullValue;
-            return value;
         }
-    }
-
-    public sealed class TemplateBinding : BindingBase
-    {
-        public TemplateBinding() { }
-        public TemplateBinding(string path, BindingMode mode = BindingMode.Default, IValueConverter converter = null, object converterParameter = null,
-            string stringFormat = null)
-        {
-            Path = path; Mode = mode; Converter = converter; ConverterParameter = converterParameter; StringFormat = stringFormat;
-        }
-        public string Path { get; set; }
-        public IValueConverter Converter { get; set; }
-        public object ConverterParameter { get; set; }
-
-        internal override object Evaluate(BindableObject target, BindableProperty property, BindingExpression expr, out bool ok)
-            => new Binding(Path, Mode, Converter, ConverterParameter, StringFormat, RelativeBindingSource.TemplatedParent)
-                .Evaluate(target, property, expr, out ok);
     }
 
     public enum RelativeBindingSourceMode { TemplatedParent, Self, FindAncestor, FindAncestorBindingContext }
@@ -196,7 +172,6 @@ namespace Xamarin.Forms
         public Type AncestorType { get; }
         public int AncestorLevel { get; }
         public static RelativeBindingSource Self { get; } = new RelativeBindingSource(RelativeBindingSourceMode.Self);
-        public static RelativeBindingSource TemplatedParent { get; } = new RelativeBindingSource(RelativeBindingSourceMode.TemplatedParent);
 
         internal object Resolve(BindableObject target)
         {

@@ -7,21 +7,19 @@ using System.Windows.Input;
 namespace Xamarin.Forms
 {
     public enum FontAttributes { None = 0, Bold = 1, Italic = 2 }
-    public enum TextAlignment { Start, Center, End }
-    public enum LineBreakMode { NoWrap, WordWrap, CharacterWrap, HeadTruncation, TailTruncation, MiddleTruncation }
-    [Flags] public enum TextDecorations { None = 0, Underline = 1, Strikethrough = 2 }
-    public enum ReturnType { Default, Done, Go, Next, Search, Send }
+    public enum TextAlignment { Start, Center }
+    public enum LineBreakMode { WordWrap, TailTruncation }
+    [Flags] public enum TextDecorations { None = 0, Underline = 1 }
+    public enum ReturnType { Default, Done, Search, Send }
     public enum ClearButtonVisibility { Never, WhileEditing }
-    public enum Aspect { AspectFit, AspectFill, Fill }
-    public enum ScrollOrientation { Vertical, Horizontal, Both, Neither }
-    public enum ScrollBarVisibility { Default, Always, Never }
-    public enum ScrollToPosition { MakeVisible, Start, Center, End }
+    public enum Aspect { AspectFit, AspectFill }
+    public enum ScrollOrientation { Vertical }
+    public enum ScrollBarVisibility { Default, Never }
+    public enum ScrollToPosition { MakeVisible }
     public enum ListViewCachingStrategy { RetainElement = 0, RecycleElement = 1, RecycleElementAndDataTemplate = 3 }
-    public enum SelectionMode { None, Single, Multiple }
-    public enum SeparatorVisibility { Default, None }
-    public enum ItemsLayoutOrientation { Vertical, Horizontal }
+    public enum ItemsLayoutOrientation { Vertical }
     public enum ItemSizingStrategy { MeasureAllItems, MeasureFirstItem }
-    public enum SwipeDirection { Right = 1, Left = 2, Up = 4, Down = 8 }
+    public enum SwipeDirection { Right = 1, Left = 2 }
     public enum GestureStatus { Started = 0, Running = 1, Completed = 2, Canceled = 3 }
 
     static class P
@@ -31,18 +29,14 @@ namespace Xamarin.Forms
             => BindableProperty.Create(name, typeof(TValue), typeof(TOwner), defaultValue, mode, propertyChanged: changed);
     }
 
-    public interface IFontElement { }
-    public interface ITextElement { }
-
     [ContentProperty(nameof(Text))]
-    public class Label : View, IFontElement, ITextElement
+    public class Label : View
     {
         public static readonly BindableProperty TextProperty = P.Make<Label, string>(nameof(Text));
         public static readonly BindableProperty FormattedTextProperty = P.Make<Label, FormattedString>(nameof(FormattedText));
         public static readonly BindableProperty TextColorProperty = P.Make<Label, Color>(nameof(TextColor), Color.Default);
         public static readonly BindableProperty FontSizeProperty = P.Make<Label, double>(nameof(FontSize), 14d);
         public static readonly BindableProperty FontAttributesProperty = P.Make<Label, FontAttributes>(nameof(FontAttributes));
-        public static readonly BindableProperty FontFamilyProperty = P.Make<Label, string>(nameof(FontFamily));
         public static readonly BindableProperty HorizontalTextAlignmentProperty = P.Make<Label, TextAlignment>(nameof(HorizontalTextAlignment));
         public static readonly BindableProperty VerticalTextAlignmentProperty = P.Make<Label, TextAlignment>(nameof(VerticalTextAlignment));
         public static readonly BindableProperty LineBreakModeProperty = P.Make<Label, LineBreakMode>(nameof(LineBreakMode), LineBreakMode.WordWrap);
@@ -54,7 +48,6 @@ namespace Xamarin.Forms
         public Color TextColor { get => (Color)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
         public double FontSize { get => (double)GetValue(FontSizeProperty); set => SetValue(FontSizeProperty, value); }
         public FontAttributes FontAttributes { get => (FontAttributes)GetValue(FontAttributesProperty); set => SetValue(FontAttributesProperty, value); }
-        public string FontFamily { get => (string)GetValue(FontFamilyProperty); set => SetValue(FontFamilyProperty, value); }
         public TextAlignment HorizontalTextAlignment { get => (TextAlignment)GetValue(HorizontalTextAlignmentProperty); set => SetValue(HorizontalTextAlignmentProperty, value); }
         public TextAlignment VerticalTextAlignment { get => (TextAlignment)GetValue(VerticalTextAlignmentProperty); set => SetValue(VerticalTextAlignmentProperty, value); }
         public LineBreakMode LineBreakMode { get => (LineBreakMode)GetValue(LineBreakModeProperty); set => SetValue(LineBreakModeProperty, value); }
@@ -67,80 +60,42 @@ namespace Xamarin.Forms
     public class FormattedString : Element
     {
         public IList<Span> Spans { get; } = new List<Span>();
-        public static implicit operator FormattedString(string text) => new FormattedString { Spans = { new Span { Text = text } } };
         public override string ToString() => string.Concat(System.Linq.Enumerable.Select(Spans, s => s.Text));
     }
 
     [ContentProperty(nameof(Text))]
-    public class Span : GestureElement
+    public class Span : Element
     {
         public static readonly BindableProperty TextProperty = P.Make<Span, string>(nameof(Text), "");
         public static readonly BindableProperty TextColorProperty = P.Make<Span, Color>(nameof(TextColor), Color.Default);
-        public static readonly BindableProperty BackgroundColorProperty = P.Make<Span, Color>(nameof(BackgroundColor), Color.Default);
         public static readonly BindableProperty StyleProperty = P.Make<Span, Style>(nameof(Style));
         public static readonly BindableProperty FontSizeProperty = P.Make<Span, double>(nameof(FontSize), 14d);
-        public static readonly BindableProperty FontAttributesProperty = P.Make<Span, FontAttributes>(nameof(FontAttributes));
-        public static readonly BindableProperty FontFamilyProperty = P.Make<Span, string>(nameof(FontFamily));
-        public static readonly BindableProperty TextDecorationsProperty = P.Make<Span, TextDecorations>(nameof(TextDecorations));
         public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
         public Color TextColor { get => (Color)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
-        public Color BackgroundColor { get => (Color)GetValue(BackgroundColorProperty); set => SetValue(BackgroundColorProperty, value); }
         public Style Style { get => (Style)GetValue(StyleProperty); set => SetValue(StyleProperty, value); }
         public double FontSize { get => (double)GetValue(FontSizeProperty); set => SetValue(FontSizeProperty, value); }
-        public FontAttributes FontAttributes { get => (FontAttributes)GetValue(FontAttributesProperty); set => SetValue(FontAttributesProperty, value); }
-        public string FontFamily { get => (string)GetValue(FontFamilyProperty); set => SetValue(FontFamilyProperty, value); }
-        public TextDecorations TextDecorations { get => (TextDecorations)GetValue(TextDecorationsProperty); set => SetValue(TextDecorationsProperty, value); }
     }
 
-    public class GestureElement : Element
-    {
-        public IList<IGestureRecognizer> GestureRecognizers { get; } = new List<IGestureRecognizer>();
-    }
-
-    public class Button : View, IFontElement, ITextElement
+    public class Button : View
     {
         public static readonly BindableProperty CommandProperty = P.Make<Button, ICommand>(nameof(Command));
         public static readonly BindableProperty CommandParameterProperty = P.Make<Button, object>(nameof(CommandParameter));
         public static readonly BindableProperty TextProperty = P.Make<Button, string>(nameof(Text));
         public static readonly BindableProperty TextColorProperty = P.Make<Button, Color>(nameof(TextColor), Color.Default);
-        public static readonly BindableProperty FontSizeProperty = P.Make<Button, double>(nameof(FontSize), 14d);
-        public static readonly BindableProperty FontAttributesProperty = P.Make<Button, FontAttributes>(nameof(FontAttributes));
-        public static readonly BindableProperty FontFamilyProperty = P.Make<Button, string>(nameof(FontFamily));
-        public static readonly BindableProperty BorderColorProperty = P.Make<Button, Color>(nameof(BorderColor), Color.Default);
-        public static readonly BindableProperty CornerRadiusProperty = P.Make<Button, int>(nameof(CornerRadius), -1);
-        public static readonly BindableProperty ImageSourceProperty = P.Make<Button, ImageSource>(nameof(ImageSource));
-        public static readonly BindableProperty PaddingProperty = P.Make<Button, Thickness>(nameof(Padding));
         public ICommand Command { get => (ICommand)GetValue(CommandProperty); set => SetValue(CommandProperty, value); }
         public object CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
         public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
         public Color TextColor { get => (Color)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
-        public double FontSize { get => (double)GetValue(FontSizeProperty); set => SetValue(FontSizeProperty, value); }
-        public FontAttributes FontAttributes { get => (FontAttributes)GetValue(FontAttributesProperty); set => SetValue(FontAttributesProperty, value); }
-        public string FontFamily { get => (string)GetValue(FontFamilyProperty); set => SetValue(FontFamilyProperty, value); }
-        public Color BorderColor { get => (Color)GetValue(BorderColorProperty); set => SetValue(BorderColorProperty, value); }
-        public int CornerRadius { get => (int)GetValue(CornerRadiusProperty); set => SetValue(CornerRadiusProperty, value); }
-        public ImageSource ImageSource { get => (ImageSource)GetValue(ImageSourceProperty); set => SetValue(ImageSourceProperty, value); }
-        public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
         public event EventHandler Clicked;
         public void SendClicked() => Clicked?.Invoke(this, EventArgs.Empty);
     }
 
     public class ImageButton : View
     {
-        public static readonly BindableProperty CommandProperty = P.Make<ImageButton, ICommand>(nameof(Command));
-        public static readonly BindableProperty CommandParameterProperty = P.Make<ImageButton, object>(nameof(CommandParameter));
         public static readonly BindableProperty SourceProperty = P.Make<ImageButton, ImageSource>(nameof(Source));
-        public static readonly BindableProperty AspectProperty = P.Make<ImageButton, Aspect>(nameof(Aspect));
         public static readonly BindableProperty PaddingProperty = P.Make<ImageButton, Thickness>(nameof(Padding));
-        public static readonly BindableProperty CornerRadiusProperty = P.Make<ImageButton, int>(nameof(CornerRadius));
-        public static readonly BindableProperty BorderColorProperty = P.Make<ImageButton, Color>(nameof(BorderColor), Color.Default);
-        public ICommand Command { get => (ICommand)GetValue(CommandProperty); set => SetValue(CommandProperty, value); }
-        public object CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
         public ImageSource Source { get => (ImageSource)GetValue(SourceProperty); set => SetValue(SourceProperty, value); }
-        public Aspect Aspect { get => (Aspect)GetValue(AspectProperty); set => SetValue(AspectProperty, value); }
         public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
-        public int CornerRadius { get => (int)GetValue(CornerRadiusProperty); set => SetValue(CornerRadiusProperty, value); }
-        public Color BorderColor { get => (Color)GetValue(BorderColorProperty); set => SetValue(BorderColorProperty, value); }
         public event EventHandler Clicked;
         public void SendClicked() => Clicked?.Invoke(this, EventArgs.Empty);
     }
@@ -148,9 +103,7 @@ namespace Xamarin.Forms
     public class Image : View
     {
         public static readonly BindableProperty SourceProperty = P.Make<Image, ImageSource>(nameof(Source));
-        public static readonly BindableProperty AspectProperty = P.Make<Image, Aspect>(nameof(Aspect));
         public ImageSource Source { get => (ImageSource)GetValue(SourceProperty); set => SetValue(SourceProperty, value); }
-        public Aspect Aspect { get => (Aspect)GetValue(AspectProperty); set => SetValue(AspectProperty, value); }
     }
 
     public class TextChangedEventArgs : EventArgs
@@ -163,24 +116,19 @@ namespace Xamarin.Forms
     public abstract class InputView : View
     {
         public static readonly BindableProperty TextProperty = P.Make<InputView, string>(nameof(Text), null, BindingMode.TwoWay,
-            (b, o, n) => ((InputView)b).OnTextChanged((string)o, (string)n));
+            (b, o, n) => ((InputView)b).TextChanged?.Invoke(b, new TextChangedEventArgs((string)o, (string)n)));
         public static readonly BindableProperty KeyboardProperty = P.Make<InputView, Keyboard>(nameof(Keyboard), Keyboard.Default);
         public static readonly BindableProperty PlaceholderProperty = P.Make<InputView, string>(nameof(Placeholder));
-        public static readonly BindableProperty TextColorProperty = P.Make<InputView, Color>(nameof(TextColor), Color.Default);
         public static readonly BindableProperty MaxLengthProperty = P.Make<InputView, int>(nameof(MaxLength), int.MaxValue);
         public static readonly BindableProperty FontSizeProperty = P.Make<InputView, double>(nameof(FontSize), 14d);
-        public static readonly BindableProperty FontAttributesProperty = P.Make<InputView, FontAttributes>(nameof(FontAttributes));
         public static readonly BindableProperty FontFamilyProperty = P.Make<InputView, string>(nameof(FontFamily));
         public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
         public Keyboard Keyboard { get => (Keyboard)GetValue(KeyboardProperty); set => SetValue(KeyboardProperty, value); }
         public string Placeholder { get => (string)GetValue(PlaceholderProperty); set => SetValue(PlaceholderProperty, value); }
-        public Color TextColor { get => (Color)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
         public int MaxLength { get => (int)GetValue(MaxLengthProperty); set => SetValue(MaxLengthProperty, value); }
         public double FontSize { get => (double)GetValue(FontSizeProperty); set => SetValue(FontSizeProperty, value); }
-        public FontAttributes FontAttributes { get => (FontAttributes)GetValue(FontAttributesProperty); set => SetValue(FontAttributesProperty, value); }
         public string FontFamily { get => (string)GetValue(FontFamilyProperty); set => SetValue(FontFamilyProperty, value); }
         public event EventHandler<TextChangedEventArgs> TextChanged;
-        protected virtual void OnTextChanged(string oldValue, string newValue) => TextChanged?.Invoke(this, new TextChangedEventArgs(oldValue, newValue));
     }
 
     public class Entry : InputView
@@ -189,23 +137,12 @@ namespace Xamarin.Forms
         public static readonly BindableProperty ReturnTypeProperty = P.Make<Entry, ReturnType>(nameof(ReturnType));
         public static readonly BindableProperty ReturnCommandProperty = P.Make<Entry, ICommand>(nameof(ReturnCommand));
         public static readonly BindableProperty HorizontalTextAlignmentProperty = P.Make<Entry, TextAlignment>(nameof(HorizontalTextAlignment));
-        public static readonly BindableProperty VerticalTextAlignmentProperty = P.Make<Entry, TextAlignment>(nameof(VerticalTextAlignment));
         public static readonly BindableProperty ClearButtonVisibilityProperty = P.Make<Entry, ClearButtonVisibility>(nameof(ClearButtonVisibility));
         public bool IsPassword { get => (bool)GetValue(IsPasswordProperty); set => SetValue(IsPasswordProperty, value); }
         public ReturnType ReturnType { get => (ReturnType)GetValue(ReturnTypeProperty); set => SetValue(ReturnTypeProperty, value); }
         public ICommand ReturnCommand { get => (ICommand)GetValue(ReturnCommandProperty); set => SetValue(ReturnCommandProperty, value); }
         public TextAlignment HorizontalTextAlignment { get => (TextAlignment)GetValue(HorizontalTextAlignmentProperty); set => SetValue(HorizontalTextAlignmentProperty, value); }
-        public TextAlignment VerticalTextAlignment { get => (TextAlignment)GetValue(VerticalTextAlignmentProperty); set => SetValue(VerticalTextAlignmentProperty, value); }
         public ClearButtonVisibility ClearButtonVisibility { get => (ClearButtonVisibility)GetValue(ClearButtonVisibilityProperty); set => SetValue(ClearButtonVisibilityProperty, value); }
-        public event EventHandler Completed;
-    }
-
-    public class SearchBar : InputView
-    {
-        public static readonly BindableProperty SearchCommandProperty = P.Make<SearchBar, ICommand>(nameof(SearchCommand));
-        public static readonly BindableProperty SearchCommandParameterProperty = P.Make<SearchBar, object>(nameof(SearchCommandParameter));
-        public ICommand SearchCommand { get => (ICommand)GetValue(SearchCommandProperty); set => SetValue(SearchCommandProperty, value); }
-        public object SearchCommandParameter { get => GetValue(SearchCommandParameterProperty); set => SetValue(SearchCommandParameterProperty, value); }
     }
 
     public class CheckedChangedEventArgs : EventArgs
@@ -216,12 +153,10 @@ namespace Xamarin.Forms
 
     public class CheckBox : View
     {
-        public static readonly BindableProperty IsCheckedProperty = P.Make<CheckBox, bool>(nameof(IsChecked), false, BindingMode.TwoWay,
-            (b, o, n) => ((CheckBox)b).CheckedChanged?.Invoke(b, new CheckedChangedEventArgs((bool)n)));
+        public static readonly BindableProperty IsCheckedProperty = P.Make<CheckBox, bool>(nameof(IsChecked), false, BindingMode.TwoWay);
         public static readonly BindableProperty ColorProperty = P.Make<CheckBox, Color>(nameof(Color), Color.Default);
         public bool IsChecked { get => (bool)GetValue(IsCheckedProperty); set => SetValue(IsCheckedProperty, value); }
         public Color Color { get => (Color)GetValue(ColorProperty); set => SetValue(ColorProperty, value); }
-        public event EventHandler<CheckedChangedEventArgs> CheckedChanged;
     }
 
     public class Switch : View
@@ -237,18 +172,12 @@ namespace Xamarin.Forms
         public static readonly BindableProperty IsCheckedProperty = P.Make<RadioButton, bool>(nameof(IsChecked), false, BindingMode.TwoWay,
             (b, o, n) => ((RadioButton)b).CheckedChanged?.Invoke(b, new CheckedChangedEventArgs((bool)n)));
         public static readonly BindableProperty ContentProperty = P.Make<RadioButton, object>(nameof(Content));
-        public static readonly BindableProperty ValueProperty = P.Make<RadioButton, object>(nameof(Value));
         public static readonly BindableProperty GroupNameProperty = P.Make<RadioButton, string>(nameof(GroupName));
-        public static readonly BindableProperty TextColorProperty = P.Make<RadioButton, Color>(nameof(TextColor), Color.Default);
         public static readonly BindableProperty FontSizeProperty = P.Make<RadioButton, double>(nameof(FontSize), 14d);
-        public static readonly BindableProperty BorderColorProperty = P.Make<RadioButton, Color>(nameof(BorderColor), Color.Default);
         public bool IsChecked { get => (bool)GetValue(IsCheckedProperty); set => SetValue(IsCheckedProperty, value); }
         public object Content { get => GetValue(ContentProperty); set => SetValue(ContentProperty, value); }
-        public object Value { get => GetValue(ValueProperty); set => SetValue(ValueProperty, value); }
         public string GroupName { get => (string)GetValue(GroupNameProperty); set => SetValue(GroupNameProperty, value); }
-        public Color TextColor { get => (Color)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
         public double FontSize { get => (double)GetValue(FontSizeProperty); set => SetValue(FontSizeProperty, value); }
-        public Color BorderColor { get => (Color)GetValue(BorderColorProperty); set => SetValue(BorderColorProperty, value); }
         public event EventHandler<CheckedChangedEventArgs> CheckedChanged;
     }
 
@@ -258,40 +187,21 @@ namespace Xamarin.Forms
         public static readonly BindableProperty MinimumDateProperty = P.Make<DatePicker, DateTime>(nameof(MinimumDate), new DateTime(1900, 1, 1));
         public static readonly BindableProperty MaximumDateProperty = P.Make<DatePicker, DateTime>(nameof(MaximumDate), new DateTime(2100, 12, 31));
         public static readonly BindableProperty FormatProperty = P.Make<DatePicker, string>(nameof(Format), "d");
-        public static readonly BindableProperty TextColorProperty = P.Make<DatePicker, Color>(nameof(TextColor), Color.Default);
-        public static readonly BindableProperty FontSizeProperty = P.Make<DatePicker, double>(nameof(FontSize), 14d);
         public DateTime Date { get => (DateTime)GetValue(DateProperty); set => SetValue(DateProperty, value); }
         public DateTime MinimumDate { get => (DateTime)GetValue(MinimumDateProperty); set => SetValue(MinimumDateProperty, value); }
         public DateTime MaximumDate { get => (DateTime)GetValue(MaximumDateProperty); set => SetValue(MaximumDateProperty, value); }
         public string Format { get => (string)GetValue(FormatProperty); set => SetValue(FormatProperty, value); }
-        public Color TextColor { get => (Color)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
-        public double FontSize { get => (double)GetValue(FontSizeProperty); set => SetValue(FontSizeProperty, value); }
     }
 
     public class Picker : View
     {
         public static readonly BindableProperty TitleProperty = P.Make<Picker, string>(nameof(Title));
         public static readonly BindableProperty ItemsSourceProperty = P.Make<Picker, IList>(nameof(ItemsSource));
-        public static readonly BindableProperty SelectedIndexProperty = P.Make<Picker, int>(nameof(SelectedIndex), -1, BindingMode.TwoWay);
         public static readonly BindableProperty SelectedItemProperty = P.Make<Picker, object>(nameof(SelectedItem), null, BindingMode.TwoWay);
-        public static readonly BindableProperty TextColorProperty = P.Make<Picker, Color>(nameof(TextColor), Color.Default);
-        public static readonly BindableProperty FontSizeProperty = P.Make<Picker, double>(nameof(FontSize), 14d);
         public string Title { get => (string)GetValue(TitleProperty); set => SetValue(TitleProperty, value); }
         public IList ItemsSource { get => (IList)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
-        public int SelectedIndex { get => (int)GetValue(SelectedIndexProperty); set => SetValue(SelectedIndexProperty, value); }
         public object SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
-        public Color TextColor { get => (Color)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
-        public double FontSize { get => (double)GetValue(FontSizeProperty); set => SetValue(FontSizeProperty, value); }
         public BindingBase ItemDisplayBinding { get; set; }
-        public IList<string> Items { get; } = new List<string>();
-    }
-
-    public class ProgressBar : View
-    {
-        public static readonly BindableProperty ProgressProperty = P.Make<ProgressBar, double>(nameof(Progress));
-        public static readonly BindableProperty ProgressColorProperty = P.Make<ProgressBar, Color>(nameof(ProgressColor), Color.Default);
-        public double Progress { get => (double)GetValue(ProgressProperty); set => SetValue(ProgressProperty, value); }
-        public Color ProgressColor { get => (Color)GetValue(ProgressColorProperty); set => SetValue(ProgressColorProperty, value); }
     }
 
     public class ActivityIndicator : View
@@ -323,8 +233,6 @@ namespace Xamarin.Forms
 
     public class ScrolledEventArgs : EventArgs
     {
-        public ScrolledEventArgs(double x, double y) { ScrollX = x; ScrollY = y; }
-        public double ScrollX { get; }
         public double ScrollY { get; }
     }
 
@@ -340,17 +248,8 @@ namespace Xamarin.Forms
         public ScrollOrientation Orientation { get => (ScrollOrientation)GetValue(OrientationProperty); set => SetValue(OrientationProperty, value); }
         public ScrollBarVisibility HorizontalScrollBarVisibility { get => (ScrollBarVisibility)GetValue(HorizontalScrollBarVisibilityProperty); set => SetValue(HorizontalScrollBarVisibilityProperty, value); }
         public ScrollBarVisibility VerticalScrollBarVisibility { get => (ScrollBarVisibility)GetValue(VerticalScrollBarVisibilityProperty); set => SetValue(VerticalScrollBarVisibilityProperty, value); }
-        public double ScrollX { get; private set; }
-        public double ScrollY { get; private set; }
         public Size ContentSize { get; set; }
         public event EventHandler<ScrolledEventArgs> Scrolled;
-        public System.Threading.Tasks.Task ScrollToAsync(double x, double y, bool animated)
-        {
-            ScrollX = x; ScrollY = y;
-            Scrolled?.Invoke(this, new ScrolledEventArgs(x, y));
-            return System.Threading.Tasks.Task.CompletedTask;
-        }
-        public System.Threading.Tasks.Task ScrollToAsync(Element element, ScrollToPosition position, bool animated) => System.Threading.Tasks.Task.CompletedTask;
     }
 }
 
@@ -358,8 +257,7 @@ namespace Xamarin.Forms
 {
     public class ValueChangedEventArgs : EventArgs
     {
-        public ValueChangedEventArgs(double oldValue, double newValue) { OldValue = oldValue; NewValue = newValue; }
-        public double OldValue { get; }
+        public ValueChangedEventArgs(double oldValue, double newValue) => NewValue = newValue;
         public double NewValue { get; }
     }
 
@@ -369,11 +267,9 @@ namespace Xamarin.Forms
         public static readonly BindableProperty MaximumProperty = P.Make<Slider, double>(nameof(Maximum), 1d);
         public static readonly BindableProperty ValueProperty = P.Make<Slider, double>(nameof(Value), 0d, BindingMode.TwoWay,
             (b, o, n) => ((Slider)b).ValueChanged?.Invoke(b, new ValueChangedEventArgs((double)o, (double)n)));
-        public static readonly BindableProperty ThumbColorProperty = P.Make<Slider, Color>(nameof(ThumbColor), Color.Default);
         public double Minimum { get => (double)GetValue(MinimumProperty); set => SetValue(MinimumProperty, value); }
         public double Maximum { get => (double)GetValue(MaximumProperty); set => SetValue(MaximumProperty, value); }
         public double Value { get => (double)GetValue(ValueProperty); set => SetValue(ValueProperty, Math.Max(Minimum, Math.Min(Maximum, value))); }
-        public Color ThumbColor { get => (Color)GetValue(ThumbColorProperty); set => SetValue(ThumbColorProperty, value); }
         public event EventHandler<ValueChangedEventArgs> ValueChanged;
     }
 }

@@ -18,20 +18,16 @@ namespace Xamarin.Forms
 
     public abstract class Element : BindableObject
     {
-        public static readonly BindableProperty AutomationIdProperty = BindableProperty.Create(nameof(AutomationId), typeof(string), typeof(Element));
         public static readonly BindableProperty ClassIdProperty = BindableProperty.Create(nameof(ClassId), typeof(string), typeof(Element));
 
         Element _parent;
         readonly List<Element> _logicalChildren = new List<Element>();
         IList<Effect> _effects;
 
-        public string AutomationId { get => (string)GetValue(AutomationIdProperty); set => SetValue(AutomationIdProperty, value); }
         public string ClassId { get => (string)GetValue(ClassIdProperty); set => SetValue(ClassIdProperty, value); }
         public string StyleId { get; set; }
         public IList<Effect> Effects => _effects ?? (_effects = new ObservableCollection<Effect>());
         internal IReadOnlyList<Element> LogicalChildrenInternal => _logicalChildren;
-
-        public event EventHandler ParentChanged;
 
         public Element Parent
         {
@@ -43,33 +39,23 @@ namespace Xamarin.Forms
                 if (value != null) SetInheritedBindingContext(this, value.BindingContext);
                 ApplyBindings();
                 OnParentSet();
-                ParentChanged?.Invoke(this, EventArgs.Empty);
                 OnPropertyChanged(nameof(Parent));
             }
         }
 
         protected virtual void OnParentSet() { }
-        protected virtual void OnChildAdded(Element child) => child.Parent = this;
-
-        protected virtual void OnChildRemoved(Element child, int oldLogicalIndex)
-        {
-            if (child.Parent == this) child.Parent = null;
-        }
 
         internal void AddLogicalChild(Element child)
         {
             if (child == null || _logicalChildren.Contains(child)) return;
             _logicalChildren.Add(child);
-            OnChildAdded(child);
+            child.Parent = this;
         }
 
         internal void RemoveLogicalChild(Element child)
         {
-            if (child == null) return;
-            int i = _logicalChildren.IndexOf(child);
-            if (i < 0) return;
-            _logicalChildren.RemoveAt(i);
-            OnChildRemoved(child, i);
+            if (child == null || !_logicalChildren.Remove(child)) return;
+            if (child.Parent == this) child.Parent = null;
         }
 
         protected override void OnBindingContextChanged()
@@ -132,10 +118,7 @@ namespace Xamarin.Forms
         public static readonly BindableProperty StyleProperty = BindableProperty.Create(nameof(Style), typeof(Style), typeof(VisualElement));
         public static readonly BindableProperty InputTransparentProperty = BindableProperty.Create(nameof(InputTransparent), typeof(bool), typeof(VisualElement), false);
         public static readonly BindableProperty TranslationXProperty = BindableProperty.Create(nameof(TranslationX), typeof(double), typeof(VisualElement), 0d);
-        public static readonly BindableProperty TranslationYProperty = BindableProperty.Create(nameof(TranslationY), typeof(double), typeof(VisualElement), 0d);
-        public static readonly BindableProperty ScaleProperty = BindableProperty.Create(nameof(Scale), typeof(double), typeof(VisualElement), 1d);
         public static readonly BindableProperty AnchorXProperty = BindableProperty.Create(nameof(AnchorX), typeof(double), typeof(VisualElement), .5d);
-        public static readonly BindableProperty AnchorYProperty = BindableProperty.Create(nameof(AnchorY), typeof(double), typeof(VisualElement), .5d);
         public static readonly BindableProperty RotationProperty = BindableProperty.Create(nameof(Rotation), typeof(double), typeof(VisualElement), 0d);
         public static readonly BindableProperty IsFocusedProperty = BindableProperty.Create(nameof(IsFocused), typeof(bool), typeof(VisualElement), false);
         public static readonly BindableProperty WidthProperty = BindableProperty.Create(nameof(Width), typeof(double), typeof(VisualElement), -1d);
@@ -157,17 +140,12 @@ namespace Xamarin.Forms
         public Style Style { get => (Style)GetValue(StyleProperty); set => SetValue(StyleProperty, value); }
         public bool InputTransparent { get => (bool)GetValue(InputTransparentProperty); set => SetValue(InputTransparentProperty, value); }
         public double TranslationX { get => (double)GetValue(TranslationXProperty); set => SetValue(TranslationXProperty, value); }
-        public double TranslationY { get => (double)GetValue(TranslationYProperty); set => SetValue(TranslationYProperty, value); }
-        public double Scale { get => (double)GetValue(ScaleProperty); set => SetValue(ScaleProperty, value); }
         public double Rotation { get => (double)GetValue(RotationProperty); set => SetValue(RotationProperty, value); }
         public double AnchorX { get => (double)GetValue(AnchorXProperty); set => SetValue(AnchorXProperty, value); }
-        public double AnchorY { get => (double)GetValue(AnchorYProperty); set => SetValue(AnchorYProperty, value); }
         public bool IsFocused => (bool)GetValue(IsFocusedProperty);
         public double Width => (double)GetValue(WidthProperty);
         public double Height => (double)GetValue(HeightProperty);
-        public double X { get; private set; }
-        public double Y { get; private set; }
-        public Rectangle Bounds => new Rectangle(X, Y, Width, Height);
+        public Rectangle Bounds => new Rectangle(0, 0, Width, Height);
 
         public ResourceDictionary Resources
         {
@@ -178,11 +156,6 @@ namespace Xamarin.Forms
         public IList<Behavior> Behaviors => _behaviors ?? (_behaviors = new AttachedCollection<Behavior>(this));
         public IList<TriggerBase> Triggers => _triggers ?? (_triggers = new AttachedCollection<TriggerBase>(this));
 
-        public event EventHandler SizeChanged;
-
-        void IAnimatable.BatchBegin() { }
-        void IAnimatable.BatchCommit() { }
-
         public bool Focus()
         {
             SetValue(IsFocusedProperty, true);
@@ -190,17 +163,6 @@ namespace Xamarin.Forms
         }
 
         public void Unfocus() => SetValue(IsFocusedProperty, false);
-
-        public void Layout(Rectangle bounds)
-        {
-            X = bounds.X; Y = bounds.Y;
-            SetValue(WidthProperty, bounds.Width);
-            SetValue(HeightProperty, bounds.Height);
-            OnSizeAllocated(bounds.Width, bounds.Height);
-            SizeChanged?.Invoke(this, EventArgs.Empty);
-        }
-
-        protected virtual void OnSizeAllocated(double width, double height) { }
 
         protected override void OnBindingContextChanged()
         {

@@ -1,7 +1,5 @@
 // Stand-in for Xamarin.Forms (not served here): layouts (property holders that keep children and their parent links).
-using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace Xamarin.Forms
 {
@@ -9,42 +7,18 @@ namespace Xamarin.Forms
     {
         public static readonly BindableProperty PaddingProperty = BindableProperty.Create(nameof(Padding), typeof(Thickness), typeof(Layout), default(Thickness));
         public static readonly BindableProperty IsClippedToBoundsProperty = BindableProperty.Create(nameof(IsClippedToBounds), typeof(bool), typeof(Layout), false);
-        public static readonly BindableProperty CascadeInputTransparentProperty = BindableProperty.Create(nameof(CascadeInputTransparent), typeof(bool), typeof(Layout), true);
 
         public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
         public bool IsClippedToBounds { get => (bool)GetValue(IsClippedToBoundsProperty); set => SetValue(IsClippedToBoundsProperty, value); }
-        public bool CascadeInputTransparent { get => (bool)GetValue(CascadeInputTransparentProperty); set => SetValue(CascadeInputTransparentProperty, value); }
         public IReadOnlyList<Element> Children => LogicalChildrenInternal;
-
-        protected virtual void LayoutChildren(double x, double y, double width, double height) { }
     }
 
     [ContentProperty(nameof(Children))]
-    public abstract class Layout<T> : Layout, IViewContainer<T> where T : View
+    public abstract class Layout<T> : Layout where T : View
     {
         ElementCollection<T> _children;
         public new IList<T> Children => _children ?? (_children = CreateChildren());
         internal virtual ElementCollection<T> CreateChildren() => new ElementCollection<T>(this);
-
-        protected override void OnChildAdded(Element child)
-        {
-            base.OnChildAdded(child);
-            if (child is T view) OnAdded(view);
-        }
-
-        protected override void OnChildRemoved(Element child, int oldLogicalIndex)
-        {
-            base.OnChildRemoved(child, oldLogicalIndex);
-            if (child is T view) OnRemoved(view);
-        }
-
-        protected virtual void OnAdded(T view) { }
-        protected virtual void OnRemoved(T view) { }
-    }
-
-    public interface IViewContainer<T> where T : VisualElement
-    {
-        IList<T> Children { get; }
     }
 
     public enum StackOrientation { Vertical, Horizontal }
@@ -57,7 +31,7 @@ namespace Xamarin.Forms
         public double Spacing { get => (double)GetValue(SpacingProperty); set => SetValue(SpacingProperty, value); }
     }
 
-    public class Grid : Layout<View>, IGridController
+    public class Grid : Layout<View>
     {
         public static readonly BindableProperty RowProperty = BindableProperty.CreateAttached("Row", typeof(int), typeof(Grid), 0);
         public static readonly BindableProperty ColumnProperty = BindableProperty.CreateAttached("Column", typeof(int), typeof(Grid), 0);
@@ -89,66 +63,37 @@ namespace Xamarin.Forms
         public interface IGridList<T> : IList<T> where T : View
         {
             void Add(View view, int left, int top);
-            void Add(View view, int left, int right, int top, int bottom);
-            void AddHorizontal(View view);
-            void AddHorizontal(IEnumerable<View> views);
-            void AddVertical(View view);
-            void AddVertical(IEnumerable<View> views);
         }
 
         sealed class GridElementCollection : ElementCollection<View>, IGridList<View>
         {
             public GridElementCollection(Grid owner) : base(owner) { }
             public void Add(View view, int left, int top) { SetColumn(view, left); SetRow(view, top); Add(view); }
-            public void Add(View view, int left, int right, int top, int bottom)
-            {
-                SetColumn(view, left); SetRow(view, top); SetColumnSpan(view, Math.Max(1, right - left)); SetRowSpan(view, Math.Max(1, bottom - top)); Add(view);
-            }
-            public void AddHorizontal(View view) { SetColumn(view, Count == 0 ? 0 : this.Max(v => GetColumn(v) + GetColumnSpan(v))); Add(view); }
-            public void AddHorizontal(IEnumerable<View> views) { foreach (var v in views) AddHorizontal(v); }
-            public void AddVertical(View view) { SetRow(view, Count == 0 ? 0 : this.Max(v => GetRow(v) + GetRowSpan(v))); Add(view); }
-            public void AddVertical(IEnumerable<View> views) { foreach (var v in views) AddVertical(v); }
         }
     }
 
-    public interface IGridController { }
-
-    public interface IDefinition { event EventHandler SizeChanged; }
-
-    public sealed class RowDefinition : BindableObject, IDefinition
+    public sealed class RowDefinition : BindableObject
     {
         public static readonly BindableProperty HeightProperty = BindableProperty.Create(nameof(Height), typeof(GridLength), typeof(RowDefinition), GridLength.Star);
         public RowDefinition() { }
-        public RowDefinition(GridLength height) => Height = height;
         public GridLength Height { get => (GridLength)GetValue(HeightProperty); set => SetValue(HeightProperty, value); }
-        public event EventHandler SizeChanged;
     }
 
-    public sealed class ColumnDefinition : BindableObject, IDefinition
+    public sealed class ColumnDefinition : BindableObject
     {
         public static readonly BindableProperty WidthProperty = BindableProperty.Create(nameof(Width), typeof(GridLength), typeof(ColumnDefinition), GridLength.Star);
         public ColumnDefinition() { }
-        public ColumnDefinition(GridLength width) => Width = width;
         public GridLength Width { get => (GridLength)GetValue(WidthProperty); set => SetValue(WidthProperty, value); }
-        public event EventHandler SizeChanged;
     }
 
-    public class DefinitionCollection<T> : List<T> where T : IDefinition
-    {
-        public DefinitionCollection() { }
-        public DefinitionCollection(params T[] definitions) : base(definitions) { }
-    }
-
-    public sealed class RowDefinitionCollection : DefinitionCollection<RowDefinition>
+    public sealed class RowDefinitionCollection : List<RowDefinition>
     {
         public RowDefinitionCollection() { }
-        public RowDefinitionCollection(params RowDefinition[] definitions) : base(definitions) { }
     }
 
-    public sealed class ColumnDefinitionCollection : DefinitionCollection<ColumnDefinition>
+    public sealed class ColumnDefinitionCollection : List<ColumnDefinition>
     {
         public ColumnDefinitionCollection() { }
-        public ColumnDefinitionCollection(params ColumnDefinition[] definitions) : base(definitions) { }
     }
 
     public class TemplatedView : Layout

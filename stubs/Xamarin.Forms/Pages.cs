@@ -1,7 +1,6 @@
 // Stand-in for Xamarin.Forms (not served here): pages, the navigation stack with Appearing/Disappearing, and dialogs answered by the host.
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 
@@ -18,22 +17,16 @@ namespace Xamarin.Forms
         public static Func<Page, string, string, string, string, string, int, Keyboard, string, Task<string>> Prompt;
     }
 
-    public class Page : VisualElement, IElementConfiguration<Page>
+    public class Page : VisualElement
     {
         public static readonly BindableProperty TitleProperty = BindableProperty.Create(nameof(Title), typeof(string), typeof(Page));
-        public static readonly BindableProperty IsBusyProperty = BindableProperty.Create(nameof(IsBusy), typeof(bool), typeof(Page), false);
         public static readonly BindableProperty PaddingProperty = BindableProperty.Create(nameof(Padding), typeof(Thickness), typeof(Page), default(Thickness));
 
-        readonly ObservableCollection<ToolbarItem> _toolbarItems = new ObservableCollection<ToolbarItem>();
-
         public string Title { get => (string)GetValue(TitleProperty); set => SetValue(TitleProperty, value); }
-        public bool IsBusy { get => (bool)GetValue(IsBusyProperty); set => SetValue(IsBusyProperty, value); }
         public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
-        public IList<ToolbarItem> ToolbarItems => _toolbarItems;
         public bool IsAppearing { get; private set; }
 
         public event EventHandler Appearing;
-        public event EventHandler Disappearing;
 
         protected virtual void OnAppearing() { }
         protected virtual void OnDisappearing() { }
@@ -52,7 +45,6 @@ namespace Xamarin.Forms
             if (!IsAppearing) return;
             IsAppearing = false;
             OnDisappearing();
-            Disappearing?.Invoke(this, EventArgs.Empty);
         }
 
         public virtual bool SendBackButtonPressed() => OnBackButtonPressed();
@@ -84,17 +76,7 @@ namespace Xamarin.Forms
 
     public interface INavigation
     {
-        IReadOnlyList<Page> NavigationStack { get; }
         IReadOnlyList<Page> ModalStack { get; }
-        void InsertPageBefore(Page page, Page before);
-        void RemovePage(Page page);
-        Task PushAsync(Page page);
-        Task PushAsync(Page page, bool animated);
-        Task<Page> PopAsync();
-        Task<Page> PopAsync(bool animated);
-        Task PopToRootAsync();
-        Task PopToRootAsync(bool animated);
-        Task PushModalAsync(Page page);
         Task PushModalAsync(Page page, bool animated);
         Task<Page> PopModalAsync();
         Task<Page> PopModalAsync(bool animated);
@@ -108,30 +90,11 @@ namespace Xamarin.Forms
         internal readonly List<Page> Modals = new List<Page>();
         public NavigationImpl(NavigationPage owner) => _owner = owner;
 
-        public IReadOnlyList<Page> NavigationStack => _owner == null ? (IReadOnlyList<Page>)new List<Page>() : Stack.ToList();
         public IReadOnlyList<Page> ModalStack => (Application.Current?.ModalNavigation.Modals ?? Modals).ToList();
         bool Visible => _owner == null || _owner.IsAppearing;
 
-        public void InsertPageBefore(Page page, Page before)
-        {
-            int i = Stack.IndexOf(before);
-            if (i < 0) throw new ArgumentException("before must be in the stack");
-            Stack.Insert(i, page);
-            _owner?.AddLogicalChild(page);
-        }
-
-        public void RemovePage(Page page)
-        {
-            if (Stack.LastOrDefault() == page) { PopAsync(); return; }
-            Stack.Remove(page);
-            _owner?.RemoveLogicalChild(page);
-        }
-
-        public Task PushAsync(Page page) => PushAsync(page, true);
-
         public Task PushAsync(Page page, bool animated)
         {
-            if (_owner == null) return PushModalAsync(page, animated);
             var previous = Stack.LastOrDefault();
             if (Visible) previous?.SendDisappearing();
             Stack.Add(page);
@@ -141,11 +104,8 @@ namespace Xamarin.Forms
             return Task.CompletedTask;
         }
 
-        public Task<Page> PopAsync() => PopAsync(true);
-
         public Task<Page> PopAsync(bool animated)
         {
-            if (_owner == null) return PopModalAsync(animated);
             if (Stack.Count <= 1) return Task.FromResult<Page>(null);
             var page = Stack[Stack.Count - 1];
             if (Visible) page.SendDisappearing();
@@ -153,18 +113,8 @@ namespace Xamarin.Forms
             _owner.RemoveLogicalChild(page);
             _owner.OnCurrentPageChanged();
             if (Visible) Stack.Last().SendAppearing();
-            _owner.RaisePopped(page);
             return Task.FromResult(page);
         }
-
-        public Task PopToRootAsync() => PopToRootAsync(true);
-
-        public async Task PopToRootAsync(bool animated)
-        {
-            while (Stack.Count > 1) await PopAsync(animated);
-        }
-
-        public Task PushModalAsync(Page page) => PushModalAsync(page, true);
 
         public Task PushModalAsync(Page page, bool animated)
         {
@@ -192,44 +142,25 @@ namespace Xamarin.Forms
         }
     }
 
-    public class NavigationEventArgs : EventArgs
-    {
-        public NavigationEventArgs(Page page) => Page = page;
-        public Page Page { get; }
-    }
-
     public class NavigationPage : Page
     {
         public static readonly BindableProperty HasNavigationBarProperty = BindableProperty.CreateAttached("HasNavigationBar", typeof(bool), typeof(NavigationPage), true);
-        public static readonly BindableProperty HasBackButtonProperty = BindableProperty.CreateAttached("HasBackButton", typeof(bool), typeof(NavigationPage), true);
         public static readonly BindableProperty CurrentPageProperty = BindableProperty.Create(nameof(CurrentPage), typeof(Page), typeof(NavigationPage));
-        public static readonly BindableProperty RootPageProperty = BindableProperty.Create(nameof(RootPage), typeof(Page), typeof(NavigationPage));
 
         internal readonly NavigationImpl NavigationImpl;
 
         public NavigationPage() => NavigationImpl = new NavigationImpl(this);
-        public NavigationPage(Page root) : this() => PushAsync(root);
 
         public Page CurrentPage => (Page)GetValue(CurrentPageProperty);
-        public Page RootPage => (Page)GetValue(RootPageProperty);
         public int StackDepth => NavigationImpl.Stack.Count;
         public IReadOnlyList<Page> Pages => NavigationImpl.Stack.ToList();
 
-        public Task PushAsync(Page page) => NavigationImpl.PushAsync(page);
         public Task PushAsync(Page page, bool animated) => NavigationImpl.PushAsync(page, animated);
-        public Task<Page> PopAsync() => NavigationImpl.PopAsync();
         public Task<Page> PopAsync(bool animated) => NavigationImpl.PopAsync(animated);
-        public Task PopToRootAsync() => NavigationImpl.PopToRootAsync();
-        public Task PopToRootAsync(bool animated) => NavigationImpl.PopToRootAsync(animated);
-
-        /// Raised after a page left the stack (Prism uses it to finish a system back navigation).
-        public event EventHandler<NavigationEventArgs> Popped;
-        internal void RaisePopped(Page page) => Popped?.Invoke(this, new NavigationEventArgs(page));
 
         internal void OnCurrentPageChanged()
         {
             SetValue(CurrentPageProperty, NavigationImpl.Stack.LastOrDefault());
-            SetValue(RootPageProperty, NavigationImpl.Stack.FirstOrDefault());
         }
 
         public override void SendAppearing()
@@ -249,21 +180,10 @@ namespace Xamarin.Forms
         protected override bool OnBackButtonPressed()
         {
             if (CurrentPage != null && CurrentPage.SendBackButtonPressed()) return true;
-            if (StackDepth > 1) { PopAsync(); return true; }
+            if (StackDepth > 1) { PopAsync(true); return true; }
             return false;
         }
 
-        public static bool GetHasNavigationBar(BindableObject page) => (bool)page.GetValue(HasNavigationBarProperty);
         public static void SetHasNavigationBar(BindableObject page, bool value) => page.SetValue(HasNavigationBarProperty, value);
-        public static bool GetHasBackButton(Page page) => (bool)page.GetValue(HasBackButtonProperty);
-        public static void SetHasBackButton(Page page, bool value) => page.SetValue(HasBackButtonProperty, value);
     }
-
-    public class ToolbarItem : MenuItem
-    {
-        public int Priority { get; set; }
-        public ToolbarItemOrder Order { get; set; }
-    }
-
-    public enum ToolbarItemOrder { Default, Primary, Secondary }
 }

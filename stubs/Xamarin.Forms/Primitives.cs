@@ -9,8 +9,6 @@ namespace Xamarin.Forms
     {
         readonly int _mode; // 0 = default, 1 = set
         public Color(double r, double g, double b, double a) { R = Clamp(r); G = Clamp(g); B = Clamp(b); A = Clamp(a); _mode = 1; }
-        public Color(double r, double g, double b) : this(r, g, b, 1) { }
-        public Color(double value) : this(value, value, value, 1) { }
         public double R { get; }
         public double G { get; }
         public double B { get; }
@@ -20,9 +18,7 @@ namespace Xamarin.Forms
         static double Clamp(double v) => v < 0 ? 0 : v > 1 ? 1 : v;
 
         public static Color FromRgb(int r, int g, int b) => FromRgba(r, g, b, 255);
-        public static Color FromRgb(double r, double g, double b) => new Color(r, g, b, 1);
         public static Color FromRgba(int r, int g, int b, int a) => new Color(r / 255.0, g / 255.0, b / 255.0, a / 255.0);
-        public static Color FromRgba(double r, double g, double b, double a) => new Color(r, g, b, a);
         public static Color FromUint(uint argb) => FromRgba((int)((argb >> 16) & 0xff), (int)((argb >> 8) & 0xff), (int)(argb & 0xff), (int)(argb >> 24));
 
         public static Color FromHex(string hex)
@@ -72,12 +68,9 @@ namespace Xamarin.Forms
         public double Top { get; set; }
         public double Right { get; set; }
         public double Bottom { get; set; }
-        public static implicit operator Thickness(double uniformSize) => new Thickness(uniformSize);
         public bool Equals(Thickness o) => Left == o.Left && Top == o.Top && Right == o.Right && Bottom == o.Bottom;
         public override bool Equals(object obj) => obj is Thickness t && Equals(t);
         public override int GetHashCode() => (Left, Top, Right, Bottom).GetHashCode();
-        public static bool operator ==(Thickness a, Thickness b) => a.Equals(b);
-        public static bool operator !=(Thickness a, Thickness b) => !a.Equals(b);
     }
 
     public struct CornerRadius : IEquatable<CornerRadius>
@@ -93,8 +86,6 @@ namespace Xamarin.Forms
         public bool Equals(CornerRadius o) => TopLeft == o.TopLeft && TopRight == o.TopRight && BottomLeft == o.BottomLeft && BottomRight == o.BottomRight;
         public override bool Equals(object obj) => obj is CornerRadius c && Equals(c);
         public override int GetHashCode() => (TopLeft, TopRight, BottomLeft, BottomRight).GetHashCode();
-        public static bool operator ==(CornerRadius a, CornerRadius b) => a.Equals(b);
-        public static bool operator !=(CornerRadius a, CornerRadius b) => !a.Equals(b);
     }
 
     public enum GridUnitType { Absolute, Star, Auto }
@@ -105,9 +96,6 @@ namespace Xamarin.Forms
         public GridLength(double value, GridUnitType type) { Value = value; GridUnitType = type; }
         public double Value { get; }
         public GridUnitType GridUnitType { get; }
-        public bool IsAbsolute => GridUnitType == GridUnitType.Absolute;
-        public bool IsAuto => GridUnitType == GridUnitType.Auto;
-        public bool IsStar => GridUnitType == GridUnitType.Star;
         public static GridLength Auto => new GridLength(1, GridUnitType.Auto);
         public static GridLength Star => new GridLength(1, GridUnitType.Star);
         public static implicit operator GridLength(double absoluteValue) => new GridLength(absoluteValue);
@@ -154,7 +142,6 @@ namespace Xamarin.Forms
 
     public struct Size
     {
-        public Size(double width, double height) { Width = width; Height = height; }
         public double Width { get; set; }
         public double Height { get; set; }
     }
@@ -186,9 +173,6 @@ namespace Xamarin.Forms
 
     public abstract class Brush : BindableObject
     {
-        public static Brush Default => new SolidColorBrush(Color.Default);
-        public static SolidColorBrush Transparent => new SolidColorBrush(Color.Transparent);
-        public virtual bool IsEmpty => false;
         public static implicit operator Brush(Color color) => new SolidColorBrush(color);
     }
 
@@ -198,13 +182,11 @@ namespace Xamarin.Forms
         public SolidColorBrush() { }
         public SolidColorBrush(Color color) => Color = color;
         public virtual Color Color { get => (Color)GetValue(ColorProperty); set => SetValue(ColorProperty, value); }
-        public override bool IsEmpty => Color.IsDefault;
     }
 
     public class GradientStop : BindableObject
     {
         public GradientStop() { }
-        public GradientStop(Color color, float offset) { Color = color; Offset = offset; }
         public Color Color { get; set; }
         public float Offset { get; set; }
     }
@@ -220,8 +202,6 @@ namespace Xamarin.Forms
     public class LinearGradientBrush : GradientBrush
     {
         public LinearGradientBrush() { }
-        public LinearGradientBrush(GradientStopCollection gradientStops) => GradientStops = gradientStops;
-        public LinearGradientBrush(GradientStopCollection gradientStops, Point startPoint, Point endPoint) : this(gradientStops) { StartPoint = startPoint; EndPoint = endPoint; }
         public Point StartPoint { get; set; }
         public Point EndPoint { get; set; } = new Point(1, 1);
     }

@@ -31,9 +31,8 @@ namespace Prism.Commands
         }
 
         public void Execute() => _execute();
-        public bool CanExecute() => _canExecute();
         protected override void Execute(object parameter) => Execute();
-        protected override bool CanExecute(object parameter) => CanExecute();
+        protected override bool CanExecute(object parameter) => _canExecute();
     }
 
     public class DelegateCommand<T> : DelegateCommandBase
@@ -50,8 +49,7 @@ namespace Prism.Commands
         }
 
         public void Execute(T parameter) => _execute(parameter);
-        public bool CanExecute(T parameter) => _canExecute(parameter);
         protected override void Execute(object parameter) => Execute((T)parameter);
-        protected override bool CanExecute(object parameter) => CanExecute((T)parameter);
+        protected override bool CanExecute(object parameter) => _canExecute((T)parameter);
     }
 }

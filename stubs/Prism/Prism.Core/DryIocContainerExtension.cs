@@ -11,7 +11,6 @@ namespace DryIoc
     public interface IContainer
     {
         T Resolve<T>();
-        object Resolve(Type serviceType);
     }
 }
 
@@ -29,7 +28,6 @@ namespace Prism.DryIoc
         }
 
         public object Resolve(Type type) => Instance.Resolve(type);
-        public object Resolve(Type type, string name) => Instance.Resolve(type, name);
         public T Resolve<T>() => (T)Instance.Resolve(typeof(T));
         public void FinalizeExtension() { }
 
@@ -39,12 +37,6 @@ namespace Prism.DryIoc
         public IContainerRegistry RegisterScoped(Type from, Type to) { Instance.RegisterType(from, to, new HierarchicalLifetimeManager()); return this; }
         public IContainerRegistry RegisterInstance(Type type, object instance) { Instance.RegisterInstance(type, instance); return this; }
 
-        public IContainerRegistry Register(Type type, Func<IContainerProvider, object> factory)
-        {
-            Instance.RegisterFactory(type, _ => factory(this));
-            return this;
-        }
-
         public IContainerRegistry RegisterSingleton(Type type, Func<IContainerProvider, object> factory)
         {
             Instance.RegisterFactory(type, _ => factory(this), new SingletonLifetimeManager());
@@ -52,7 +44,6 @@ namespace Prism.DryIoc
         }
 
         public bool IsRegistered(Type type) => Instance.IsRegistered(type);
-        public bool IsRegistered(Type type, string name) => Instance.IsRegistered(type, name);
     }
 }
 
@@ -62,9 +53,4 @@ namespace Prism.Ioc
     {
         public static global::DryIoc.IContainer GetContainer(this IContainerRegistry registry) => (global::DryIoc.IContainer)registry;
     }
-}
-
-namespace ImTools
-{
-    internal static class ImToolsNamespace { }
 }

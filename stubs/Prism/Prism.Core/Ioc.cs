@@ -11,19 +11,16 @@ namespace Prism.Ioc
     public interface IContainerRegistry
     {
         IContainerRegistry Register(Type from, Type to);
-        IContainerRegistry Register(Type type, Func<IContainerProvider, object> factory);
         IContainerRegistry RegisterSingleton(Type from, Type to);
         IContainerRegistry RegisterSingleton(Type type, Func<IContainerProvider, object> factory);
         IContainerRegistry RegisterScoped(Type from, Type to);
         IContainerRegistry RegisterInstance(Type type, object instance);
         IContainerRegistry Register(Type from, Type to, string name);
         bool IsRegistered(Type type);
-        bool IsRegistered(Type type, string name);
     }
 
     public interface IContainerExtension : IContainerProvider, IContainerRegistry
     {
-        object Resolve(Type type, string name);
         void FinalizeExtension();
     }
 
@@ -53,14 +50,10 @@ namespace Prism.Ioc
     {
         public static IContainerRegistry Register<T>(this IContainerRegistry r) => r.Register(typeof(T), typeof(T));
         public static IContainerRegistry Register<TFrom, TTo>(this IContainerRegistry r) where TTo : TFrom => r.Register(typeof(TFrom), typeof(TTo));
-        public static IContainerRegistry Register<T>(this IContainerRegistry r, Func<IContainerProvider, object> factory) => r.Register(typeof(T), factory);
-        public static IContainerRegistry Register<T>(this IContainerRegistry r, Func<object> factory) => r.Register(typeof(T), _ => factory());
         public static IContainerRegistry RegisterSingleton<T>(this IContainerRegistry r) => r.RegisterSingleton(typeof(T), typeof(T));
         public static IContainerRegistry RegisterSingleton<TFrom, TTo>(this IContainerRegistry r) where TTo : TFrom => r.RegisterSingleton(typeof(TFrom), typeof(TTo));
         public static IContainerRegistry RegisterSingleton<T>(this IContainerRegistry r, Func<IContainerProvider, object> factory) => r.RegisterSingleton(typeof(T), factory);
-        public static IContainerRegistry RegisterSingleton<T>(this IContainerRegistry r, Func<object> factory) => r.RegisterSingleton(typeof(T), _ => factory());
         public static IContainerRegistry RegisterScoped<T>(this IContainerRegistry r) => r.RegisterScoped(typeof(T), typeof(T));
-        public static IContainerRegistry RegisterScoped<TFrom, TTo>(this IContainerRegistry r) where TTo : TFrom => r.RegisterScoped(typeof(TFrom), typeof(TTo));
         public static IContainerRegistry RegisterInstance<T>(this IContainerRegistry r, T instance) => r.RegisterInstance(typeof(T), instance);
         public static bool IsRegistered<T>(this IContainerRegistry r) => r.IsRegistered(typeof(T));
     }

@@ -10,11 +10,6 @@ namespace Prism.Navigation
     public interface INavigationParameters : IEnumerable<KeyValuePair<string, object>>
     {
         void Add(string key, object value);
-        bool ContainsKey(string key);
-        int Count { get; }
-        IEnumerable<string> Keys { get; }
-        object this[string key] { get; }
-        T GetValue<T>(string key);
         bool TryGetValue<T>(string key, out T value);
     }
 
@@ -23,11 +18,6 @@ namespace Prism.Navigation
         private readonly List<KeyValuePair<string, object>> _entries = new List<KeyValuePair<string, object>>();
 
         public void Add(string key, object value) => _entries.Add(new KeyValuePair<string, object>(key, value));
-        public bool ContainsKey(string key) => _entries.Any(e => e.Key == key);
-        public int Count => _entries.Count;
-        public IEnumerable<string> Keys => _entries.Select(e => e.Key);
-        public object this[string key] => _entries.FirstOrDefault(e => e.Key == key).Value;
-        public T GetValue<T>(string key) => TryGetValue(key, out T value) ? value : default;
 
         public bool TryGetValue<T>(string key, out T value)
         {
@@ -49,40 +39,26 @@ namespace Prism.Navigation
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public interface INavigationResult
-    {
-        bool Success { get; }
-        Exception Exception { get; }
-    }
+    public interface INavigationResult { }
 
-    public class NavigationResult : INavigationResult
-    {
-        public bool Success { get; set; }
-        public Exception Exception { get; set; }
-    }
+    public class NavigationResult : INavigationResult { }
 
     public interface INavigationService
     {
-        Task<INavigationResult> GoBackAsync();
         Task<INavigationResult> GoBackAsync(INavigationParameters parameters);
-        Task<INavigationResult> NavigateAsync(string name);
         Task<INavigationResult> NavigateAsync(string name, INavigationParameters parameters);
     }
 
     public interface IPlatformNavigationService : INavigationService
     {
         Task<INavigationResult> NavigateAsync(string name, INavigationParameters parameters, bool? useModalNavigation, bool animated);
-        Task<INavigationResult> GoBackAsync(INavigationParameters parameters, bool? useModalNavigation, bool animated);
         string GetNavigationUriPath();
     }
 
     public static class INavigationServiceExtensions
     {
-        public static Task<INavigationResult> NavigateAsync(this INavigationService service, string name, INavigationParameters parameters = null, bool? useModalNavigation = null, bool animated = true) =>
+        public static Task<INavigationResult> NavigateAsync(this INavigationService service, string name, INavigationParameters parameters, bool? useModalNavigation = null, bool animated = true) =>
             ((IPlatformNavigationService)service).NavigateAsync(name, parameters, useModalNavigation, animated);
-
-        public static Task<INavigationResult> GoBackAsync(this INavigationService service, INavigationParameters parameters = null, bool? useModalNavigation = null, bool animated = true) =>
-            ((IPlatformNavigationService)service).GoBackAsync(parameters, useModalNavigation, animated);
 
         public static string GetNavigationUriPath(this INavigationService service) => ((IPlatformNavigationService)service).GetNavigationUriPath();
     }

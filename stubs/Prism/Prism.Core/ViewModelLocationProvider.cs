@@ -9,16 +9,12 @@ namespace Prism.Mvvm
     {
         private static readonly Dictionary<string, Type> _typeMap = new Dictionary<string, Type>();
         private static Func<object, Type, object> _factory = (view, type) => Activator.CreateInstance(type);
-        private static Func<Type, Type> _resolver = DefaultResolver;
 
-        public static void SetDefaultViewModelFactory(Func<Type, object> factory) => _factory = (view, type) => factory(type);
         public static void SetDefaultViewModelFactory(Func<object, Type, object> factory) => _factory = factory;
-        public static void SetDefaultViewTypeToViewModelTypeResolver(Func<Type, Type> resolver) => _resolver = resolver;
-        public static void Register(string viewTypeName, Type viewModelType) => _typeMap[viewTypeName] = viewModelType;
-        public static void Register<TView, TViewModel>() => Register(typeof(TView).ToString(), typeof(TViewModel));
+        public static void Register<TView, TViewModel>() => _typeMap[typeof(TView).ToString()] = typeof(TViewModel);
 
         public static Type GetViewModelType(Type viewType) =>
-            _typeMap.TryGetValue(viewType.ToString(), out var type) ? type : _resolver(viewType);
+            _typeMap.TryGetValue(viewType.ToString(), out var type) ? type : DefaultResolver(viewType);
 
         public static void AutoWireViewModelChanged(object view, Action<object, object> setDataContextCallback)
         {

@@ -20,22 +20,18 @@ namespace Prism.Navigation
 
         public PageNavigationService(IContainerProvider container) => _container = container;
 
-        public Task<INavigationResult> GoBackAsync() => GoBackAsync(null, null, true);
-        public Task<INavigationResult> GoBackAsync(INavigationParameters parameters) => GoBackAsync(parameters, null, true);
-        public Task<INavigationResult> NavigateAsync(string name) => NavigateAsync(name, null, null, true);
         public Task<INavigationResult> NavigateAsync(string name, INavigationParameters parameters) => NavigateAsync(name, parameters, null, true);
 
-        public Task<INavigationResult> GoBackAsync(INavigationParameters parameters, bool? useModalNavigation, bool animated) =>
+        public Task<INavigationResult> GoBackAsync(INavigationParameters parameters) =>
             Run(async () =>
             {
                 parameters ??= new NavigationParameters();
                 var from = GetCurrentPage();
-                if (!CanPop()) return false;
+                if (!CanPop()) return;
                 ForPageAndViewModel<INavigatedAware>(from, a => a.OnNavigatedFrom(parameters));
-                await Pop(animated);
+                await Pop(true);
                 ForPageAndViewModel<INavigatedAware>(GetCurrentPage(), a => a.OnNavigatedTo(parameters));
                 Destroy(from);
-                return true;
             });
 
         public Task<INavigationResult> NavigateAsync(string name, INavigationParameters parameters, bool? useModalNavigation, bool animated) =>
@@ -53,7 +49,7 @@ namespace Prism.Navigation
                     if (app.MainPage != null) removed.AddRange(app.MainPage.Navigation.ModalStack.Prepend(app.MainPage).ToList());
                     foreach (var segment in segments.Where(s => s.Length > 0))
                         created.Add(await CreatePage(segment, parameters));
-                    if (created.Count == 0) return false;
+                    if (created.Count == 0) return;
                     ForPageAndViewModel<INavigatedAware>(from, a => a.OnNavigatedFrom(parameters));
                     var nav = created[0] as NavigationPage;
                     var modals = new List<Page>();
@@ -88,7 +84,6 @@ namespace Prism.Navigation
                     ForPageAndViewModel<INavigatedAware>(page, a => a.OnNavigatedTo(parameters));
                 foreach (var page in removed)
                     Destroy(page);
-                return true;
             });
 
         public string GetNavigationUriPath()
@@ -168,17 +163,17 @@ namespace Prism.Navigation
         private static string NameOf(Page page) =>
             Registry.FirstOrDefault(r => r.Value == page.GetType()).Key ?? page.GetType().Name;
 
-        private static async Task<INavigationResult> Run(Func<Task<bool>> navigation)
+        private static async Task<INavigationResult> Run(Func<Task> navigation)
         {
             try
             {
-                return new NavigationResult { Success = await navigation() };
+                await navigation();
             }
             catch (Exception ex)
             {
                 Console.Error.WriteLine($"Prism navigation failed: {ex}");
-                return new NavigationResult { Success = false, Exception = ex };
             }
+            return new NavigationResult();
         }
     }
 }
@@ -187,21 +182,17 @@ namespace Prism.Ioc
 {
     public static class IContainerRegistryNavigationExtensions
     {
-        public static IContainerRegistry RegisterForNavigation<TView>(this IContainerRegistry containerRegistry, string name = null) where TView : Page
+        public static IContainerRegistry RegisterForNavigation<TView>(this IContainerRegistry containerRegistry) where TView : Page
         {
-            PageNavigationService.Registry[name ?? typeof(TView).Name] = typeof(TView);
+            PageNavigationService.Registry[typeof(TView).Name] = typeof(TView);
             return containerRegistry;
         }
 
-        public static IContainerRegistry RegisterForNavigation<TView, TViewModel>(this IContainerRegistry containerRegistry, string name = null)
+        public static IContainerRegistry RegisterForNavigation<TView, TViewModel>(this IContainerRegistry containerRegistry)
             where TView : Page where TViewModel : class
         {
             ViewModelLocationProvider.Register<TView, TViewModel>();
-            return containerRegistry.RegisterForNavigation<TView>(name);
+            return containerRegistry.RegisterForNavigation<TView>();
         }
-
-        // Stand-in for Prism.Plugin.Popups: the app pushes its popups through Rg.Plugins.Popup itself, so page navigation stays as it is.
-        public static IContainerRegistry RegisterPopupNavigationService(this IContainerRegistry containerRegistry) =>
-            containerRegistry.Register(typeof(INavigationService), typeof(PageNavigationService));
     }
 }

@@ -15,8 +15,6 @@ namespace Prism
         private IContainerExtension _containerExtension;
         private IModuleCatalog _moduleCatalog;
 
-        protected PrismApplicationBase() : this(null) { }
-
         protected PrismApplicationBase(IPlatformInitializer platformInitializer)
         {
             PlatformInitializer = platformInitializer;
@@ -27,7 +25,6 @@ namespace Prism
 
         public new static PrismApplicationBase Current => Application.Current as PrismApplicationBase;
         public IContainerProvider Container => _containerExtension;
-        protected INavigationService NavigationService { get; set; }
         protected IPlatformInitializer PlatformInitializer { get; }
 
         protected virtual void ConfigureViewModelLocator() =>
@@ -45,7 +42,6 @@ namespace Prism
             RegisterTypes(_containerExtension);
             _containerExtension.FinalizeExtension();
             ConfigureModuleCatalog(_moduleCatalog);
-            NavigationService = Container.Resolve<INavigationService>();
             InitializeModules();
         }
 

@@ -6,10 +6,6 @@ namespace Xamarin.Forms
     public interface IConfigPlatform { }
     public interface IConfigElement<out T> where T : Element { T Element { get; } }
     public interface IPlatformElementConfiguration<out TPlatform, out TElement> : IConfigElement<TElement> where TPlatform : IConfigPlatform where TElement : Element { }
-    public interface IElementConfiguration<out TElement> where TElement : Element
-    {
-        IPlatformElementConfiguration<T, TElement> On<T>() where T : IConfigPlatform;
-    }
 
     internal sealed class PlatformConfigurationRegistry<TPlatform, TElement> : IPlatformElementConfiguration<TPlatform, TElement>
         where TPlatform : IConfigPlatform where TElement : Element
@@ -21,7 +17,6 @@ namespace Xamarin.Forms
 
 namespace Xamarin.Forms.PlatformConfiguration
 {
-    public sealed class Android : IConfigPlatform { }
     public sealed class iOS : IConfigPlatform { }
 }
 

@@ -33,53 +33,36 @@ namespace Xamarin.Forms.Internals
         public static INameScope GetNameScope(BindableObject bindable) => (INameScope)bindable.GetValue(NameScopeProperty);
         public static void SetNameScope(BindableObject bindable, INameScope value) => bindable.SetValue(NameScopeProperty, value);
     }
-
-    [AttributeUsage(AttributeTargets.All)]
-    public sealed class PreserveAttribute : Attribute
-    {
-        public PreserveAttribute() { }
-        public PreserveAttribute(bool allMembers, bool conditional) { AllMembers = allMembers; Conditional = conditional; }
-        public bool AllMembers;
-        public bool Conditional;
-    }
 }
 
 namespace Xamarin.Forms.Xaml
 {
-    [Flags] public enum XamlCompilationOptions { Skip = 1, Compile = 2 }
+    [Flags] public enum XamlCompilationOptions { Compile = 2 }
 
     [AttributeUsage(AttributeTargets.Assembly | AttributeTargets.Module | AttributeTargets.Class, Inherited = false)]
     public sealed class XamlCompilationAttribute : Attribute
     {
-        public XamlCompilationAttribute(XamlCompilationOptions xamlCompilationOptions) => XamlCompilationOptions = xamlCompilationOptions;
-        public XamlCompilationOptions XamlCompilationOptions { get; set; }
+        public XamlCompilationAttribute(XamlCompilationOptions xamlCompilationOptions) { }
     }
 
     [AttributeUsage(AttributeTargets.Class, Inherited = false)]
     public sealed class XamlFilePathAttribute : Attribute
     {
-        public XamlFilePathAttribute(string filePath = "") => FilePath = filePath;
-        public string FilePath { get; }
+        public XamlFilePathAttribute(string filePath = "") { }
     }
 
     public class XamlParseException : Exception
     {
         public XamlParseException(string message) : base(message) { }
-        public XamlParseException(string message, Exception innerException) : base(message, innerException) { }
     }
 
     public interface IMarkupExtension { object ProvideValue(IServiceProvider serviceProvider); }
     public interface IMarkupExtension<out T> : IMarkupExtension { new T ProvideValue(IServiceProvider serviceProvider); }
 
-    public interface IProvideValueTarget
-    {
-        object TargetObject { get; }
-        object TargetProperty { get; }
-    }
+    public interface IProvideValueTarget { }
 
     public interface IProvideParentValues : IProvideValueTarget { IEnumerable<object> ParentObjects { get; } }
     public interface IReferenceProvider { object FindByName(string name); }
-    public interface IRootObjectProvider { object RootObject { get; } }
 
     [ContentProperty(nameof(Key))]
     public sealed class StaticResourceExtension : IMarkupExtension
@@ -114,14 +97,13 @@ namespace Xamarin.Forms.Xaml
     public sealed class RelativeSourceExtension : IMarkupExtension<RelativeBindingSource>
     {
         public RelativeBindingSourceMode Mode { get; set; }
-        public int AncestorLevel { get; set; } = 1;
         public Type AncestorType { get; set; }
 
         public RelativeBindingSource ProvideValue(IServiceProvider serviceProvider)
         {
             var mode = AncestorType == null ? Mode : Mode == RelativeBindingSourceMode.FindAncestor || Mode == RelativeBindingSourceMode.FindAncestorBindingContext ? Mode
                 : typeof(Element).IsAssignableFrom(AncestorType) ? RelativeBindingSourceMode.FindAncestor : RelativeBindingSourceMode.FindAncestorBindingContext;
-            return mode == RelativeBindingSourceMode.Self ? RelativeBindingSource.Self : new RelativeBindingSource(mode, AncestorType, AncestorLevel);
+            return mode == RelativeBindingSourceMode.Self ? RelativeBindingSource.Self : new RelativeBindingSource(mode, AncestorType);
         }
 
         object IMarkupExtension.ProvideValue(IServiceProvider serviceProvider) => ProvideValue(serviceProvider);
@@ -136,13 +118,9 @@ namespace Xamarin.Forms.Xaml
         public object ConverterParameter { get; set; }
         public string StringFormat { get; set; }
         public object Source { get; set; }
-        public string UpdateSourceEventName { get; set; }
-        public object TargetNullValue { get; set; }
-        public object FallbackValue { get; set; }
 
         public BindingBase ProvideValue(IServiceProvider serviceProvider)
-            => new Binding(Path, Mode, Converter, ConverterParameter, StringFormat, Source)
-            { UpdateSourceEventName = UpdateSourceEventName, TargetNullValue = TargetNullValue, FallbackValue = FallbackValue };
+            => new Binding(Path, Mode, Converter, ConverterParameter, StringFormat, Source);
 
         object IMarkupExtension.ProvideValue(IServiceProvider serviceProvider) => ProvideValue(serviceProvider);
     }
@@ -159,12 +137,9 @@ namespace Xamarin.Forms.Xaml.Internals
         public SimpleValueTargetProvider(object[] objectAndParents, object targetProperty, Forms.Internals.INameScope scope)
         {
             _objectAndParents = objectAndParents ?? new object[0];
-            TargetProperty = targetProperty;
             _scope = scope;
         }
 
-        public object TargetObject => _objectAndParents.FirstOrDefault();
-        public object TargetProperty { get; }
         public IEnumerable<object> ParentObjects => _objectAndParents;
 
         public object FindByName(string name)

@@ -187,7 +187,7 @@ namespace Xamarin.Forms.Xaml
         {
             var targetType = ResolveTypeName(el, ((string)el.Attribute("TargetType"))?.Trim('{', '}').Replace("x:Type ", "").Trim(), ctx.Assembly)
                 ?? throw new XamlParseException("Style TargetType not found");
-            var style = new Style(targetType) { Class = (string)el.Attribute("Class") };
+            var style = new Style(targetType);
             var basedOn = (string)el.Attribute("BasedOn");
             if (basedOn != null) style.BasedOn = Evaluate(basedOn, typeof(Style), el, ctx) as Style;
             var setters = el.Elements().Where(e => e.Name.LocalName == "Setter")

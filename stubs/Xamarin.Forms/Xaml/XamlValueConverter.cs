@@ -33,7 +33,7 @@ namespace Xamarin.Forms.Xaml
                     return n.Length == 1 ? new Thickness(n[0]) : n.Length == 2 ? new Thickness(n[0], n[1]) : new Thickness(n[0], n[1], n[2], n[3]);
                 }
                 if (type == typeof(Point)) { var n = value.Split(',').Select(D).ToArray(); return new Point(n[0], n[1]); }
-                if (type == typeof(LayoutOptions) || type == typeof(Keyboard) || type == typeof(Easing))
+                if (type == typeof(LayoutOptions) || type == typeof(Keyboard))
                 {
                     var f = type.GetField(value.Trim(), BindingFlags.Public | BindingFlags.Static | BindingFlags.IgnoreCase);
                     var p = type.GetProperty(value.Trim(), BindingFlags.Public | BindingFlags.Static | BindingFlags.IgnoreCase);
