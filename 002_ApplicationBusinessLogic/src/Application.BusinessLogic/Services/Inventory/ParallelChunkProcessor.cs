@@ -49,7 +49,7 @@ namespace JaltaLio.Mobile.Application.BusinessLogic.Services.Inventory
                     }));
                 }
 
-                tasks.RemoveAll(t => t.IsCompleted);
+                tasks.RemoveAll(t => t.Status == TaskStatus.RanToCompletion);
                 await Task.WhenAll(tasks);
             }
             finally
