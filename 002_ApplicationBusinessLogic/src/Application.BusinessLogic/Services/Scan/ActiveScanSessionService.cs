@@ -72,10 +72,11 @@ namespace JaltaLio.Mobile.Application.BusinessLogic.Services.Scan
             } 
         }
 
-        public Task SetActiveSession(SessionModel model)
+        public async Task SetActiveSession(SessionModel model)
         {
             CurrentSession = model;
-            return Task.WhenAll(GetCurrentInvAndAbsentTagsCount(), RecalculateSessionCounters(CurrentSession.Id));
+            await GetCurrentInvAndAbsentTagsCount();
+            await RecalculateSessionCounters(CurrentSession.Id);
         }
 
         public async Task<bool> HasScannedTags()
@@ -133,7 +134,7 @@ namespace JaltaLio.Mobile.Application.BusinessLogic.Services.Scan
 
         private async Task ProcessScannedTags(IEnumerable<(string key, long serialNumber, string epc)> values)
         {
-            await Task.Factory.StartNew(async () =>
+            await Task.Run(async () =>
             {
                 await _scanTagsDataService.SaveValues(values, CurrentSession.Id);
                 await RecalculateSessionCounters(CurrentSession.Id);
