@@ -30,9 +30,10 @@ namespace JaltaLio.Mobile.Application.BusinessLogic.CommandsHandlers
         public override Task HandleAsync()
         {
             // Logout command handler can execute multiple times parallel, further calls are ignored while one runs.
-            return _logoutSemaphoreSlim.ExecuteTaskWithSemaphoreAndIgnoreOthers(() =>
+            return _logoutSemaphoreSlim.ExecuteTaskWithSemaphoreAndIgnoreOthers(async () =>
             {
-                return _essentialsService.ExecuteInMainThreadAsync(new Action(async () =>
+                var completion = new TaskCompletionSource<bool>();
+                await _essentialsService.ExecuteInMainThreadAsync(new Action(async () =>
                 {
                     try
                     {
@@ -45,7 +46,12 @@ namespace JaltaLio.Mobile.Application.BusinessLogic.CommandsHandlers
                     {
                         _logger.LogError(ex, ex.Message);
                     }
+                    finally
+                    {
+                        completion.TrySetResult(true);
+                    }
                 }));
+                await completion.Task;
             });
         }
     }
