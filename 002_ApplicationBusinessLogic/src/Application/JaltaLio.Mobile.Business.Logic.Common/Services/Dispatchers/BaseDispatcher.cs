@@ -66,7 +66,10 @@ namespace JaltaLio.Mobile.Application.BusinessLogic.Services
 
         private void ProcessQueue()
         {
-            _semaphore.Wait();
+            if (!_semaphore.Wait(0))
+            {
+                return;
+            }
             _logger.LogInformation(LoggingMessages.Information.csEventDispatcherSemaphoreStarted, DispatcherName);
             Task.Factory.StartNew(async () =>
             {
@@ -88,6 +91,12 @@ namespace JaltaLio.Mobile.Application.BusinessLogic.Services
                 _semaphore.Release();
 
                 _logger.LogInformation(LoggingMessages.Information.csEventDispatcherSemaphoreFinished, DispatcherName);
+
+                var currentCollection = _blockingCollection;
+                if (!currentCollection.IsAddingCompleted && currentCollection.Count > 0)
+                {
+                    ProcessQueue();
+                }
             });
         }
     }
