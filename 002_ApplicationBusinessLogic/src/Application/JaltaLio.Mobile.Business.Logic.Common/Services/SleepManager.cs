@@ -23,6 +23,12 @@ namespace JaltaLio.Mobile.Application.BusinessLogic.Services
 
         public void SetNoSleepMode(object subscriber)
         {
+            if (_subscriber != null)
+            {
+                _messagingService.Value.Unsubscribe<SleepSource>(_subscriber, AppMessagesKey.Sleep.ToString());
+                _messagingService.Value.Unsubscribe<ResumeSource>(_subscriber, AppMessagesKey.Resume.ToString());
+            }
+
             _subscriber = subscriber;
 
             VerifySubscriber();
