@@ -46,7 +46,14 @@ namespace JaltaLio.Mobile.Application.BusinessLogic.Services.Dispatchers
 
         private async void TimerElapsed(object sender, ElapsedEventArgs e)
         {
-            await DispatchValues();
+            try
+            {
+                await DispatchValues();
+            }
+            catch (Exception ex)
+            {
+                System.Diagnostics.Debug.WriteLine(ex);
+            }
         }
 
         public Func<IEnumerable<(string, long, string)>, Task> TimerAction { get; set; }
