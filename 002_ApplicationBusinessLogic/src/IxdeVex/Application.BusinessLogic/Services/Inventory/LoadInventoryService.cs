@@ -190,6 +190,8 @@ namespace JaltaLio.Mobile.Application.BusinessLogic.Services.Inventory
                             {
                                 isError = true;
                                 Console.WriteLine(ex);
+                                retries--;
+                                if (retries > 0) { await Task.Delay(TimeSpan.FromSeconds(retryDelaySeconds)); }
                                 break;
                             }
 
@@ -209,6 +211,11 @@ namespace JaltaLio.Mobile.Application.BusinessLogic.Services.Inventory
                             throw new Exception("Inventory isn't up to date. Please contact support@company.example");
                     }
                 } while ((inventoryNotReady || isError) && retries > 0);
+
+                if (inventoryNotReady || isError)
+                {
+                    throw new Exception("Inventory tags chunk could not be loaded.");
+                }
             });
         }
 
