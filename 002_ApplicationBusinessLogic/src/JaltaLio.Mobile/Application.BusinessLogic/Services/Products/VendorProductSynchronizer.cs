@@ -55,13 +55,14 @@ namespace JaltaLio.Mobile.Application.BusinessLogic.Services.Products
             }
 
             _inProcess = true;
-            if (force)
-            {
-                ResetLastSyncDate();
-            }
 
             try
             {
+                if (force)
+                {
+                    ResetLastSyncDate();
+                }
+
                 _cancellationTokenSource = new CancellationTokenSource();
                 var lastSyncDate = _applicationPreferences.GetProductsLastSyncDateByVendor(_userContext.Vendor.Id);
                 _productsLoadingTask = SynchronizeProductsInternalAsync(_cancellationTokenSource.Token, lastSyncDate != DateTime.MinValue ? lastSyncDate : null);
@@ -143,7 +144,7 @@ namespace JaltaLio.Mobile.Application.BusinessLogic.Services.Products
                         _logger.LogWarning(LoggingMessages.Warning.csLoadingHasBeenCancelled);
                         // Important. Sync process was interupted manually, this could be a 1st synchronization process, so we need to make a full data resync next time
                         ResetLastSyncDate();
-                        break;
+                        throw new TaskCanceledException();
                     }
                 } while (searchParam.Offset < products.TotalCount);
 
