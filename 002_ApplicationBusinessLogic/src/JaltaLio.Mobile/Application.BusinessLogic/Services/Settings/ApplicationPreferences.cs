@@ -344,7 +344,7 @@ namespace JaltaLio.Mobile.Application.BusinessLogic.Services.Settings
 
         public bool IsAccessTokenExpired()
         {
-            return AccessTokenExpiredIn <= DateTime.UtcNow.AddMinutes(-1);
+            return AccessTokenExpiredIn <= DateTime.UtcNow.AddMinutes(1);
         }
 
         public Dictionary<int, int> LastSelectedLocationIds
