@@ -63,7 +63,8 @@ namespace JaltaLio.Mobile.Infrastructure.API.Client.Services
             {
                 LogRequest(request);
 
-                response = await GetClient(baseUrl).ExecuteAsync(request).ConfigureAwait(false);
+                using var client = GetClient(baseUrl);
+                response = await client.ExecuteAsync(request).ConfigureAwait(false);
 
                 ProcessResponseIfFailed(response);
 
@@ -83,7 +84,8 @@ namespace JaltaLio.Mobile.Infrastructure.API.Client.Services
             {
                 LogRequest(request);
 
-                response = await GetClient(baseUrl).ExecuteAsync(request).ConfigureAwait(false);
+                using var client = GetClient(baseUrl);
+                response = await client.ExecuteAsync(request).ConfigureAwait(false);
 
                 ProcessResponseIfFailed(response);
 
@@ -111,7 +113,8 @@ namespace JaltaLio.Mobile.Infrastructure.API.Client.Services
             {
                 LogRequest(request);
 
-                response = await GetClient(baseUrl).ExecuteAsync(request, cancellationToken).ConfigureAwait(false);
+                using var client = GetClient(baseUrl);
+                response = await client.ExecuteAsync(request, cancellationToken).ConfigureAwait(false);
                 ProcessResponseIfFailed(response);
 
                 var collection = JsonConvert.DeserializeObject<System.Collections.Generic.List<TResult>>(response.Content, jsonSerializerSettings);
