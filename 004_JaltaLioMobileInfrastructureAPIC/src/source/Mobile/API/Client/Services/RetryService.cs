@@ -98,7 +98,9 @@ namespace JaltaLio.Mobile.Infrastructure.API.Client.Services
 
         private async Task<bool> IsCanRetryAsync(Exception policyFinalException)
         {
-            return (policyFinalException is UnauthorizedAccessException || policyFinalException.InnerException is UnauthorizedAccessException) && await RequestRefreshTokenAsync();
+            return (policyFinalException is UnauthorizedAccessException || policyFinalException.InnerException is UnauthorizedAccessException)
+                && _applicationPreferences.IsAccessTokenExpired()
+                && await RequestRefreshTokenAsync();
         }
 
         private async Task<bool> RequestRefreshTokenAsync()
