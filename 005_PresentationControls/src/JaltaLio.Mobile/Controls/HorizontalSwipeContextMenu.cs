@@ -188,6 +188,7 @@ namespace JaltaLio.Mobile.Presentation.Controls
 
         private void SubscribeTBindingContextInstanceEvents()
         {
+            _commandsBus.CommandsExecutedEvent -= CommandsBus_CommandExecutedOriginal;
             _commandsBus.CommandsExecutedEvent += CommandsBus_CommandExecutedOriginal;
             if (_selectableBindingContext == null)
             {
