@@ -373,6 +373,9 @@ namespace JaltaLio.Mobile.Presentation.Controls
                 return;
             }
 
+            (scannerParametersControl.ctrBorderedButtonSpeedSessionMode.Command as DelegateCommand)?.RaiseCanExecuteChanged();
+            (scannerParametersControl.ctrBorderedButtonDensitySessionMode.Command as DelegateCommand)?.RaiseCanExecuteChanged();
+
             if (newvalue is bool isEnabled && isEnabled)
             {
                 scannerParametersControl.SetSimpleModeButtonsInactiveState();
