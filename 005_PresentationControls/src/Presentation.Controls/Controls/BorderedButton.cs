@@ -101,6 +101,7 @@ namespace JaltaLio.Mobile.Presentation.Controls
         {
             add
             {
+                _tapGestureRecognizer.Tapped -= TapGestureRecognizer_Tapped;
                 _tapGestureRecognizer.Tapped += TapGestureRecognizer_Tapped;
                 _tapGestureRecognizer.Command = null;
                 _listEventDelegates.AddHandler(nameof(Clicked), value);
@@ -240,6 +241,11 @@ namespace JaltaLio.Mobile.Presentation.Controls
         {
             if (bindable is BorderedButton root)
             {
+                if (oldValue is View oldView)
+                {
+                    root.Children.Remove(oldView);
+                }
+
                 if (newValue is View view)
                 {
                     root.Children.Add(view);
