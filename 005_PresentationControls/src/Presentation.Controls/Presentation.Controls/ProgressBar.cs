@@ -198,7 +198,7 @@ namespace JaltaLio.Mobile.Presentation.Controls
 
             if (propertyName == WidthProperty.PropertyName || propertyName == ProgressBarPercentProperty.PropertyName)
             {
-                if (Width > 0 && ProgressBarPercent > 0)
+                if (Width > 0 && ProgressBarPercent >= 0)
                 {
                     _borderedButtonProgress.WidthRequest = Width * ProgressBarPercent;
                 }
