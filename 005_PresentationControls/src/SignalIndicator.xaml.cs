@@ -133,6 +133,10 @@ namespace JaltaLio.Mobile.Presentation.Controls
                     startFrom = 0;
                     color = Color.Green;
                 }
+                else if (newValue > 0)
+                {
+                    startFrom += 1;
+                }
 
                 for (int i = startFrom; i < endAt; i++)
                 {
@@ -150,6 +154,7 @@ namespace JaltaLio.Mobile.Presentation.Controls
                 }
                 else if (oldValue == 0)
                 {
+                    _lastSignalValue = newValue;
                     await SmoothEnableTone(SetToneAction);
                 }
                 else
