@@ -31,14 +31,33 @@ namespace JaltaLio.Mobile.Presentation.Controls
             Action<double> forward = new Action<double>(input => bdGradient.AnchorX = input);
             Action<double> backward = new Action<double>(input => bdGradient.AnchorX = input);
 
+            bool wasAttached = false;
+
             while (IsVisible)
             {
+                bool attached = IsAttachedToApplication();
+                if (wasAttached && !attached)
+                {
+                    break;
+                }
+                wasAttached |= attached;
+
                 bdGradient.Animate("forward", forward, 0.10, 0.90, 16, 700);
                 await Task.Delay(1000);
 
                 bdGradient.Animate("backward", backward, 0.90, 0.10, 16, 400);
                 await Task.Delay(500);
             }
+        }
+
+        private bool IsAttachedToApplication()
+        {
+            Element element = this;
+            while (element.Parent != null)
+            {
+                element = element.Parent;
+            }
+            return element is Xamarin.Forms.Application;
         }
 
         private static void BackgroundBrushPropertyChanged(BindableObject bindable, object oldValue, object newValue)
