@@ -29,7 +29,11 @@ public class ProductByTagViewModel :
     public int FilteredTagsCount
     {
         get => _filteredTagsCount;
-        set => SetProperty(ref _filteredTagsCount, value);
+        set
+        {
+            SetProperty(ref _filteredTagsCount, value);
+            RaisePropertyChanged(nameof(Count));
+        }
     }
 
     protected int TagsCount
