@@ -85,7 +85,7 @@ namespace JaltaLio.API.Models.Inventory
         /// Days before sell by date
         /// </summary>
         [JsonProperty("remainingDays")]
-        public int? RemainingDays => SellBy.HasValue ? (SellBy.Value - DateTime.UtcNow).Days : (int?)null;
+        public int? RemainingDays => SellBy.HasValue ? (SellBy.Value - DateTime.UtcNow.Date).Days : (int?)null;
 
         /// <summary>
         /// Epc
