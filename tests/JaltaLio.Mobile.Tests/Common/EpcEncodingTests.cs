@@ -23,6 +23,7 @@ namespace JaltaLio.Mobile.Tests.Common
         }
 
         [Theory]
+        [InlineData("123456789012", 0)]
         [InlineData("01234567890", 1)]
         [InlineData("123456", 6)]
         public void Sgtin96_PicksThePartitionByCompanyPrefixLength(string companyPrefix, int partition)
@@ -32,8 +33,8 @@ namespace JaltaLio.Mobile.Tests.Common
 
         [Theory]
         [InlineData("12345")]
-        [InlineData("123456789012")]
-        public void CompanyPrefixOutsideSixToElevenDigits_HasNoPartition(string companyPrefix)
+        [InlineData("1234567890123")]
+        public void CompanyPrefixOutsideSixToTwelveDigits_HasNoPartition(string companyPrefix)
         {
             Assert.Null(Sgtin96.GetPartition(companyPrefix));
         }

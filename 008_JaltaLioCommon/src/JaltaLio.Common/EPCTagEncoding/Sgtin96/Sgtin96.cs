@@ -7,7 +7,7 @@ namespace JaltaLio.Common
 {
     public static class Sgtin96
     {
-        private const byte MaxAllowedCompanyPrefixDigits = 11;
+        private const byte MaxAllowedCompanyPrefixDigits = 12;
         private const byte MinAllowedCompanyPrefixDigits = 6;
 
         public static byte Header => 48;
