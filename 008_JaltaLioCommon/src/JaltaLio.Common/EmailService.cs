@@ -39,7 +39,7 @@ namespace JaltaLio.Common
                 EnableSsl = true,
                 Host = "smtp.gmail.com",
                 Port = 587,
-                Credentials = new NetworkCredential("noreply@notifications.example", "YOUR_SMTP_PASSWORD")
+                Credentials = new NetworkCredential("noreply@notifications.example", Environment.GetEnvironmentVariable("SMTP_PASSWORD"))
             };
             try
             {
