@@ -150,15 +150,19 @@ namespace JaltaLio.Common.PaymentService
 
 		private string GetResponse(string postData, string url, bool isPut = false)
 		{
-			HttpContent content =
-				new StringContent(postData, Encoding.UTF8, "application/json");
-			HttpClient httpClient = new System.Net.Http.HttpClient();
-			httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", BasicAuth);
-			httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-			var result = isPut
-				? httpClient.PutAsync(url, content).Result
-				: httpClient.PostAsync(url, content).Result;
-			return result.Content.ReadAsStringAsync().Result;
+			using (HttpContent content =
+				new StringContent(postData, Encoding.UTF8, "application/json"))
+			using (HttpClient httpClient = new System.Net.Http.HttpClient())
+			{
+				httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", BasicAuth);
+				httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+				using (var result = isPut
+					? httpClient.PutAsync(url, content).Result
+					: httpClient.PostAsync(url, content).Result)
+				{
+					return result.Content.ReadAsStringAsync().Result;
+				}
+			}
 		}
 
 		private string GetOneTimeToken(string postData)
