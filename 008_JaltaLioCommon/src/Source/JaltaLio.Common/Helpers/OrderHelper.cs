@@ -79,7 +79,7 @@ namespace JaltaLio.Common.Helpers
         /// </summary>
         public static List<OrderStatus> GetAvailableStatuses(OrderStatus status)
         {
-            var statuses = StatusFlow[status].ToList();
+            var statuses = StatusFlow.TryGetValue(status, out var next) ? next.ToList() : new List<OrderStatus>();
             // add support of one-way status <-> status flow
             statuses.Add(status);
             return statuses;
