@@ -423,7 +423,7 @@ namespace JaltaLio.Mobile.Device.ViewModels.Login
 
             Enum.TryParse(mode, out LocationSelectMode selectMode);
 
-            await _vendorProductSynchronizer.SyncAsync(false).ConfigureAwait(false);
+            await _vendorProductSynchronizer.SyncAsync(false);
 
             switch (selectMode)
             {
