@@ -14,6 +14,7 @@ public partial class ScanReaderSettingsPopUp : Bases.BasePopUp
 
     public ScanReaderSettingsPopUp()
     {
+        this.InitializeComponent();
     }
 
     /// <summary>
