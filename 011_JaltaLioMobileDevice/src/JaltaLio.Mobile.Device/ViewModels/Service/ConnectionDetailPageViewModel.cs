@@ -174,7 +174,14 @@ namespace JaltaLio.Mobile.Device.ViewModels.Service
                 {
                     readerItem.SetConnectionStatus(ConnectionStatus.Connected);
 
-                    readerItem.BatteryLevel = await _readerSettingsManager.GetBatteryLevel();
+                    try
+                    {
+                        readerItem.BatteryLevel = await _readerSettingsManager.GetBatteryLevel();
+                    }
+                    catch (Exception ex)
+                    {
+                        _logger.LogWarning(ex, "Unable to read battery level in {0}", nameof(OnActiveReaderChanged));
+                    }
 
                     await _essentialsService.ExecuteInMainThread(async () =>
                     {
