@@ -141,6 +141,10 @@ namespace JaltaLio.Mobile.Device.ViewModels.Service
                 SerialNumber = readerInfoProperties.Name;
                 ReaderType = readerInfoProperties.ReaderType;
             }
+            catch (Exception ex)
+            {
+                System.Diagnostics.Debug.WriteLine(ex);
+            }
             finally
             {
                 IsBusy = false;
