@@ -87,12 +87,13 @@ namespace JaltaLio.Mobile.Device.Views.Orders.Common
         {
             var excessedTagsQuantity = ToInt32(newValue);
 
-            if (bindable is OrdersProductsItemView view && excessedTagsQuantity > 0)
+            if (bindable is OrdersProductsItemView view)
             {
-                view.ctrStackLayoutExcessedTags.IsVisible = true;
-                view.ctrContentViewExcessedTags.IsVisible = true;
+                var hasExcessedTags = excessedTagsQuantity > 0;
+                view.ctrStackLayoutExcessedTags.IsVisible = hasExcessedTags;
+                view.ctrContentViewExcessedTags.IsVisible = hasExcessedTags;
                 view.ctrLabelExcessedTagsQuantity.Text = excessedTagsQuantity.ToString();
-                view.ctrStackLayoutDestinationVerified.IsVisible = false;
+                view.ctrStackLayoutDestinationVerified.IsVisible = !hasExcessedTags;
             }
         }
     }
