@@ -198,6 +198,8 @@ internal abstract class BaseScanFilteringSortingPageViewModel : BaseScanPageView
         {
             ProductsOnScreen.Add(productForTag);
         }
+
+        SortDisplayedProducts();
     }
 
     protected override async Task AddUnknownTag(Tag scannedTag)
@@ -210,10 +212,10 @@ internal abstract class BaseScanFilteringSortingPageViewModel : BaseScanPageView
 
         var reallyUnknownEpces = knownEpc.Distinct().Except(unknownEpcesFromScans).ToList();
 
-        reallyUnknownEpces.ForEach(async epc =>
+        foreach (var epc in reallyUnknownEpces)
         {
             await base.AddUnknownTag(_tagParser.Parse(epc));
-        });
+        }
     }
 
     protected void UpdateTagTypeCounterByType(ScannedTagTypes tagType, int newCounter)
@@ -252,11 +254,14 @@ internal abstract class BaseScanFilteringSortingPageViewModel : BaseScanPageView
 
     private void OnDebounceTimerElapsed(object sender, ElapsedEventArgs e)
     {
-        if (_isUpdatePending)
+        _essentialsService.ExecuteInMainThread(() =>
         {
-            UpdatePaginatedProducts();
-            _isUpdatePending = false;
-        }
+            if (_isUpdatePending)
+            {
+                UpdatePaginatedProducts();
+                _isUpdatePending = false;
+            }
+        });
     }
 
     private void OnLoadMoreProductsCommand()
