@@ -142,6 +142,9 @@ namespace JaltaLio.Mobile.ViewModels.Base
                     ClearSearchResult();
                 }
             }
+            catch (OperationCanceledException) when (cancellationToken.IsCancellationRequested)
+            {
+            }
             catch (Exception ex)
             {
                 _alertService.Show("Unexpected search error");
@@ -149,7 +152,8 @@ namespace JaltaLio.Mobile.ViewModels.Base
             }
             finally
             {
-                IsBusy = false;
+                if (!cancellationToken.IsCancellationRequested)
+                    IsBusy = false;
             }
         }
 
