@@ -404,8 +404,14 @@ public class BaseScanTagsPageViewModel : BaseScanPageViewModel, IApplicationLife
                 return;
             }
 
-            await ProcessReadedTagsAsyncVirtual(epcArgs);
-            _semaphoreSlim.ReleaseSemaphore();
+            try
+            {
+                await ProcessReadedTagsAsyncVirtual(epcArgs);
+            }
+            finally
+            {
+                _semaphoreSlim.ReleaseSemaphore();
+            }
         });
     }
 }
