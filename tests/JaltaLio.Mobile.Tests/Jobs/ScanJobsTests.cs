@@ -163,6 +163,19 @@ namespace JaltaLio.Mobile.Tests.Jobs
         }
 
         [Fact]
+        public void BulkEncode_StoppedWithBackAndStartedAgain_EncodesTheTag()
+        {
+            var output = _app.Run(LoginJobsTests.Dashboard.Concat(new[]
+            {
+                "do OpenItemCommand WriteTags", "do NavigateToBulkEncoding", "wait 2", "do SetSelectedLocationCommand Locations[1]", "do AcceptLocationCommand",
+                "set SearchInput Scarf", "do SearchProductsCommand", "do SelectProductCommand ProductsBySearch[0]", "trigger press", "trigger release",
+                "do StartBulkEncodingCommand", "back", "do StartBulkEncodingCommand", "wait 2"
+            }).ToArray());
+
+            Assert.Contains("1 Tags have been encoded", After(output, "wait 2", true));
+        }
+
+        [Fact]
         public void ReaderConnection_ShowsTheReaderAndKeepsItsSettings()
         {
             var output = _app.Run(LoginJobsTests.Dashboard.Concat(new[]

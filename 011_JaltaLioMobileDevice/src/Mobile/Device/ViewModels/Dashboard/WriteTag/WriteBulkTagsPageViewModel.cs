@@ -511,6 +511,7 @@ namespace JaltaLio.Mobile.ViewModels.Dashboard.WriteTag
                 return;
             }
 
+            _isEncodingStopped = false;
             _availableToEncodeTagItems.Clear();
             _encodedTagItems.Clear();
             ReadTags = 0;
@@ -549,6 +550,7 @@ namespace JaltaLio.Mobile.ViewModels.Dashboard.WriteTag
             {
                 if (AvailableToEncodeTags - _availableToEncodeTagItems.Where(x => x.GeneratedTagModel != null).Count() == 0)
                 {
+                    _ = StartScanningTagsForToBulkEncode(TimeSpan.FromSeconds(0.5d)).RunInTask();
                     return;
                 }
 
