@@ -234,8 +234,8 @@ namespace JaltaLio.Mobile.ViewModels.Dashboard.WriteTag
             IsScannerConnected = _tagWriter.IsConnected;
             WriteTagCommand.RaiseCanExecuteChanged();
 
-            await _navigationService.ShowWriteTagsPopup()
-                .ContinueWith(async _ => await ResetProductSelection());
+            await _navigationService.ShowWriteTagsPopup();
+            await ResetProductSelection();
         }
 
         protected override void IsBusyChanged()
@@ -286,6 +286,11 @@ namespace JaltaLio.Mobile.ViewModels.Dashboard.WriteTag
             try
             {
                 bool wasWritten = await _tagWriter.WriteAsync(tag.Epc);
+
+                if (!wasWritten)
+                {
+                    throw new InvalidOperationException("Tag was not written.");
+                }
 
                 if (wasWritten && IsLockRequired)
                 {
