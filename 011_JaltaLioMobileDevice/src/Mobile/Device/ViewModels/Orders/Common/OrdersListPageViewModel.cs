@@ -584,14 +584,19 @@ namespace JaltaLio.Mobile.Device.ViewModels.Orders.Common
             {
                 IsBusy = true;
 
-                var orderModel = model.GetModel<OrderModel>();
-                var status = await _ordersService.ChangeOrderStatus(orderModel.Id, OrderStatus.Cancelled);
-                if (status)
+                try
                 {
-                    OrderItems.Remove(model);
+                    var orderModel = model.GetModel<OrderModel>();
+                    var status = await _ordersService.ChangeOrderStatus(orderModel.Id, OrderStatus.Cancelled);
+                    if (status)
+                    {
+                        OrderItems.Remove(model);
+                    }
                 }
-
-                IsBusy = false;
+                finally
+                {
+                    IsBusy = false;
+                }
             });
 
             return _navigationService.ShowWarningPopUpAsync(
