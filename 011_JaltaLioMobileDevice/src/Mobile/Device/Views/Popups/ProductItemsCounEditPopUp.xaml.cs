@@ -96,7 +96,7 @@ namespace JaltaLio.Mobile.Device.Views.Popups
 
         private void PlusCommand(object obj)
         {
-            if( string.IsNullOrWhiteSpace(ctrEntryInputQuantity.Text) )
+            if( !int.TryParse(ctrEntryInputQuantity.Text, NumberStyles.Integer, CultureInfo.InvariantCulture, out _) )
             {
                 return;
             }
@@ -111,7 +111,7 @@ namespace JaltaLio.Mobile.Device.Views.Popups
 
         private void MinusCommand(object obj)
         {
-            if( string.IsNullOrWhiteSpace(ctrEntryInputQuantity.Text) )
+            if( !int.TryParse(ctrEntryInputQuantity.Text, NumberStyles.Integer, CultureInfo.InvariantCulture, out _) )
             {
                 return;
             }
