@@ -553,7 +553,7 @@ namespace JaltaLio.Mobile.Device.Services.Implementations
             {
                 if (parameters.TryGetValue(ParamKey.SourceRoute.ToString(), out string sourceRoute) && sourceRoute == route)
                 {
-                    string directoryUr = System.IO.Directory.GetParent(sourceRoute).FullName;
+                    string directoryUr = sourceRoute.Substring(0, sourceRoute.LastIndexOf('/'));
 
                     parameters = RemoveKeyFromParameters(parameters, ParamKey.SourceRoute);
 
