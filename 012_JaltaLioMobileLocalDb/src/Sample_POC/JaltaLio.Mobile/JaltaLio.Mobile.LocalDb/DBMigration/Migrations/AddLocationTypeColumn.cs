@@ -1,5 +1,6 @@
 using JaltaLio.Mobile.LocalDb.Models;
 using SQLite;
+using System;
 using System.Threading.Tasks;
 using JaltaLio.Mobile.LocalDb.DBMigration.Helpers;
 
@@ -19,6 +20,10 @@ class AddLocationTypeColumn : IMigration
 	ALTER TABLE SessionEntity ADD COLUMN LocationType TEXT;
 	PRAGMA foreign_keys=on;";
 
-		await connection.ExecuteAsync(sql);
+		foreach (var statement in sql.Split(';', StringSplitOptions.RemoveEmptyEntries))
+		{
+			if (string.IsNullOrWhiteSpace(statement)) continue;
+			await connection.ExecuteAsync(statement);
+		}
 	}
 }
