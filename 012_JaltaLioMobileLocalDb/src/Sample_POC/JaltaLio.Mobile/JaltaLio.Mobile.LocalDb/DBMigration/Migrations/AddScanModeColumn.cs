@@ -19,6 +19,8 @@ class AddScanModeColumn : IMigration
 	ALTER TABLE SessionEntity ADD COLUMN ScanMode INTEGER;
 	PRAGMA foreign_keys=on;";
 
-		await connection.ExecuteAsync(sql);
+		foreach (var statement in sql.Split(';'))
+			if (!string.IsNullOrWhiteSpace(statement))
+				await connection.ExecuteAsync(statement);
 	}
 }
