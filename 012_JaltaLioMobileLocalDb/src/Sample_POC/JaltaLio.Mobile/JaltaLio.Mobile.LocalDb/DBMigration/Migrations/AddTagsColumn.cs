@@ -19,6 +19,10 @@ class AddTagsColumn : IMigration
 	ALTER TABLE SessionEntity ADD COLUMN Tags TEXT;
 	PRAGMA foreign_keys=on;";
 
-		await connection.ExecuteAsync(sql);
+		foreach (var statement in sql.Split(';'))
+		{
+			if (!string.IsNullOrWhiteSpace(statement))
+				await connection.ExecuteAsync(statement);
+		}
 	}
 }
