@@ -14,11 +14,11 @@ class AddTagsCountColumn : IMigration
 	{
 		if (!await connection.IsTableExists("SessionEntity")) return;
 
+		await connection.ExecuteAsync("PRAGMA foreign_keys=off;");
 		var sql = @"
-	PRAGMA foreign_keys=off;
-	ALTER TABLE SessionEntity ADD COLUMN TagsCount INTEGER;
-	PRAGMA foreign_keys=on;";
+	ALTER TABLE SessionEntity ADD COLUMN TagsCount INTEGER;";
 
 		await connection.ExecuteAsync(sql);
+		await connection.ExecuteAsync("PRAGMA foreign_keys=on;");
 	}
 }
