@@ -14,11 +14,8 @@ class AddVendorColumn : IMigration
 	{
 		if (!await connection.IsTableExists("SessionEntity")) return;
 
-		var sql = @"
-	PRAGMA foreign_keys=off;
-	ALTER TABLE SessionEntity ADD COLUMN VendorId INTEGER;
-	PRAGMA foreign_keys=on;";
-
-		await connection.ExecuteAsync(sql);
+		await connection.ExecuteAsync("PRAGMA foreign_keys=off;");
+		await connection.ExecuteAsync("ALTER TABLE SessionEntity ADD COLUMN VendorId INTEGER;");
+		await connection.ExecuteAsync("PRAGMA foreign_keys=on;");
 	}
 }
