@@ -60,7 +60,6 @@ namespace JaltaLio.Mobile.Reader.Services
         {
             _blockingCollection.CompleteAdding();
             _blockingCollection = new BlockingCollection<Tuple<Func<Task>, TaskCompletionSource<bool>>>();
-            SafeReleaseSemaphore();
 
             _logger.LogInformation(LoggingMessages.Information.csEventDispatcherSemaphoreFinished, DispatcherName);
         }
@@ -75,7 +74,10 @@ namespace JaltaLio.Mobile.Reader.Services
 
         private void ProcessQueue()
         {
-            _semaphore.Wait();
+            if (!_semaphore.Wait(0))
+            {
+                return;
+            }
 
             _logger.LogInformation(LoggingMessages.Information.csEventDispatcherSemaphoreStarted, DispatcherName);
 
@@ -109,6 +111,11 @@ namespace JaltaLio.Mobile.Reader.Services
                 SafeReleaseSemaphore();
 
                 _logger.LogInformation(LoggingMessages.Information.csEventDispatcherSemaphoreFinished, DispatcherName);
+
+                if (_blockingCollection.Count > 0)
+                {
+                    ProcessQueue();
+                }
             });
         }
 
