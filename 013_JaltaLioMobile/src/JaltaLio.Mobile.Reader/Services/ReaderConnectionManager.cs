@@ -115,9 +115,6 @@ namespace JaltaLio.Mobile.Reader.Services
                 activeTransport = _asciiTransports.FirstOrDefault(t => t.State == ConnectionState.Connected);
 
                 await _readerSleepService.SleepAsync();
-
-                _readerCommander.ReleaseCommander();
-                ActiveReader = null;
             }
             catch (Exception e)
             {
@@ -126,6 +123,9 @@ namespace JaltaLio.Mobile.Reader.Services
             finally
             {
                 activeTransport?.Disconnect();
+
+                _readerCommander.ReleaseCommander();
+                ActiveReader = null;
 
                 _commandsBus.SendCommand(enCommand.DisconnectReader);
                 ActiveReaderChanged?.Invoke(this, ActiveReader);
