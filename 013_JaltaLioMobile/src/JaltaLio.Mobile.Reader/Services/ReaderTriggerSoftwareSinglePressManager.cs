@@ -25,12 +25,18 @@ namespace JaltaLio.Mobile.Reader.Services
             var expectedPressDuration = commandDuration is not null ? commandDuration.Value : MaxSwitchSinglePressCommandDurationByTslSdk;
             singlePressCommand.PressDuration = expectedPressDuration;
 
+            CancellationToken cancellationToken = default;
+            if (repeatСyclically)
+            {
+                _cancellationTokenSource?.Cancel();
+                _cancellationTokenSource = new CancellationTokenSource();
+                cancellationToken = _cancellationTokenSource.Token;
+            }
+
             return Task.Run(async () =>
             {
                 if (repeatСyclically)
                 {
-                    _cancellationTokenSource = new CancellationTokenSource();
-                    var cancellationToken = _cancellationTokenSource.Token;
 
                     try
                     {
