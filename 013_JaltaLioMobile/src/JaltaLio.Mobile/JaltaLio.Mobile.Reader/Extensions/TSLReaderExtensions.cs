@@ -17,8 +17,8 @@ namespace JaltaLio.Mobile.Reader.Extensions
                 Id = transport.Id,
                 Name = transport.DisplayName.GetOrderedSerialNumber(),
                 DisplayId = transport.DisplayInfoLine,
-                ReaderType = Enum.GetValues(typeof(ReaderType)).Cast<ReaderType>().DefaultIfEmpty(ReaderType.R1128)
-                                .FirstOrDefault(e => transport.DisplayName.Contains(((int)e).ToString()))
+                ReaderType = Enum.GetValues(typeof(ReaderType)).Cast<ReaderType>()
+                                .Where(e => transport.DisplayName.Contains(((int)e).ToString())).DefaultIfEmpty(ReaderType.R1128).First()
             };
         }
 
