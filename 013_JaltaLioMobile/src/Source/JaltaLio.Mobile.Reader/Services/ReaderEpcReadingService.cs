@@ -296,7 +296,14 @@ namespace JaltaLio.Mobile.Reader.Services
 
         private async void OnChangePowerTimerElapsed(object sender, ElapsedEventArgs e)
         {
-            await ResetInventoryCommand();
+            try
+            {
+                await ResetInventoryCommand();
+            }
+            catch (Exception ex)
+            {
+                _logService.LogError(ex, ex.Message, nameof(OnChangePowerTimerElapsed));
+            }
         }
 
         private Task ResetInventoryCommand()
