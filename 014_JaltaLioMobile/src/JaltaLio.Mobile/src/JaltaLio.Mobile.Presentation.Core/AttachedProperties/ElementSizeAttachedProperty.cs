@@ -135,9 +135,9 @@ namespace JaltaLio.Mobile.Presentation.Core.AttachedProperties
 
         public static void RowWidthPersentOfScreenChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            if (bindable is RowDefinition element && newValue != null)
+            if (bindable is ColumnDefinition element && newValue != null)
             {
-                element.Height = _essentialsService.DisplayWidth * (double)newValue;
+                element.Width = _essentialsService.DisplayWidth * (double)newValue;
             }
         }
 
