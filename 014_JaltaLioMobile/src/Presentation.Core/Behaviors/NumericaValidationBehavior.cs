@@ -55,7 +55,8 @@ namespace JaltaLio.Mobile.Presentation.Core.Behaviors
                 {
                     if (val < MinimumValue)
                     {
-                        entry.Text = e.OldTextValue;
+                        this.IsValid = false;
+                        return;
                     }
                     else
                     {
