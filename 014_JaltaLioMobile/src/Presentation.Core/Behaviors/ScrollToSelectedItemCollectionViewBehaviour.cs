@@ -18,7 +18,7 @@ namespace JaltaLio.Mobile.Presentation.Core.Behaviors
             if ( bindable is ScrollToSelectedItemCollectionViewBehaviour scrollToItemCollectionViewBehaviour )
             {
                 await Task.Delay(TimeSpan.FromSeconds(0.6));
-                scrollToItemCollectionViewBehaviour.AssociatedObject.ScrollTo(newValue);
+                scrollToItemCollectionViewBehaviour.AssociatedObject?.ScrollTo(newValue);
             }
         }
 
