@@ -86,11 +86,11 @@ public class ScanTagsDataService : BaseDataService
         return result?.FirstOrDefault()?.Count ?? -1;
     }
 
-    public async Task SaveValues(IEnumerable<(string epc, long sn, string key)> values, int sessionId)
+    public async Task SaveValues(IEnumerable<(string key, long sn, string epc)> values, int sessionId)
     {
         var watch = Stopwatch.StartNew();
         var joinedValues = string.Join(", ", 
-            values.Select(tuple => $"('{tuple.epc?.Replace("'", "''")}', {tuple.sn}, '{tuple.key?.Replace("'", "''")}', {sessionId})"));
+            values.Select(tuple => $"('{tuple.key?.Replace("'", "''")}', {tuple.sn}, '{tuple.epc?.Replace("'", "''")}', {sessionId})"));
         var statement = $@"
 INSERT OR IGNORE
 INTO {nameof(ScannedTagEntity)}
