@@ -9,7 +9,7 @@ using Xunit;
 
 namespace JaltaLio.Mobile.Tests.Presentation
 {
-    // J19: the scan parameters control (power slider, session, scan mode) writes the reader configuration.
+    // The scan parameters control (power slider, session, scan mode) writes the reader configuration.
     [Collection(nameof(PresentationCollection))]
     public class ScannerParametersControlTests
     {
