@@ -18,7 +18,7 @@ namespace JaltaLio.Mobile.Reader.Services
             _readerCommander = readerCommander;
         }
 
-        public Task StartProgramSinglePress(bool repeatСyclically = true, int? commandDuration = null)
+        public Task StartProgramSinglePress(bool repeatCyclically = true, int? commandDuration = null)
         {
             var singlePressCommand = new SwitchSinglePressCommand();
 
@@ -26,7 +26,7 @@ namespace JaltaLio.Mobile.Reader.Services
             singlePressCommand.PressDuration = expectedPressDuration;
 
             CancellationToken cancellationToken = default;
-            if (repeatСyclically)
+            if (repeatCyclically)
             {
                 _cancellationTokenSource?.Cancel();
                 _cancellationTokenSource = new CancellationTokenSource();
@@ -35,7 +35,7 @@ namespace JaltaLio.Mobile.Reader.Services
 
             return Task.Run(async () =>
             {
-                if (repeatСyclically)
+                if (repeatCyclically)
                 {
 
                     try

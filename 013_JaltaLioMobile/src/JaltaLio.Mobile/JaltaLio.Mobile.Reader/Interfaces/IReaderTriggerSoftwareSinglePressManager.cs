@@ -4,7 +4,7 @@ namespace JaltaLio.Mobile.Reader.Interfaces
 {
     public interface IReaderTriggerSoftwareSinglePressManager
     {
-        Task StartProgramSinglePress(bool repeatСyclically = true, int? commandDuration = null);
+        Task StartProgramSinglePress(bool repeatCyclically = true, int? commandDuration = null);
 
         Task StopProgramSinglePress();
     }
