@@ -37,7 +37,6 @@ namespace JaltaLio.Mobile.Reader.Services
             {
                 if (repeatCyclically)
                 {
-
                     try
                     {
                         // Small correction delay is used to avoid running SwitchSinglePressCommand many times
