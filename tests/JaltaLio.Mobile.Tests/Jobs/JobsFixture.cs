@@ -40,6 +40,9 @@ namespace JaltaLio.Mobile.Tests.Jobs
         /// <summary>Runs the host with the script and returns what it printed.</summary>
         public string Run(params string[] lines) => Run(null, lines);
 
+        /// <summary>Runs the script on that data folder and keeps it, as the same phone starting the program again.</summary>
+        public string RunOn(string dataFolder, params string[] lines) => Run(null, lines, dataFolder);
+
         /// <summary>Runs the script with only those tags in the simulated reader's field.</summary>
         public string RunWithTagsInField(string[] epcs, params string[] lines)
         {
@@ -55,15 +58,19 @@ namespace JaltaLio.Mobile.Tests.Jobs
             }
         }
 
-        private string Run(string tagsFile, string[] lines)
+        private string Run(string tagsFile, string[] lines, string dataFolder = null)
         {
-            var data = Path.Combine(Path.GetTempPath(), "jaltalio-job-" + Guid.NewGuid().ToString("N"));
+            var data = dataFolder ?? Path.Combine(Path.GetTempPath(), "jaltalio-job-" + Guid.NewGuid().ToString("N"));
             using var host = Start("stubs/JaltaLio.Mobile.Host", data, tagsFile);
             var output = host.StandardOutput.ReadToEndAsync();
             host.StandardInput.Write(string.Join("\n", lines) + "\nquit\n");
             host.StandardInput.Close();
             Assert.True(host.WaitForExit(180_000), "the host did not end");
-            Directory.Delete(data, true);
+            if (dataFolder == null)
+            {
+                Directory.Delete(data, true);
+            }
+
             return output.Result;
         }
 

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -60,6 +62,23 @@ namespace JaltaLio.Mobile.Tests.Jobs
             var last = output.Substring(output.LastIndexOf("=== "));
             Assert.StartsWith("=== page LoginPage", last);
             Assert.Contains("Email = null", last);
+        }
+
+        [Fact]
+        public void RememberMe_KeepsThePasswordOutOfPreferencesAndLogsInWithTheFingerprintOnTheNextStart()
+        {
+            var data = Path.Combine(Path.GetTempPath(), "jaltalio-job-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                _app.RunOn(data, Login[0], Login[1], "do SelectRememberMeOnDeviceCommand", Login[2], "do OpenVendorCommand Vendors[0]", "menu", "do LogoutCommand");
+                Assert.DoesNotContain("demo123", File.ReadAllText(Path.Combine(data, "preferences.json")));
+
+                Assert.Contains("=== page SelectVendorPage", _app.RunOn(data, "wait 1"));
+            }
+            finally
+            {
+                Directory.Delete(data, true);
+            }
         }
 
         [Fact]

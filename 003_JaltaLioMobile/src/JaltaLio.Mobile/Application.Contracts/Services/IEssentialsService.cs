@@ -61,5 +61,9 @@ namespace JaltaLio.Mobile.Application.Contracts.Services
         DateTime PreferencesGet(string key, DateTime defaultValue);
 
         void PreferencesSet(string key, DateTime value);
+
+        string SecureStorageGet(string key);
+
+        void SecureStorageSet(string key, string value);
     }
 }

@@ -104,5 +104,7 @@ namespace JaltaLio.Mobile.Presentation.Core.Services
         public void PreferencesSet(string key, bool value) => Preferences.Set(key, value);
         public void PreferencesSet(string key, DateTime value) => Preferences.Set(key, value);
         public void PreferencesSet(string key, int value) => Preferences.Set(key, value);
+        public string SecureStorageGet(string key) => SecureStorage.GetAsync(key).GetAwaiter().GetResult();
+        public void SecureStorageSet(string key, string value) => SecureStorage.SetAsync(key, value).GetAwaiter().GetResult();
     }
 }

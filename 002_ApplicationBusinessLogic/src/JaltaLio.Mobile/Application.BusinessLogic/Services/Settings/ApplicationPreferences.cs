@@ -60,8 +60,12 @@ namespace JaltaLio.Mobile.Application.BusinessLogic.Services.Settings
 
         public string Pass
         {
-            get => _essentialsService.PreferencesGet(nameof(Pass), string.Empty);
-            set => _essentialsService.PreferencesSet(nameof(Pass), value);
+            get => _essentialsService.SecureStorageGet(nameof(Pass)) ?? _essentialsService.PreferencesGet(nameof(Pass), string.Empty);
+            set
+            {
+                _essentialsService.SecureStorageSet(nameof(Pass), value);
+                _essentialsService.PreferencesSet(nameof(Pass), null);
+            }
         }
 
         public bool OnlyPrintProduct
