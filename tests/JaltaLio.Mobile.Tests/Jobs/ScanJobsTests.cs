@@ -176,6 +176,20 @@ namespace JaltaLio.Mobile.Tests.Jobs
         }
 
         [Fact]
+        public void BulkEncode_ScrollingToTheEndOfTheProductSearch_AddsTheNextPage()
+        {
+            var output = _app.Run(LoginJobsTests.Login.Concat(new[]
+            {
+                "do OpenVendorCommand Vendors[1]", "do LocationSelectModeCommand Store", "back", "do OpenItemCommand WriteTags",
+                "do NavigateToBulkEncoding", "wait 2", "do SetSelectedLocationCommand Locations[0]", "do AcceptLocationCommand",
+                "set SearchInput Kit", "do SearchProductsCommand", "do RemainingItemsThresholdReachedCommand"
+            }).ToArray());
+
+            Assert.Contains("ProductsBySearch = [20]", After(output, "do SearchProductsCommand"));
+            Assert.Contains("ProductsBySearch = [21]", After(output, "do RemainingItemsThresholdReachedCommand"));
+        }
+
+        [Fact]
         public void ReaderConnection_ShowsTheReaderAndKeepsItsSettings()
         {
             var output = _app.Run(LoginJobsTests.Dashboard.Concat(new[]

@@ -115,6 +115,7 @@ namespace JaltaLio.Mobile.ViewModels.Dashboard.WriteTag
 
             SearchProductsCommand = new AsyncCommand(SearchCommandAsync);
             SelectProductCommand = new AsyncCommand<ProductViewModel>(OnSelectProductCommandAsync);
+            RemainingItemsThresholdReachedCommand = new AsyncCommand(RemainingItemsThresholdReachedCommandAsync);
             StartBulkEncodingCommand = new AsyncCommand(OnStartBulkEncodingCommandAsync, () => IsAnyAvailableToEncodeTags);
             ClearAndReadAgainCommand = new DelegateCommand(OnClearAndReadAgainCommand, () => IsAnyReadTags);
             ShowFinishCommand = new AsyncCommand(OnShowFinishCommandAsync);
@@ -476,7 +477,10 @@ namespace JaltaLio.Mobile.ViewModels.Dashboard.WriteTag
 
                 IsSearchResultsEmpty = !response.Any();
 
-                ProductsBySearch.Clear();
+                if (_page == 1)
+                {
+                    ProductsBySearch.Clear();
+                }
                 ProductsBySearch.AddRange(response.Select(x => new ProductViewModel(x)));
             }
             catch (Exception ex)
