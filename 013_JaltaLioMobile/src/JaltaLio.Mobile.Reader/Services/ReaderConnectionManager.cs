@@ -19,6 +19,8 @@ namespace JaltaLio.Mobile.Reader.Services
         private const string DisabledBluetoothiOSDeviceMarker = "NotAvailable";
         private const string DisabledBluetoothAndroidDeviceMarker = "socket";
         private const string AndroidBluetoothCommonErrorType = "IOException";
+        private const int RefreshReadersAttempts = 3;
+        private static readonly TimeSpan RefreshReadersRetryDelay = TimeSpan.FromSeconds(1);
 
         private readonly IAsciiTransportsManager _asciiTransportsManager;
         private readonly IReaderCommander _readerCommander;
@@ -157,7 +159,9 @@ namespace JaltaLio.Mobile.Reader.Services
             _activeEnumerator.ShowAddNew();
         }
 
-        public async Task RefreshReaders()
+        public Task RefreshReaders() => RefreshReaders(RefreshReadersAttempts);
+
+        private async Task RefreshReaders(int attemptsLeft)
         {
             try
             {
@@ -174,7 +178,11 @@ namespace JaltaLio.Mobile.Reader.Services
             catch (Exception e)
             {
                 _logger.LogWarning(e, LoggingMessages.Warning.csErrorDuringReadersListRefreshing);
-                await RefreshReaders();
+                if (--attemptsLeft > 0)
+                {
+                    await Task.Delay(RefreshReadersRetryDelay);
+                    await RefreshReaders(attemptsLeft);
+                }
             }
         }
 
