@@ -6,7 +6,7 @@ namespace JaltaLio.Mobile.Device.Views.Orders.Common
 {
     public partial class OrdersListPage : BasePage
     {
-        private static DataTemplate CreateTransferOrderTemplate()
+        private DataTemplate CreateTransferOrderTemplate()
         {
             return new DataTemplate(() =>
             {
@@ -26,6 +26,7 @@ namespace JaltaLio.Mobile.Device.Views.Orders.Common
                 destinationProgress.SetBinding(ProgressBar.ProgressProperty, nameof(TransferOrderViewModel.PercentDestination));
 
                 var tapGesture = new TapGestureRecognizer();
+                tapGesture.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.OpenOrderDetailPageCommand", source: this));
                 tapGesture.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
 
                 var layout = new StackLayout
