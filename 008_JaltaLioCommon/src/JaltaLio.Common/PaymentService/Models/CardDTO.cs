@@ -13,7 +13,7 @@ namespace JaltaLio.Common.PaymentService.Models
 
 		public int ExpirationYear { get; set; }
 
-		public int CVV { get; set; }
+		public string CVV { get; set; }
 
 		public AddressDTO Address { get; set; }    
 	}

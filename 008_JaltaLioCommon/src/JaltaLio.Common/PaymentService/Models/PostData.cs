@@ -96,7 +96,7 @@ namespace JaltaLio.Common.PaymentService.Models
 		public string EncryptedNumber { get; set; }
 
 		[DataMember(Name = "securityCode")]
-		public int CVV { get; set; }
+		public string CVV { get; set; }
 	}
 
 	[DataContract]
